@@ -1,0 +1,189 @@
+using System;
+using System.Web.Services.Protocols;
+using DormeMex.ClientLibrary.PSStorageService;
+using DormeMex.CommonModule;
+using System.Globalization;
+using System.Web.Services;
+using System.Xml;
+using System.Collections.Generic;
+
+
+namespace DormeMex.ClientLibrary
+{
+    /// <summary>
+    /// Message node of a site. CurrentSite and CurrentUserID are static, so constructing any
+    /// instance overwrites them for every other instance and for the static members.
+    /// </summary>
+    public class PSMessage : PSNode
+    {
+        private static PSSite CurrentSite;
+        private EventBroker _Events;
+        private static string CurrentUserID;
+
+        internal PSMessage(PSSite site, IPSNode parent, XmlNode node)
+        {
+            CurrentSite = site;
+            _site = site;
+            _parent = parent;
+            _name = node.Attributes["name"].Value;
+            _Events = new EventBroker();
+            // Every storage call below passes this id as the user, so it must be set before
+            // GetItems, GetItem or SetMessageState run.
+            CurrentUserID = site.CurrentUser.Id.ToString(CultureInfo.CurrentCulture);
+        }
+
+        public override PSNodeType NodeType
+        {
+            get
+            {
+                return PSNodeType.Message;
+            }
+        }
+
+        public override PSSite Site
+        {
+            get
+            {
+                return _site;
+            }
+            set
+            {
+                _site = value;
+            }
+        }
+
+        public override EventBroker Events
+        {
+            get
+            {
+                return _Events;
+            }
+        }
+
+        public override void Refresh()
+        {
+            Events.FireRefreshed(this);
+            return;
+        }
+
+        public override void ExecuteCommand(string cmd, object[] args)
+        {
+            string text;
+            if ((text = cmd) != null)
+            {
+                // Only "Refresh" is handled; any other command, or a null one, is ignored without
+                // error.
+                if (!(text == "Refresh"))
+                {
+                }
+                else
+                {
+                    Refresh();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 取得用户的所有信息
+        /// </summary>
+        /// <param name="filter">get类型 </param>
+        public List<PSMessageItem> GetItems(string filter)
+        {
+            string newdata = WebServiceHelper.DefaultHelper.PSStorageHelper.GetMessage(CurrentUserID);
+            WebServiceHelper.HandleResult(newdata);
+            XmlDocument xdoc = new XmlDocument();
+            List<PSMessageItem> fileList = new List<PSMessageItem>();
+            // Bare ampersands in the service reply would make LoadXml throw, so they are escaped
+            // first. Entities already escaped are escaped again, so "&amp;" becomes "&amp;amp;".
+            xdoc.LoadXml(newdata.Replace("&", "&amp;"));
+            string tmpFilter = string.Empty;
+            // Type 1 marks a message the user sent, and a type above 1 marks one the user
+            // received. Any other filter leaves tmpFilter empty and returns every message.
+            switch (filter.ToLower(CultureInfo.CurrentCulture))
+            {
+                case "send":
+                    tmpFilter = "[@Type=1]";
+                    break;
+                case "receive":
+                    tmpFilter = "[@Type>1]";
+                    break;
+            }
+            // The leading "//" searches the whole document, not only under the first child.
+            foreach (XmlNode xnode in xdoc.FirstChild.SelectNodes("//PSMessage" + tmpFilter))
+            {
+                PSMessageItem node = PSMessageItem.DeSerialize(xnode, false, CurrentUserID);
+                // The same message can appear more than once in the reply, so items are kept
+                // unique by Id. The first copy wins, and the check is a linear scan.
+                if (!Contains(fileList, node)) fileList.Add(node);
+            }
+
+            return fileList;
+        }
+
+        private static bool Contains(List<PSMessageItem> list, PSMessageItem item)
+        {
+            foreach (PSMessageItem psItem in list)
+            {
+                if (psItem.Id.Equals(item.Id)) return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Throws if guid is not a valid Guid string. This reply is loaded without ampersand
+        /// escaping and without HandleResult.
+        /// </summary>
+        public PSMessageItem GetItem(string guid)
+        {
+            string newdata = WebServiceHelper.DefaultHelper.PSStorageHelper.GetMessageItem(new Guid(guid), CurrentUserID);
+            XmlDocument xdoc = new XmlDocument();
+            xdoc.LoadXml(newdata);
+            return PSMessageItem.DeSerialize(xdoc.FirstChild, true, CurrentUserID);
+        }
+
+        /// <summary>
+        /// 添加一条新消息
+        /// <param name="newMsg">要添加的消息</param>
+        /// </summary>
+        public bool AddMessage(PSMessageItem newMsg)
+        {
+            Guid msgId = WebServiceHelper.DefaultHelper.PSStorageHelper.AddMessage(newMsg.Serialize());
+            // Returns true only when the service hands back Guid.Empty.
+            return msgId == Guid.Empty;
+        }
+
+        public static bool SendMessage(PSMessageItem newMsg)
+        {
+            string result = newMsg.Serialize();
+            Guid msgId = WebServiceHelper.DefaultHelper.PSStorageHelper.AddMessage(result);
+            return msgId == Guid.Empty;
+        }
+
+        public bool SetMessageState(PSMessageItem msg, int newState)
+        {
+            // The state sent is always 0 whatever newState holds.
+            bool flag = WebServiceHelper.DefaultHelper.PSStorageHelper.SetMessageState(msg.Id, CurrentUserID, msg.CurrentUserType, 0);
+            return flag;
+
+        }
+
+        /// <summary>
+        /// Grows a prefix of the lowercased argument one character at a time while it is found past
+        /// index 0 of the lowercased site URL. The site URL is then joined with the rest of the
+        /// original argument. Throws if the argument is empty or the prefix grows past its end.
+        /// </summary>
+        internal static string ConvertUrl(string DirName_LeafName)
+        {
+            string str = CurrentSite.Url.ToLower(CultureInfo.CurrentCulture);
+            string str2 = DirName_LeafName.ToLower(CultureInfo.CurrentCulture);
+            string str3 = str2[0].ToString();
+            for (int i = 0; str.IndexOf(str3, StringComparison.OrdinalIgnoreCase) > 0; i++)
+            {
+                str3 = str3 + str2[i + 1];
+            }
+            return (str + DirName_LeafName.Substring(str3.Length - 1));
+        }
+
+    }
+}

@@ -1435,7 +1435,7 @@ namespace DormeMex.ClientLibrary
         /// <summary>
         /// 成员类型
         /// </summary>
-        public abstract PSWorflowMemberType MemberType { get; }
+        public abstract PSWorkflowMemberType MemberType { get; }
 
         protected PSSite Site
         {
@@ -1631,9 +1631,9 @@ namespace DormeMex.ClientLibrary
         /// <summary>
         /// 成员类型
         /// </summary>
-        public override PSWorflowMemberType MemberType
+        public override PSWorkflowMemberType MemberType
         {
-            get { return PSWorflowMemberType.User; }
+            get { return PSWorkflowMemberType.User; }
         }
 
         /// <summary>

@@ -11,6 +11,7 @@ namespace DormeMex.ClientLibrary
         public event PSNodeEventHandler ViewTaskItem;
         public event PSNodeEventHandler ExecuteTaskItem;
         public event PSNodeEventHandler StartRename;
+        public event PSNodeEventHandler LaunchWorkFlow;
 
         internal void FireAdded(IPSNode node)
         {
@@ -56,6 +57,11 @@ namespace DormeMex.ClientLibrary
         {
             if(StartRename != null)
                 StartRename(node);
+        }
+        internal void FireLaunchWorkFlow(IPSNode node)
+        {
+            if (LaunchWorkFlow != null)
+                LaunchWorkFlow(node);
         }
     }
 }

@@ -356,7 +356,7 @@ namespace DormeMex.ClientLibrary
             string newUrl = Path.Combine(destNode.ProjectUrl, destNode.RelatedUrl);
             this.CopyTo(newUrl, overWrite);
             destNode.Refresh();
-            PSObject currentObject = (PSObject)destNode.GetChildByName(this);
+            PSObject currentObject = (PSObject)destNode.GetChildByName(this.Name);
             // The copy gets an empty SyncConfig, so it does not inherit the source folder's sync
             // settings.
             currentObject.ExtendProperties["SyncConfig"] = "";

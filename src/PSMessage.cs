@@ -1,7 +1,6 @@
 using System;
 using System.Web.Services.Protocols;
 using DormeMex.ClientLibrary.PSStorageService;
-using DormeMex.CommonModule;
 using System.Globalization;
 using System.Web.Services;
 using System.Xml;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-using DormeMex.Service.Storage;
-using DormeMex.Service.Library.Uri;
 
 namespace DormeMex.ClientLibrary
 {

@@ -393,7 +393,7 @@ namespace DormeMex.ClientLibrary
                 }
                 else
                 {
-                    if (ParentProject != null && !ParentProject.Groups.Contains(item.Id))
+                    if (ParentProject != null && !ParentProject.Groups.Contains((PSGroup)item))
                     {
                         hasRemoved = true;
                         break;

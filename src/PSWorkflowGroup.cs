@@ -62,9 +62,9 @@ namespace DormeMex.ClientLibrary
             return g;
         }
 
-        public override PSWorflowMemberType MemberType
+        public override PSWorkflowMemberType MemberType
         {
-            get { return PSWorflowMemberType.Group; }
+            get { return PSWorkflowMemberType.Group; }
         }
 
         public override string ToString()

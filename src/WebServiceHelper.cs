@@ -68,7 +68,7 @@ namespace DormeMex.ClientLibrary {
 
     private UserGroup _wssUserGroupHelper;
 
-    private PSPermission _PSPermissionHelper;
+    private PSPermissionService.PSPermission _PSPermissionHelper;
 
     private Lists _wssListHelper;
 
@@ -224,7 +224,7 @@ namespace DormeMex.ClientLibrary {
       _wssUserGroupHelper.Url = Server + "_vti_bin/UserGroup.asmx";
       _wssUserGroupHelper.Timeout = TimeOut;
 
-      _PSPermissionHelper = new PSPermission();
+      _PSPermissionHelper = new PSPermissionService.PSPermission();
       _PSPermissionHelper.UseDefaultCredentials = true;
       _PSPermissionHelper.Credentials = _credential;
       _PSPermissionHelper.Url = Server + "_vti_bin/PSPermission.asmx";
@@ -272,7 +272,7 @@ namespace DormeMex.ClientLibrary {
     /// <summary>
     /// Gets the Web Service(web services class) helper object for underlying site/server.
     /// </summary>
-    public PSPermission PSPermissionHelper {
+    public PSPermissionService.PSPermission PSPermissionHelper {
       get { return _PSPermissionHelper; }
     }
 

@@ -12,7 +12,7 @@ namespace DormeMex.ClientLibrary.Property
     /// <summary>
     /// 属性类
     /// </summary>
-    [TypeConverter(typeof(DormeMex.ClientLibrary.CategoryConverter)), RefreshProperties(RefreshProperties.All)]
+    [TypeConverter(typeof(DormeMex.ClientLibrary.Property.CategoryConverter)), RefreshProperties(RefreshProperties.All)]
     [ComVisible( false )]
     public class PSPropertyCategory
     {

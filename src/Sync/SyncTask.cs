@@ -1,5 +1,4 @@
 using System.IO;
-using DormeMex.ClientLibrary.PSService;
 using DormeMex.ClientLibrary.Resources;
 using DormeMex.Common;
 
@@ -592,7 +591,7 @@ namespace DormeMex.ClientLibrary.Sync
             log += PSSyncInformation.ToStateString(State);
             log += "/";
             log += PSSyncInformation.GiveUpTask;
-            _log = new Synclog(FileName, System.DateTime.Now, PSScript.Library.LogDoneResult.Success, log, PSSyncInformation.GiveUpTask);
+            _log = new Synclog(FileName, System.DateTime.Now, LogDoneResult.Success, log, PSSyncInformation.GiveUpTask);
             CurrentUser.SyncLogList.Add(_log);
         }
 
@@ -644,7 +643,7 @@ namespace DormeMex.ClientLibrary.Sync
             }
         }
 
-        public void NewLog(PSScript.Library.LogDoneResult result, string error)
+        public void NewLog(LogDoneResult result, string error)
         {
             string log = null;
             log += PSSyncInformation.ToStateString(State);

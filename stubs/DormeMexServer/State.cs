@@ -56,6 +56,20 @@ public partial class Item
     public string Path => Parent == null ? Name : Parent.Path + "/" + Name;
 }
 
+/// <summary>Something recycled: a folder or file with its place, or one version of a file.</summary>
+public class Recycled
+{
+    public string Id = Guid.NewGuid().ToString();
+    public Project Project;
+    public Item Item;
+    /// <summary>The path the item had ("DocLib/Docs/a.txt").</summary>
+    public string Path;
+    /// <summary>The version label when a single version was recycled, else null.</summary>
+    public string Version;
+    public User DeletedBy;
+    public DateTime Deleted = DateTime.Now;
+}
+
 public partial class State
 {
     public readonly SemaphoreSlim Lock = new(1, 1);
@@ -69,6 +83,7 @@ public partial class State
     public List<string> BlockFileTypes = new();
     public List<string> PropertyTemplates = new();
     public XmlElement Data;
+    public List<Recycled> RecycleBin = new();
 
     public static State Load(string path)
     {
@@ -304,6 +319,18 @@ public partial class State
         return $" Version=\"{v.Version}\" MajorVersion=\"{v.Major}\" MinorVersion=\"{v.Minor}\" Status=\"{v.Status}\" Length=\"{f.Content.Length}\" " +
                $"CheckedOutBy=\"{X(v.CheckedOutBy)}\" CheckedOutByUserID=\"{v.CheckedOutByUserId}\" CheckInComment=\"{X(v.Comment)}\"";
     }
+
+    // ---- audit ----
+
+    /// <summary>
+    /// Records an audited event on a project, folder or file. itemType is "Project", "Folder" or
+    /// "File"; eventName one of View, Upload, Update, CheckOut, CheckIn, Publish, Rename, Copy,
+    /// Move, Recycle, Delete, SecurityChange. The audit part keeps the log.
+    /// </summary>
+    public void Audit(User user, Project project, string location, string itemType, string eventName) =>
+        Audited(user, project, location, itemType, eventName);
+
+    partial void Audited(User user, Project project, string location, string itemType, string eventName);
 
     // ---- helpers ----
 

@@ -1201,6 +1201,8 @@ namespace DormeMex.ClientLibrary
                     {
                         parent.Expand();
                         parent = parent.GetChildByName(xrefPathParts[iIndex]);
+                        if (parent == null) // a folder of the path is not on the server: ignored as a missing xref
+                            return null;
                     }
 
                 }

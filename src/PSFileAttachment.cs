@@ -148,11 +148,12 @@ namespace DormeMex.ClientLibrary
         }
 
         /// <summary>
-        /// Get the name of the file attachment
+        /// Get or set the name of the file attachment
         /// </summary>
         public string Name
         {
             get { return this._name; }
+            set { this._name = value; }
         }
 
         /// <summary>
@@ -287,6 +288,7 @@ namespace DormeMex.ClientLibrary
                 count1 = count1 + count2;
                 size = size - count2;
             }
+            res.Close();
 
             return image;
         }

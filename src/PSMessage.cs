@@ -88,7 +88,12 @@ namespace DormeMex.ClientLibrary
         /// <param name="filter">get类型 </param>
         public List<PSMessageItem> GetItems(string filter)
         {
-            string newdata = WebServiceHelper.DefaultHelper.PSStorageHelper.GetMessage(CurrentUserID);
+            return GetItems(filter, CurrentUserID);
+        }
+
+        internal static List<PSMessageItem> GetItems(string filter, string userId)
+        {
+            string newdata = WebServiceHelper.DefaultHelper.PSStorageHelper.GetMessage(userId);
             WebServiceHelper.HandleResult(newdata);
             XmlDocument xdoc = new XmlDocument();
             List<PSMessageItem> fileList = new List<PSMessageItem>();
@@ -110,7 +115,7 @@ namespace DormeMex.ClientLibrary
             // The leading "//" searches the whole document, not only under the first child.
             foreach (XmlNode xnode in xdoc.FirstChild.SelectNodes("//PSMessage" + tmpFilter))
             {
-                PSMessageItem node = PSMessageItem.DeSerialize(xnode, false, CurrentUserID);
+                PSMessageItem node = PSMessageItem.DeSerialize(xnode, false, userId);
                 // The same message can appear more than once in the reply, so items are kept
                 // unique by Id. The first copy wins, and the check is a linear scan.
                 if (!Contains(fileList, node)) fileList.Add(node);

@@ -7,12 +7,9 @@ namespace DormeMex.ClientLibrary
     {
         private PSMessageHelper() { }
 
-        public static List<PSMessage> GetMessage(string userId)
+        public static List<PSMessageItem> GetMessage(string userId)
         {
-            WebServiceHelper.DefaultHelper.PSStorageHelper.GetMessage(userId);
-            // The server result is discarded, so callers always get null, never a list, even when
-            // messages exist.
-            return null;
+            return PSMessage.GetItems(string.Empty, userId);
         }
     }
 }

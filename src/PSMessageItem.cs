@@ -262,7 +262,7 @@ namespace DormeMex.ClientLibrary
             }
             //对附件的处理
             xmlNode.Attachments.AddRange(
-                PSAttachement.DeSerialize(xml.SelectNodes("//Attachment[@ID]")));
+                PSAttachement.DeSerialize(xml.SelectNodes(".//Attachment[@ID]")));
 
             return xmlNode;
 

@@ -35,7 +35,7 @@ namespace DormeMex.ClientLibrary
         protected string _id;
         protected string _name;
         protected string _projectUrl;
-        protected string _relatedUrl;
+        protected internal string _relatedUrl;
         protected IPSNode _parent;
         protected PSSite _site;
         protected bool _expanded;

@@ -78,7 +78,13 @@ namespace DormeMex.ClientLibrary
                     _extendProperties = new PSObjectProperty(this, CurrentUserPermission);
                 return _extendProperties;
             }
-            set { _extendProperties = value; }
+            set
+            {
+                _extendProperties = value;
+                // Properties given to this object (from a new project, an upload item) are saved for it.
+                if (value != null && Site != null)
+                    _extendProperties.Owner = new PropertyOwner(this);
+            }
         }
 
         public PSFileCollection Files

@@ -284,11 +284,9 @@ namespace DormeMex.ClientLibrary
                 di.Delete(true);
             di.Create();
 
-            // The check uses this instance's Children, while the node is what gets expanded and
-            // walked.
-            if (Children.Count > 0)
+            node.Expand();
+            if (node.Children.Count > 0)
             {
-                node.Expand();
                 for (int i = 0; i < node.Children.Count; i++)
                 {
                     IPSNode child = node.Children[i];

@@ -165,6 +165,9 @@ namespace DormeMex.ClientLibrary
         /// </summary>
         public void Remove()
         {
+            // The reset runs before Action is chosen, so the Role setter's Edit does not outlast
+            // the branch below.
+            this.Role = PSPermissionType.未知;
             // Removing an assignment that was never sent becomes DoNothing, so nothing goes to the
             // server. A loaded one becomes Remove.
             if (this.actionField != PSRoleAssignmentActionType.Add)
@@ -175,9 +178,6 @@ namespace DormeMex.ClientLibrary
             {
                 this.actionField = PSRoleAssignmentActionType.DoNothing;
             }
-            // The reset runs after Action is chosen. The Role setter only changes Action when it
-            // is neither Add nor already fixed here, so the outcome matches the branch above.
-            this.Role = PSPermissionType.未知;
         
         }
 

@@ -14,7 +14,7 @@ namespace DormeMex.ClientLibrary
     /// </summary>
     public class PSSearch: PSNode
     {
-        private PSSearchResult _result;
+        internal PSSearchResult _result;
         private PSQuery _query;
         private PSQuery _searchQuery;
         private PSSearchResult _searchResult = new PSSearchResult();
@@ -28,6 +28,7 @@ namespace DormeMex.ClientLibrary
             // Site must be set first, because Scope and Parent both read Site.RootProject.
             Site = site;
             _query = new PSQuery();
+            _query._search = this;
             _name = StringInformationRes.Search;
             // A fixed id, so there is one search node per site.
             _id = "Search";
@@ -100,6 +101,7 @@ namespace DormeMex.ClientLibrary
         string _owner;
         bool _TrimDuplicates;
         List<PSPropertySearchItem> _ExPropertys;
+        internal PSSearch _search;
 
        
         /// <summary>
@@ -179,6 +181,7 @@ namespace DormeMex.ClientLibrary
                 // The first element of the document is treated as the root, and each of its child
                 // nodes becomes one result.
                 PSSearchResult result = PSSearchResult.InitPSSearchResult(doc.SelectSingleNode("//*"));
+                if (_search != null) _search._result = result;
                 return result;
             }
             catch (Exception ex)

@@ -287,6 +287,8 @@ namespace DormeMex.ClientLibrary
                     childTaskFolder._relatedUrl = pSTaskFolder.RelatedUrl + "/" + child.Name;
                     RefreshChildrenUrl(childTaskFolder);
                 }
+                else
+                    ((PSNode)child)._relatedUrl = pSTaskFolder.RelatedUrl + "/" + child.Name;
             }
         }
         #endregion

@@ -48,7 +48,11 @@ namespace DormeMex.ClientLibrary
             WebServiceHelper helper = new WebServiceHelper(this.ProjectUrl);
             string returnstr = helper.PSStorageHelper.GetTaskStructure(true);
             WebServiceHelper.HandleResult(returnstr);
-            this.Init(returnstr, this.Parent);
+            // The reply is the project's whole tree: a loaded sub-folder reads its own node of it.
+            XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.LoadXml(returnstr);
+            XmlNode node = this._id == null ? null : xmlDoc.SelectSingleNode("//PSTaskFolder[@ID='" + this._id + "']");
+            this.Init(node ?? xmlDoc.DocumentElement, this.Parent);
         }
 
         protected virtual void Init(string strStructure, IPSNode parent)

@@ -78,6 +78,8 @@ namespace DormeMex.ClientLibrary
             {
                 IDataObject iData = Clipboard.GetDataObject();
                 MemoryStream stream = (MemoryStream)iData.GetData("Flag", true);
+                // Within one process the clipboard may hand back the stream that was written.
+                stream.Position = 0;
                 int flag = stream.ReadByte();
                 if (flag == 2)
                 {

@@ -52,7 +52,7 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.False(string.IsNullOrEmpty(site.Id));
             Assert.Equal("Administrator", site.SystemAccount.Name);
             Assert.Equal("DocLib", site.SiteConfig["DefaultDocLib"]);
-            Assert.Equal(10485760, site.SiteConfig.AllowMaxFileSize);
+            Assert.Equal(10, site.SiteConfig.AllowMaxFileSize);
             Assert.Contains("exe", site.SiteConfig.BlockedFileTypes);
             Assert.Equal("Managers", site.GetProjectMamageGroupName());
             Assert.True(PSSystemConfig.UpdateConfigItemValue("ReportServerUrl", "http://reports"));

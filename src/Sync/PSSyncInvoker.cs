@@ -14,8 +14,9 @@ namespace DormeMex.ClientLibrary.Sync
     /// </summary>
     public class PSSyncInvoker
     {
-        public void InitializeResources()
+        public void InitializeResources(PSSite site)
         {
+            SyncModel.Instance.CurrentSite = site;
             SyncModel.Instance.CurrentUserConfig = new SyncConfig(UserSetting.CurrentUserSetting);
             CurrentUser.SyncLogList = SyncLogListHelper.Get();
         }
@@ -201,7 +202,7 @@ namespace DormeMex.ClientLibrary.Sync
 
             foreach (string syncTaskId in syncTaskIds)
             {
-                if (!SyncModel.Instance.CurrentUserTaskDictionary.ContainsKey(syncTaskId))
+                if (SyncModel.Instance.CurrentUserTaskDictionary.ContainsKey(syncTaskId))
                 {
                     sortTaskDictionary.Add(syncTaskId, SyncModel.Instance.CurrentUserTaskDictionary[syncTaskId]);
                 }

@@ -90,11 +90,11 @@ namespace DormeMex.ClientLibrary.Sync
 
         /// <summary>
         /// Depth-first walk: files of the folder first, then each subfolder's files, all added to
-        /// allFiles.
+        /// allFiles. Each folder is read again from the server, so changes made elsewhere are seen.
         /// </summary>
         public List<PSFile> GetFiles(PSFolder folder, List<PSFile> allFiles)
         {
-            folder.Expand();
+            folder.Refresh();
 
             foreach (PSFile fil in folder.Files)
             {

@@ -61,6 +61,8 @@ namespace DormeMex.ClientLibrary.Sync
             bool hasPermission = false;
             switch (access)
             {
+                case PSPermissionType.FolderSubFolderFileAll:
+                case PSPermissionType.Contributor:
                 case PSPermissionType.AddListItems:
                     hasPermission = true;
                     break;

@@ -402,7 +402,7 @@ namespace DormeMex.ClientLibrary.Sync
 
             if (type == PathType.LocalFilePath || type == PathType.LocalFolderPath)
             {
-                List<string> localPaths = GetSubPaths(fullPath, new char[] { '\\' });
+                List<string> localPaths = GetSubPaths(fullPath, new char[] { Path.DirectorySeparatorChar });
                 // Prefixes are tried shortest first, so the outermost configured folder wins.
                 foreach (string localPath in localPaths)
                 {

@@ -645,6 +645,8 @@ namespace DormeMex.ClientLibrary.Sync
 
         public void NewLog(LogDoneResult result, string error)
         {
+            // Several failure texts name the file as {0}.
+            error = error.Replace("{0}", FileName);
             string log = null;
             log += PSSyncInformation.ToStateString(State);
             log += "/";

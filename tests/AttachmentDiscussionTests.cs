@@ -1,0 +1,127 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using DormeMex.ClientLibrary;
+using DormeMex.Common;
+using Xunit;
+
+namespace DormeMex.ClientLibrary.Tests
+{
+    public class AttachmentDiscussionTests : IClassFixture<ServerFixture>
+    {
+        private readonly ServerFixture _fixture;
+        private PSSite _site;
+
+        public AttachmentDiscussionTests(ServerFixture fixture)
+        {
+            _fixture = fixture;
+            _site = fixture.LogOn();
+        }
+
+        private PSDwgFile Dwg(string folder, string name)
+        {
+            return (PSDwgFile)_site.RootProject.SubProjects["ProjectA"].SubFolders["Xref"].SubFolders[folder].Files[name];
+        }
+
+        private static string Local(string name, string text)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "att-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string path = Path.Combine(dir, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        [Fact]
+        public void Attachments_OfEachType_AddListUpdateReplaceReadDelete()
+        {
+            PSDwgFile file = Dwg("Main", "base.dwg");
+            Func<PSFileAttachmentCollection>[] types = { () => file.CommonAttachFiles, () => file.MarupFiles, () => file.RefXmlFiles };
+            foreach (Func<PSFileAttachmentCollection> of in types)
+            {
+                of().Add(Local("a.txt", "first"), "about a");
+                Assert.Equal(1, types.Sum(t => t().Count));
+                PSFileAttachment att = of()["a.txt"];
+                Assert.Equal("about a", att.Description);
+                Assert.Equal("Administrator", att.Author);
+
+                att.Name = "b.txt";
+                att.Description = "about b";
+                att.Update();
+                att = of()["b.txt"];
+                Assert.Equal("about b", att.Description);
+
+                att.SaveBinary(Local("c.txt", "second"));
+                Assert.Equal("second", att.ToString());
+                string saved = Local("d.txt", "");
+                att.DownLoad(saved);
+                Assert.Equal("second", File.ReadAllText(saved));
+
+                att.Delete();
+                Assert.Equal(0, of().Count);
+            }
+            Assert.Equal(0, file.Attachments.Count);
+        }
+
+        [Fact]
+        public void Attachments_SameNameAddReplaces_RenameOntoAnotherIsRefused_ReaderMayNotAdd()
+        {
+            PSDwgFile file = Dwg("Sub", "x.dwg");
+            file.RefXmlFiles.Add(Encoding.UTF8.GetBytes("<Xrefs/>"));
+            file.RefXmlFiles.Add(Encoding.UTF8.GetBytes("<Xrefs><Reference modelID=\".\\y.dwg\"/></Xrefs>"));
+            PSFileAttachmentCollection refs = file.RefXmlFiles;
+            Assert.Equal(1, refs.Count);
+            Assert.Equal("RefOfx.xml", refs[0].Name);
+            Assert.Equal(1, refs[0].ReferNodeList.Count);
+
+            file.RefXmlFiles.Add(Local("other.xml", "<Xrefs/>"), "");
+            PSFileAttachment other = file.RefXmlFiles["other.xml"];
+            other.Name = "RefOfx.xml";
+            PSException e = Assert.Throws<PSException>(() => other.Update());
+            Assert.Equal(PSExceptionType.SameNameItemAlreadyExist, e.ExceptionType);
+
+            _site = _fixture.LogOn("bob");
+            file = Dwg("Sub", "x.dwg");
+            e = Assert.Throws<PSException>(() => file.CommonAttachFiles.Add(Local("a.txt", "a"), ""));
+            Assert.Equal(PSExceptionType.AccountIsIncorrectOrNoPermission, e.ExceptionType);
+            e = Assert.Throws<PSException>(() => file.Discussions.Add(new PSFileDiscussion("t", "c")));
+            Assert.Equal(PSExceptionType.AccountIsIncorrectOrNoPermission, e.ExceptionType);
+        }
+
+        [Fact]
+        public void Xrefs_ResolveRelativeReferencesToServerFiles()
+        {
+            PSDwgFile main = Dwg("Main", "main.dwg");
+            main.RefXmlFiles.Add(Encoding.UTF8.GetBytes(
+                "<Xrefs><Reference modelID=\".\\base.dwg\"/><Reference modelID=\"..\\Sub\\x.dwg\"/>" +
+                "<Reference modelID=\".\\gone.dwg\"/><Reference modelID=\"..\\Gone\\y.dwg\"/><Reference modelID=\"C:\\x.dwg\"/></Xrefs>"));
+
+            Assert.Equal(new[] { "DocLib/Xref/Main/base.dwg", "DocLib/Xref/Sub/x.dwg" }, main.Xrefs.Select(x => x.RelatedUrl));
+        }
+
+        [Fact]
+        public void Discussions_AddReplyUpdateDelete()
+        {
+            PSFile file = _site.RootProject.Files["notes.txt"];
+            file.Discussions.Add(new PSFileDiscussion("", ""));
+            PSFileDiscussion topic = file.Discussions[0];
+            Assert.Equal("無題", topic.Title);
+            Assert.True(topic.IsTopic);
+            Assert.Equal("Administrator", topic.Author);
+            Assert.Equal(file.Version, topic.Version);
+
+            file.ReplyDiscussion(new PSFileDiscussion("Re", "Agreed", topic, file), topic);
+            PSFileDiscussion reply = file.Discussions.Items.Single(d => !d.IsTopic);
+            Assert.Equal(topic, reply.ParentDiscussion);
+
+            reply.Title = "Re: plan";
+            reply.Content = "Changed";
+            reply.Update();
+            Assert.Equal("Re: plan", file.Discussions.Items.Single(d => !d.IsTopic).Title);
+
+            topic.Delete();
+            Assert.Equal(0, file.Discussions.Count);
+        }
+    }
+}

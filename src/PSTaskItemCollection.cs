@@ -90,7 +90,8 @@ namespace DormeMex.ClientLibrary
         {
             // Looks the template up by GUID on the site; a miss is passed on as null and no
             // workflow is linked.
-            PSWorkflowTemplate template = this._parent.Site.WorkflowTemplates[templateGuid];
+            PSWorkflowTemplate template;
+            this._parent.Site.WorkflowTemplates.TryGetValue(templateGuid, out template);
             return this.Add(name, type, state, percent, priority, startTime, endTime, description, assignedUsers, template);
         }
 

@@ -293,6 +293,7 @@ namespace DormeMex.ClientLibrary
             // File upload errors are collected and raised together at the end, so one bad file
             // does not stop the rest. Folder errors are shown at once instead.
             var errorMsg = new List<string>();
+            RootSite = toNode.Site;
             PSFolder folder = toNode as PSFolder;
             PSProject project = toNode as PSProject;
 
@@ -1102,6 +1103,7 @@ namespace DormeMex.ClientLibrary
                     {
                         tmpFileUpload = tmpFolder.Files.InitUpload(psFile);
                     }
+                    PSXrefItems[item.FromPath.ToLower(CultureInfo.CurrentCulture)] = item;
                     FileUploads.Add(tmpFileUpload);
                     tmpFileUpload.Uploaded += new UploadCompletedEventHandler(fUpload_Uploaded);
                     tmpFileUpload.Upload();
@@ -1116,8 +1118,7 @@ namespace DormeMex.ClientLibrary
             {
                 PSFile psFile = PSFile.FactoryCreate(args.ExtData.DocumentElement, null);
 
-                // The lookup uses PSXrefItems, a separate dictionary from the one GetPSItems
-                // returns. Xref metadata is applied only for paths registered there.
+                // UploadXrefs registers each xref in PSXrefItems before starting its upload.
                 if (!PSXrefItems.ContainsKey(args.LocalPath.ToLower(CultureInfo.CurrentCulture)))
                 {
                     return;

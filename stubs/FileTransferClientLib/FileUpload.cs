@@ -11,7 +11,10 @@
 //   The server answers 200 with an empty body until it holds the whole file (offset + chunk
 //   length == total); it then answers 200 with the file's <PSFile .../> xml (UTF-8, same shape
 //   as PSStorage.GetFile), which becomes UploadCompletedEventArgs.ExtData.
-//   Any non-200 answer, or a final body that is not xml, is a failure (ExceptionRaised).
+//   A refusal (the rules of PSStorage.UploadFile) is answered 403 with the <Error Message=".." Type=".."/>
+//   reply; a chunk out of order 409, a bad request 400.
+//   Any non-200 answer, or a final body that is not xml, is a failure (ExceptionRaised; the exception's
+//   Message is the Error reply's Message when there is one).
 using System;
 using System.IO;
 using System.Net;
@@ -101,6 +104,15 @@ namespace FileTransferClientLib
         }
 
         /// <summary>
+        /// The event given to the constructor: set once the upload has ended and Uploaded or
+        /// ExceptionRaised has been handled.
+        /// </summary>
+        public WaitHandle Finished
+        {
+            get { return _finished; }
+        }
+
+        /// <summary>
         /// Starts the upload and returns at once.
         /// </summary>
         public void Upload()
@@ -108,28 +120,24 @@ namespace FileTransferClientLib
             ThreadPool.QueueUserWorkItem(this.DoUpload);
         }
 
+        // An exception from an Uploaded handler is reported through ExceptionRaised as well.
         private void DoUpload(object state)
         {
             try
             {
-                XmlDocument reply;
-                try
-                {
-                    reply = this.SendChunks();
-                }
-                catch (Exception ex)
-                {
-                    ExceptionRaisedEventHandler failed = this.ExceptionRaised;
-                    if (failed != null)
-                    {
-                        failed(new ExceptionArgs(ex));
-                    }
-                    return;
-                }
+                XmlDocument reply = this.SendChunks();
                 UploadCompletedEventHandler uploaded = this.Uploaded;
                 if (uploaded != null)
                 {
                     uploaded(new UploadCompletedEventArgs(_file.FullName, _uploadType, reply));
+                }
+            }
+            catch (Exception ex)
+            {
+                ExceptionRaisedEventHandler failed = this.ExceptionRaised;
+                if (failed != null)
+                {
+                    failed(new ExceptionArgs(ex));
                 }
             }
             finally
@@ -181,17 +189,47 @@ namespace FileTransferClientLib
             {
                 requestStream.Write(buffer, 0, count);
             }
-            // GetResponse throws WebException for any status outside 2xx.
-            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            try
             {
-                if (response.StatusCode != HttpStatusCode.OK)
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 {
-                    throw new WebException("Upload failed: " + (int)response.StatusCode + " " + response.StatusDescription);
+                    if (response.StatusCode != HttpStatusCode.OK)
+                    {
+                        throw new WebException("Upload failed: " + (int)response.StatusCode + " " + response.StatusDescription);
+                    }
+                    return Read(response);
                 }
-                using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+            }
+            catch (WebException ex)
+            {
+                // A refusal carries the server's <Error Message=".."/> reply.
+                HttpWebResponse response = ex.Response as HttpWebResponse;
+                if (response == null)
                 {
-                    return reader.ReadToEnd();
+                    throw;
                 }
+                string message = "Upload failed: " + (int)response.StatusCode + " " + response.StatusDescription;
+                try
+                {
+                    XmlDocument error = new XmlDocument();
+                    error.LoadXml(Read(response));
+                    if (error.DocumentElement.HasAttribute("Message"))
+                    {
+                        message = error.DocumentElement.GetAttribute("Message");
+                    }
+                }
+                catch (XmlException)
+                {
+                }
+                throw new WebException(message, ex, ex.Status, response);
+            }
+        }
+
+        private static string Read(HttpWebResponse response)
+        {
+            using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+            {
+                return reader.ReadToEnd();
             }
         }
     }

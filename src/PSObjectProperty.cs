@@ -118,17 +118,15 @@ namespace DormeMex.ClientLibrary {
     /// 刷新
     /// </summary>
     public void Refresh() {
-      // Templates are cached per owner type; the parsed property list is built once and then
-      // shared by every instance of that type.
+      // Templates are cached per owner type; the template's parsed property list is built once.
       if (PSPropertyTempLates.PropertyTempLates[Owner.OwnerType] != null) {
         _PropertyTempLate = PSPropertyTempLates.PropertyTempLates[Owner.OwnerType].GetTemplateContent();
 
         if (PSPropertyTempLates.PropertyTempLates[Owner.OwnerType].Properties == null) {
           PSPropertyTempLates.PropertyTempLates[Owner.OwnerType].Properties = GetPropertyFromXML(Owner.OwnerType, _PropertyTempLate);
         }
-        // The shared list is changed in place: permission is reapplied and all values are cleared,
-        // which also affects other instances that use the same template.
-        Properties = SetPermission(PSPropertyTempLates.PropertyTempLates[Owner.OwnerType].Properties);
+        // Each instance gets its own list, so objects of one type do not share their values.
+        Properties = SetPermission(GetPropertyFromXML(Owner.OwnerType, _PropertyTempLate));
         foreach (PSProperty property in Properties) {
           property.PropertyValue = null;
         }

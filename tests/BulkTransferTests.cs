@@ -13,16 +13,9 @@ namespace DormeMex.ClientLibrary.Tests
 {
     public class BulkTransferTests : IClassFixture<ServerFixture>, IDisposable
     {
-        private static readonly string Home = Path.Combine(Path.GetTempPath(), "dormemex-tests");
         private readonly ServerFixture _server;
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "bulk-" + Guid.NewGuid().ToString("N"));
         private readonly PSSite _site;
-
-        static BulkTransferTests()
-        {
-            // UserSetting keeps its folder under ApplicationData, which Mono takes from XDG_CONFIG_HOME.
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
-        }
 
         public BulkTransferTests(ServerFixture server)
         {

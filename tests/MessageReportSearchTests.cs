@@ -17,8 +17,6 @@ namespace DormeMex.ClientLibrary.Tests
         public MessageReportSearchTests(ServerFixture server)
         {
             _server = server;
-            // UserSetting keeps its folder under ApplicationData, which Mono takes from XDG_CONFIG_HOME.
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "dormemex-tests"));
         }
 
         private static PSMessage Messages(PSSite site)

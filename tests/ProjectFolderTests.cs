@@ -135,9 +135,10 @@ namespace DormeMex.ClientLibrary.Tests
             three.ExtendProperties["Description"] = "kept";
             three.ExtendProperties.Update();
             three.CopyTo(p, false);
-            PSFolder copy = p.SubFolders["Three"];
-            Assert.Null(copy.ExtendProperties["SyncConfig"]);
-            Assert.Equal("kept", copy.ExtendProperties["Description"]);
+            PSObjectProperty copied = new PSObjectProperty(p.SubFolders["Three"], p.CurrentUserPermission);
+            Assert.Null(copied["SyncConfig"]);
+            Assert.Equal("kept", copied["Description"]);
+            Assert.Equal("sync", three.ExtendProperties["SyncConfig"]);
             Assert.Equal(PSExceptionType.ExistingData, Refused(() => three.CopyTo(p, false)));
             three.CopyTo(p, true);
 

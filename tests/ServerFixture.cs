@@ -19,6 +19,14 @@ namespace DormeMex.ClientLibrary.Tests
     {
         private readonly Process _server;
 
+        /// <summary>A temporary home for the local user settings: Mono takes ApplicationData from XDG_CONFIG_HOME.</summary>
+        public static readonly string Home = Path.Combine(Path.GetTempPath(), "dormemex-tests-" + Guid.NewGuid().ToString("N"));
+
+        static ServerFixture()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
+        }
+
         public string Url { get; private set; }
 
         public ServerFixture()

@@ -10,13 +10,7 @@ namespace DormeMex.ClientLibrary.Tests
     /// <summary>Local user settings and folder sync, with the settings folder under a temporary home.</summary>
     public class SyncTests : IClassFixture<ServerFixture>
     {
-        static readonly string Home = Path.Combine(Path.GetTempPath(), "dmx-sync-" + Guid.NewGuid().ToString("N"));
-
-        static SyncTests()
-        {
-            // Mono finds %APPDATA% through XDG_CONFIG_HOME.
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
-        }
+        static readonly string Home = ServerFixture.Home;
 
         readonly ServerFixture _fx;
         readonly PSSite _site;

@@ -93,6 +93,38 @@ namespace DormeMex.ClientLibrary.Property
             }
         }
 
+        /// <summary>
+        /// Every change of the collection (for example the collection editor's Clear and Add on
+        /// OK) raises the template's PropertyChanged.
+        /// </summary>
+        protected override void OnInsertComplete(int index, object value)
+        {
+            this.Changed();
+        }
+
+        protected override void OnSetComplete(int index, object oldValue, object newValue)
+        {
+            this.Changed();
+        }
+
+        protected override void OnRemoveComplete(int index, object value)
+        {
+            this.Changed();
+        }
+
+        protected override void OnClearComplete()
+        {
+            this.Changed();
+        }
+
+        private void Changed()
+        {
+            if (this._Category.Package != null)
+            {
+                this._Category.Package.RaiseEvent();
+            }
+        }
+
         #region ICustomTypeDescriptor
 
         public string GetClassName()

@@ -296,8 +296,7 @@ namespace DormeMex.ClientLibrary.Property
 		
 
 		/// <summary>
-		/// Builds a template straight from its PropertyTempLate content. The private constructor is
-		/// not called, so PropertyChanged is not wired to RaiseEvent for templates made here.
+		/// Builds a template straight from its PropertyTempLate content.
 		/// </summary>
 		public PSPropertyTempLate(string templatetype, string templatecontent)
 		{
@@ -322,7 +321,6 @@ namespace DormeMex.ClientLibrary.Property
 
 		private PSPropertyTempLate()
 		{
-			PropertyChanged += new PropertyChangedHandler(PropertiesPackage_PropertyChanged);
 		}
 
 		/// <summary>
@@ -332,7 +330,6 @@ namespace DormeMex.ClientLibrary.Property
 		/// <returns></returns>
 		public static PSPropertyTempLate DeSerialize(string xmlContent)
 		{
-			// The private constructor wires PropertyChanged to PropertiesPackage_PropertyChanged.
 			PSPropertyTempLate tempLate = new PSPropertyTempLate();
 
 

@@ -1,6 +1,7 @@
 // Stand-in server, PSExtention.asmx: workflow templates, instance templates, instances and steps
 // (state in State.Workflows.cs). The client sends its own, possibly stale, copy of an instance with
-// each step; only the instance id and the step are read from it.
+// each step; only the instance id and the step are read from it. Steps are taken as the signed-in
+// user (the userId the client sends is that user's id).
 using System.Globalization;
 using System.ServiceModel;
 using System.Text;

@@ -1,4 +1,4 @@
-// Stand-in server: creating, copying and removing projects and folders, and what is counted in them.
+// Stand-in server: names, copies and removal of projects and folders.
 using System.Text.RegularExpressions;
 
 namespace DormeMexServer;
@@ -23,9 +23,6 @@ public partial class State
         return Uri.TryCreate(url, UriKind.Absolute, out var u) ? u.AbsolutePath : url;
     }
 
-    /// <summary>Where an audited project, folder or file is: "ProjectA" or "ProjectA/DocLib/Docs".</summary>
-    public string Location(Project p, Item it = null) => it == null ? p.Path : (p.Path + "/" + it.Path).TrimStart('/');
-
     public IEnumerable<Item> AllItems(Project p) => p.DocLibs.SelectMany(Descendants);
 
     /// <summary>A copy of a folder or file with everything in it, under parent in project p; extended properties go along.</summary>
@@ -37,12 +34,8 @@ public partial class State
         else
             SetContent(copy, from.Content, u.Name, "");
         CopyProperties(from.Id, copy.Id);
-        ItemCopied(from, copy);
         return copy;
     }
-
-    /// <summary>Other parts copy what they keep of an item (attachments, ...) here.</summary>
-    partial void ItemCopied(Item from, Item to);
 
     /// <summary>A copy of a project with its libraries and sub-projects under parent; the copier becomes a member.</summary>
     public Project CopyProject(Project from, Project parent, string name, User u, bool withTasks)

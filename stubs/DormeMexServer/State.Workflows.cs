@@ -95,19 +95,15 @@ public partial class State
     public static int StateOperation(WorkflowInstance w) =>
         (w.Steps.LastOrDefault(s => s.FromState != s.ToState) ?? w.Steps.FirstOrDefault())?.Number ?? 0;
 
-    /// <summary>By the latest step's action type: Complete 1, Reject -1, Suspend 2; else 1 in a state typed end, else 0 (ongoing).</summary>
-    public int InstanceState(WorkflowInstance w)
-    {
-        if (w.Steps.Count == 0) return 0;
-        var last = w.Steps[^1];
-        switch (Named(w.Template.Content, "actions/action", last.Action)?.GetAttribute("type"))
+    /// <summary>By the type of the latest step's action: Complete 1, Reject -1, Suspend 2, else (or before any step) 0, ongoing.</summary>
+    public int InstanceState(WorkflowInstance w) =>
+        (w.Steps.Count == 0 ? null : Named(w.Template.Content, "actions/action", w.Steps[^1].Action)?.GetAttribute("type")) switch
         {
-            case "Complete": return 1;
-            case "Reject": return -1;
-            case "Suspend": return 2;
-        }
-        return WorkflowState(w.Template.Content, last.ToState)?.GetAttribute("type").Equals("end", StringComparison.OrdinalIgnoreCase) == true ? 1 : 0;
-    }
+            "Complete" => 1,
+            "Reject" => -1,
+            "Suspend" => 2,
+            _ => 0
+        };
 
     /// <summary>
     /// The target of an action taken now: the named state; "-1" the state the current one was
@@ -124,7 +120,8 @@ public partial class State
 
     /// <summary>
     /// Who may take an action of the current state, by its role: "owner" the instance's owner,
-    /// "from" the sender of the latest step (the owner before any), "to" its recipients (the default).
+    /// "from" the sender of the latest step, "to" its recipients (the default); before any step, the
+    /// owner is all three.
     /// </summary>
     public List<WorkflowMember> AllowedMembers(WorkflowInstance w, XmlElement stateAction)
     {
@@ -133,7 +130,7 @@ public partial class State
         var list = new List<WorkflowMember>();
         string role = stateAction.GetAttribute("role");
         foreach (var r in (role == "" ? "to" : role).Split('|'))
-            list.AddRange(r switch { "owner" => new[] { owner }, "from" => new[] { last?.From ?? owner }, "to" => last?.To ?? new(), _ => new List<WorkflowMember>() });
+            list.AddRange(r switch { "owner" => new[] { owner }, "from" => new[] { last?.From ?? owner }, "to" => last?.To ?? new() { owner }, _ => new List<WorkflowMember>() });
         return list.DistinctBy(m => (m.Type, m.Id)).ToList();
     }
 

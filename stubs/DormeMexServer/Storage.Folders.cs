@@ -28,7 +28,7 @@ public partial class PSStorage
         if (problem != null) return problem;
         var f = new Item { Name = name, IsFolder = true, Project = Web, Parent = parent, Author = Me.Name };
         parent.Children.Add(f);
-        S.Audit(Me, Web, S.Location(Web, f), "Folder", "Update");
+        S.Audit(Me, Web, f.Path, "Folder", "Update");
         return S.ItemXml(Site, Me, f, false);
     }
 
@@ -42,7 +42,7 @@ public partial class PSStorage
         if (problem != null) return problem;
         f.Name = newName;
         f.Modified = DateTime.Now;
-        S.Audit(Me, f.Project, S.Location(f.Project, f), "Folder", "Rename");
+        S.Audit(Me, f.Project, f.Path, "Folder", "Rename");
         return S.ItemXml(Site, Me, f, false);
     }
 
@@ -54,9 +54,9 @@ public partial class PSStorage
         if (f == null) return Error("NotFound", "No folder " + url);
         var problem = Locked(f);
         if (problem != null) return problem;
+        S.Audit(Me, Web, f.Path, "Folder", "Recycle");
         S.RecycleBin.Add(new Recycled { Project = Web, Item = f, Path = f.Path, DeletedBy = Me });
         f.Parent.Children.Remove(f);
-        S.Audit(Me, Web, S.Location(Web, f), "Folder", "Recycle");
         return "";
     }
 
@@ -67,9 +67,9 @@ public partial class PSStorage
         if (f == null) return Error("NotFound", "No folder " + url);
         var problem = Locked(f);
         if (problem != null) return problem;
+        S.Audit(Me, Web, f.Path, "Folder", "Delete");
         f.Parent.Children.Remove(f);
         S.Forget(f);
-        S.Audit(Me, Web, S.Location(Web, f), "Folder", "Delete");
         return "";
     }
 
@@ -93,7 +93,7 @@ public partial class PSStorage
         }
         var copy = S.CopyItem(f, p, dest, Me);
         dest.Children.Add(copy);
-        S.Audit(Me, Web, S.Location(Web, f), "Folder", "Copy");
+        S.Audit(Me, Web, f.Path, "Folder", "Copy");
         return S.ItemXml(Site, Me, copy, false);
     }
 }

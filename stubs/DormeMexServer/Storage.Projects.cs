@@ -25,7 +25,7 @@ public partial class PSStorage
         var p = new Project { Name = name, Parent = Web, Author = Me.Name, UserIds = new() { Me.Id } };
         S.DefaultLib(p);
         Web.Projects.Add(p);
-        S.Audit(Me, p, S.Location(p), "Project", "Update");
+        S.Audit(Me, p, p.Path, "Project", "Update");
         return S.ProjectXml(Site, Me, p, false);
     }
 
@@ -37,7 +37,7 @@ public partial class PSStorage
         if (problem != null) return problem;
         Web.Name = newName;
         Web.Modified = DateTime.Now;
-        S.Audit(Me, Web, S.Location(Web), "Project", "Rename");
+        S.Audit(Me, Web, Web.Path, "Project", "Rename");
         return S.ProjectXml(Site, Me, Web, false);
     }
 
@@ -47,9 +47,9 @@ public partial class PSStorage
     {
         if (Web.Parent == null) return Error("Storage", "The root project cannot be deleted.");
         if (Web.Projects.Count > 0) return Error("ExistingData", Web.Name + ": " + State.NotDeleteWebSitesContainingChild);
+        S.Audit(Me, Web, Web.Path, "Project", "Delete");
         Web.Parent.Projects.Remove(Web);
         S.Forget(Web);
-        S.Audit(Me, Web.Parent, S.Location(Web), "Project", "Delete");
         return "";
     }
 
@@ -65,9 +65,10 @@ public partial class PSStorage
         var (dest, rest) = S.SplitPath(State.PathOf(toUrl));
         if (rest != "") return Error("NotFound", toUrl);
         if (Within(dest, Web)) return Error("Storage", "A project cannot be copied into itself.");
-        if (State.BadName(newName) != null) return State.BadName(newName);
+        var problem = State.BadName(newName);
+        if (problem != null) return problem;
         var old = dest.Projects.FirstOrDefault(p => p.Name.Equals(newName, StringComparison.OrdinalIgnoreCase));
-        var problem = NameTaken(dest, newName, null);
+        problem = NameTaken(dest, newName, null);
         if (problem != null && (old == null || Within(Web, old) || overwrite != "True")) return problem;
         if (old != null)
         {
@@ -76,7 +77,7 @@ public partial class PSStorage
         }
         var copy = S.CopyProject(Web, dest, newName, Me, withTasks);
         dest.Projects.Add(copy);
-        S.Audit(Me, Web, S.Location(Web), "Project", "Copy");
+        S.Audit(Me, Web, Web.Path, "Project", "Copy");
         return S.ProjectXml(Site, Me, copy, false);
     }
 

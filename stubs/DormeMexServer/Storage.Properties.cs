@@ -40,8 +40,8 @@ public partial class PSStorage
 
         var project = S.AllProjects().FirstOrDefault(p => p.Id.Equals(owner.Value.Id, StringComparison.OrdinalIgnoreCase));
         var item = project == null ? S.FindItemById(owner.Value.Id) : null;
-        if (project != null) S.Audit(Me, project, S.Location(project), "Project", "Update");
-        if (item != null) S.Audit(Me, item.Project, S.Location(item.Project, item), item.IsFolder ? "Folder" : "File", "Update");
+        if (project != null) S.Audit(Me, project, project.Path, "Project", "Update");
+        if (item != null) S.Audit(Me, item.Project, item.Path, item.IsFolder ? "Folder" : "File", "Update");
         return "1";
     }
 }

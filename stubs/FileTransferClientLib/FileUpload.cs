@@ -10,7 +10,8 @@
 //   ServerFilePath is relative to the project of handlerUrl and may use '\' or '/'.
 //   The server answers 200 with an empty body until it holds the whole file (offset + chunk
 //   length == total); it then answers 200 with the file's <PSFile .../> xml (UTF-8, same shape
-//   as PSStorage.GetFile), which becomes UploadCompletedEventArgs.ExtData.
+//   as PSStorage.GetFile), which becomes UploadCompletedEventArgs.ExtData. The file is stored as
+//   PSStorage.UploadFile stores it, whatever the type (the client checks a LetCheckOut upload in itself).
 //   A refusal (the rules of PSStorage.UploadFile) is answered 403 with the <Error Message=".." Type=".."/>
 //   reply; a chunk out of order 409, a bad request 400.
 //   Any non-200 answer, or a final body that is not xml, is a failure (ExceptionRaised; the exception's

@@ -123,9 +123,7 @@ namespace DormeMex.ClientLibrary
 
     public enum PSProjectManagementType
     {
-        None,
-        Plan,
-        Progress
+        None
     }
 
     /// <summary>

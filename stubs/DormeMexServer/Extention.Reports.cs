@@ -30,7 +30,7 @@ public partial class PSExtention
         if (project == null) return Error("NotFound", "There is no project " + Param("project") + ".");
         var sb = new StringBuilder($"<ReportData report=\"{X(def.GetAttribute("id"))}\" project=\"{X(ProjectUrl(project))}\" created=\"{DateTime.Now:s}\">");
         var projects = S.AllProjects(project).ToList();
-        var items = projects.SelectMany(p => p.DocLibs).SelectMany(S.Descendants).ToList();
+        var items = projects.SelectMany(S.AllItems).ToList();
         switch (def.GetAttribute("data"))
         {
             case "Counts":
@@ -44,7 +44,7 @@ public partial class PSExtention
                 break;
             case "Files":
                 string author = Param("author");
-                foreach (var f in project.DocLibs.SelectMany(S.Descendants).Where(i => !i.IsFolder && (author == "" || i.Author.Equals(author, StringComparison.OrdinalIgnoreCase))))
+                foreach (var f in S.AllItems(project).Where(i => !i.IsFolder && (author == "" || i.Author.Equals(author, StringComparison.OrdinalIgnoreCase))))
                     sb.Append($"<File Name=\"{X(f.Name)}\" Path=\"{X(f.Path)}\" Author=\"{X(f.Author)}\" Size=\"{f.Content.Length}\" Modified=\"{f.Modified:s}\"/>");
                 break;
             default:

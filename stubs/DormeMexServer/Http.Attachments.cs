@@ -16,9 +16,7 @@ public static partial class Http
             ctx.Response.StatusCode = 404;
             return true;
         }
-        ctx.Response.ContentType = "application/octet-stream";
-        ctx.Response.ContentLength = a.Content.Length;
-        await ctx.Response.Body.WriteAsync(a.Content);
+        await Send(ctx, a.Content);
         return true;
     }
 }

@@ -62,9 +62,9 @@ public static partial class Http
         return true;
     }
 
-    static async Task Send(HttpContext ctx, byte[] content)
+    static async Task Send(HttpContext ctx, byte[] content, string type = "application/octet-stream")
     {
-        ctx.Response.ContentType = "application/octet-stream";
+        ctx.Response.ContentType = type;
         ctx.Response.ContentLength = content.Length;
         await ctx.Response.Body.WriteAsync(content);
     }

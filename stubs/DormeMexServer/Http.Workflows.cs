@@ -13,9 +13,7 @@ public static partial class Http
         var t = state.WorkflowTemplates.FirstOrDefault(x => x.Guid.Equals(parts[1], StringComparison.OrdinalIgnoreCase));
         string name = Uri.UnescapeDataString(parts[2]);
         if (t == null || !t.Images.TryGetValue(name, out var bytes)) return false;
-        ctx.Response.ContentType = new FileExtensionContentTypeProvider().TryGetContentType(name, out var type) ? type : "application/octet-stream";
-        ctx.Response.ContentLength = bytes.Length;
-        await ctx.Response.Body.WriteAsync(bytes);
+        await Send(ctx, bytes, new FileExtensionContentTypeProvider().TryGetContentType(name, out var type) ? type : "application/octet-stream");
         return true;
     }
 }

@@ -37,7 +37,7 @@ public partial class PSPermission
     public string AddGroupsByID(string groupsXml)
     {
         if (S.Rights(Me, Web, null) != Right.FolderSubFolderFileAll) return Error("AccountIsIncorrectOrNoPermission", "No right to change the groups.");
-        var elements = GroupElements(groupsXml);
+        var elements = Elements(groupsXml, "PSGroup");
         var names = new List<string>();
         foreach (var e in elements)
         {
@@ -72,7 +72,7 @@ public partial class PSPermission
     public string RemoveGroups(string groupsXml)
     {
         if (S.Rights(Me, Web, null) != Right.FolderSubFolderFileAll) return Error("AccountIsIncorrectOrNoPermission", "No right to change the groups.");
-        var groups = GroupElements(groupsXml).Select(e => (e, g: FindGroup(e))).ToList();
+        var groups = Elements(groupsXml, "PSGroup").Select(e => (e, g: FindGroup(e))).ToList();
         var missing = groups.FirstOrDefault(x => x.g == null || !Web.GroupIds.Contains(x.g.Id)).e;
         if (missing != null) return Error("NotFound", missing.GetAttribute("Name"));
         foreach (var g in groups.Select(x => x.g))
@@ -95,7 +95,7 @@ public partial class PSPermission
     [OperationContract]
     public string UpdateGroup(string groupsXml)
     {
-        var groups = GroupElements(groupsXml).Select(e => (e, g: FindGroup(e))).ToList();
+        var groups = Elements(groupsXml, "PSGroup").Select(e => (e, g: FindGroup(e))).ToList();
         foreach (var (e, g) in groups)
         {
             if (g == null) return Error("NotFound", e.GetAttribute("Name"));
@@ -114,13 +114,6 @@ public partial class PSPermission
         return $"<PSGroup ID=\"{g.Id}\" Name=\"{X(g.Name)}\" OwnerID=\"{g.OwnerId}\" Description=\"{X(g.Description)}\" " +
                $"ProjectID=\"{(site ? "" : g.Project.ProjectID.ToString())}\" IsSiteGroup=\"{site}\" Type=\"{g.Type}\">" +
                $"<Users>{string.Concat(g.UserIds.Select(S.UserById).Where(u => u != null).Select(S.UserXml))}</Users></PSGroup>";
-    }
-
-    static List<XmlElement> GroupElements(string groupsXml)
-    {
-        var doc = new XmlDocument();
-        doc.LoadXml(groupsXml);
-        return doc.SelectNodes("//PSGroup").Cast<XmlElement>().ToList();
     }
 
     Group FindGroup(XmlElement e) => S.Groups.FirstOrDefault(g => g.Id.ToString() == e.GetAttribute("ID"));

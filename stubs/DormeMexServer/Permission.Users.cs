@@ -43,7 +43,7 @@ public partial class PSPermission
     public string AddUsersToSite(string usersXml)
     {
         if (!Me.IsSiteAdmin) return Error("AccountIsIncorrectOrNoPermission", "Only a site admin may add users to the site.");
-        var elements = UserElements(usersXml);
+        var elements = Elements(usersXml, "PSUser");
         foreach (var e in elements.Where(e => FindUser(e) == null))
         {
             if (string.IsNullOrEmpty(e.GetAttribute("LoginName"))) return Error("NotFound", "A user without a login name.");
@@ -106,11 +106,12 @@ public partial class PSPermission
         return "";
     }
 
-    static List<XmlElement> UserElements(string usersXml)
+    /// <summary>The elements with the tag ("PSUser", "PSGroup") anywhere in a list the client sends.</summary>
+    static List<XmlElement> Elements(string xml, string tag)
     {
         var doc = new XmlDocument();
-        doc.LoadXml(usersXml);
-        return doc.SelectNodes("//PSUser").Cast<XmlElement>().ToList();
+        doc.LoadXml(xml);
+        return doc.SelectNodes("//" + tag).Cast<XmlElement>().ToList();
     }
 
     /// <summary>The user a PSUser element names: by ID when it has one, else by login name.</summary>
@@ -123,7 +124,7 @@ public partial class PSPermission
         error = null;
         if (S.Rights(Me, Web, null) != Right.FolderSubFolderFileAll)
             error = Error("AccountIsIncorrectOrNoPermission", "No right to change the members.");
-        var users = UserElements(usersXml).Select(e => (e, u: FindUser(e))).ToList();
+        var users = Elements(usersXml, "PSUser").Select(e => (e, u: FindUser(e))).ToList();
         var missing = users.FirstOrDefault(x => x.u == null).e;
         if (error == null && missing != null) error = Error("NotFound", missing.GetAttribute("LoginName"));
         return users.Select(x => x.u).ToList();

@@ -34,8 +34,11 @@ public partial class Item
 
 public partial class State
 {
-    public bool IsMember(User u, Project p) =>
-        p.UserIds.Contains(u.Id) || p.GroupIds.Any(id => Groups.Any(g => g.Id == id && g.UserIds.Contains(u.Id)));
+    public bool IsMember(User u, Project p) => p.UserIds.Contains(u.Id) || p.GroupIds.Any(id => InGroup(u, id));
+
+    public bool InGroup(User u, int groupId) => Groups.Any(g => g.Id == groupId && g.UserIds.Contains(u.Id));
+
+    public bool MemberExists(bool isGroup, int id) => isGroup ? Groups.Any(g => g.Id == id) : UserById(id) != null;
 
     /// <summary>A new id for a user or a group; the two never share an id the stand-in gives.</summary>
     public int NextId() => Users.Select(u => u.Id).Concat(Groups.Select(g => g.Id)).DefaultIfEmpty().Max() + 1;
@@ -56,7 +59,7 @@ public partial class State
         if (u.IsSiteAdmin) return Right.FolderSubFolderFileAll;
         var r = Right.None;
         foreach (var ra in RolesOf(p, it).Roles)
-            if (ra.IsGroup ? Groups.Any(g => g.Id == ra.Id && g.UserIds.Contains(u.Id)) : ra.Id == u.Id) r |= ra.Right;
+            if (ra.IsGroup ? InGroup(u, ra.Id) : ra.Id == u.Id) r |= ra.Right;
         return r;
     }
 

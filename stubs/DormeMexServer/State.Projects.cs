@@ -20,7 +20,7 @@ public partial class State
     public static string PathOf(string url)
     {
         url = (url ?? "").Replace('\\', '/');
-        return Uri.TryCreate(url, UriKind.Absolute, out var u) ? u.AbsolutePath : url;
+        return Uri.TryCreate(url, UriKind.Absolute, out var u) && u.Scheme.StartsWith("http") ? u.AbsolutePath : url;
     }
 
     public IEnumerable<Item> AllItems(Project p) => p.DocLibs.SelectMany(Descendants);

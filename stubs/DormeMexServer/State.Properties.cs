@@ -7,7 +7,6 @@ namespace DormeMexServer;
 public class PropertySet
 {
     public string Id = Guid.NewGuid().ToString();
-    public string OwnerType;
     public List<(string Name, string Value, string Type)> Values = new();
 }
 
@@ -19,7 +18,7 @@ public partial class State
     public void CopyProperties(string fromId, string toId)
     {
         if (StoredProperties.TryGetValue(fromId, out var set))
-            StoredProperties[toId] = new PropertySet { OwnerType = set.OwnerType, Values = set.Values.ToList() };
+            StoredProperties[toId] = new PropertySet { Values = set.Values.ToList() };
     }
 
     /// <summary>The reply PSObjectProperty.DeSerialize reads: no PropertiesID while nothing is stored.</summary>

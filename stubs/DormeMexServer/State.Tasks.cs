@@ -109,7 +109,7 @@ public partial class State
 
     /// <summary>True when the task is assigned to the user directly or through one of the user's groups.</summary>
     public bool IsAssigned(TaskItem t, User u) =>
-        t.Members.Any(m => m.Type == 0 ? m.Id == u.Id : Groups.Any(g => g.Id == m.Id && g.UserIds.Contains(u.Id)));
+        t.Members.Any(m => m.Type == 0 ? m.Id == u.Id : InGroup(u, m.Id));
 
     /// <summary>Reads a &lt;PSObjectMembers&gt; list; members that do not exist are dropped.</summary>
     public List<(int Type, int Id)> ParseMembers(string xml)
@@ -120,7 +120,7 @@ public partial class State
         foreach (XmlElement e in doc.SelectNodes("//PSObjectMember"))
         {
             int type = int.Parse(e.GetAttribute("MemberType")) == 0 ? 0 : 1, id = int.Parse(e.GetAttribute("MemberID"));
-            if (type == 0 ? UserById(id) != null : Groups.Any(g => g.Id == id)) list.Add((type, id));
+            if (MemberExists(type == 1, id)) list.Add((type, id));
         }
         return list;
     }
@@ -159,9 +159,6 @@ public partial class State
         return copy;
     }
 
-    /// <summary>The projects part calls this when a project is copied "WithTask"; declared here until that part declares it.</summary>
-    partial void CopyTasks(Project from, Project to);
-
-    /// <summary>A project copied "WithTask" gets a copy of the task tree, with new ids.</summary>
-    partial void CopyTasks(Project from, Project to) => to.TaskRootFolder = CopyTaskFolder(TaskRoot(from), null);
+    /// <summary>A project copied "WithTask" gets a copy of the task tree, with new ids (CopyProject calls this).</summary>
+    void CopyTasks(Project from, Project to) => to.TaskRootFolder = CopyTaskFolder(TaskRoot(from), null);
 }

@@ -136,7 +136,7 @@ public partial class State
 
     /// <summary>True when the member is the user or a group the user is in.</summary>
     public bool IsOrHas(WorkflowMember m, User u) =>
-        m.Type == "user" ? m.Id == u.Id : Groups.Any(g => g.Id == m.Id && g.UserIds.Contains(u.Id));
+        m.Type == "user" ? m.Id == u.Id : InGroup(u, m.Id);
 
     /// <summary>The default recipients of an action in a state (members/to), null when it has none.</summary>
     public List<WorkflowMember> DefaultRecipients(XmlElement stateAction)
@@ -153,7 +153,7 @@ public partial class State
     {
         string type = node?.SelectSingleNode("type")?.InnerText;
         if (node == null || !int.TryParse(node.SelectSingleNode("id")?.InnerText, out int id)) return null;
-        if (type == "user" ? UserById(id) == null : type != "group" || !Groups.Any(g => g.Id == id)) return null;
+        if (type != "user" && type != "group" || !MemberExists(type == "group", id)) return null;
         return new WorkflowMember(type, id, node.SelectNodes("masks/maskid").Cast<XmlNode>().Select(x => x.InnerText.Trim()).ToList());
     }
 

@@ -119,12 +119,8 @@ public partial class State
             s.Groups.Add(g);
             g.Project.GroupIds.Add(g.Id);
         }
-        s.LoadMore(doc);
         return s;
     }
-
-    /// <summary>Other parts of the stand-in load their own sections of data.xml here.</summary>
-    partial void LoadMore(XmlDocument doc);
 
     public static List<int> Ids(string list) =>
         list.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();

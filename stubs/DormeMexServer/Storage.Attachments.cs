@@ -78,9 +78,9 @@ public partial class PSStorage
     /// <summary>Finds the file at url for an attachment call; an error reply, or null when the call may go on.</summary>
     string AttachmentTarget(string attachmentType, string url, bool edit, out Item file)
     {
-        file = S.FindItem(Web, url);
+        file = FindFile(url);
         if (!State.AttachmentTypes.Contains(attachmentType)) return Error("", "Unknown attachment type: " + attachmentType);
-        if (file == null || file.IsFolder) return Error("NotFound", "There is no file at " + url + ".");
+        if (file == null) return NoFile(url);
         if (edit && !S.MayEdit(Me, file)) return Error("AccountIsIncorrectOrNoPermission", "You may not change " + file.Name + ".");
         return null;
     }

@@ -8,8 +8,8 @@ public partial class PSStorage
     [OperationContract]
     public string GetFileDiscussions(string url)
     {
-        var file = S.FindItem(Web, url);
-        if (file == null || file.IsFolder) return Error("NotFound", "There is no file at " + url + ".");
+        var file = FindFile(url);
+        if (file == null) return NoFile(url);
         return "<PSDiscussions>" + string.Concat(file.Discussions.Select(d => S.DiscussionXml(file, d))) + "</PSDiscussions>";
     }
 
@@ -61,8 +61,8 @@ public partial class PSStorage
     string FindDiscussion(string url, string uniqueId, out Item file, out Discussion d)
     {
         d = null;
-        file = S.FindItem(Web, url);
-        if (file == null || file.IsFolder) return Error("NotFound", "There is no file at " + url + ".");
+        file = FindFile(url);
+        if (file == null) return NoFile(url);
         if (!S.MayEdit(Me, file)) return Error("AccountIsIncorrectOrNoPermission", "You may not discuss " + file.Name + ".");
         d = file.Discussions.FirstOrDefault(x => x.UniqueId.Equals(uniqueId ?? "", StringComparison.OrdinalIgnoreCase));
         return d == null ? Error("NotFound", "The file has no such discussion.") : null;

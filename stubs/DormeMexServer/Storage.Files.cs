@@ -92,8 +92,8 @@ public partial class PSStorage
         string refusal = S.CheckedOutByOther(f, Me);
         if (refusal != null) return refusal;
         S.RecycleBin.Add(new Recycled { Project = Web, Item = f, Path = f.Path, DeletedBy = Me });
-        f.Parent.Children.Remove(f);
         S.Audit(Me, Web, f.Path, "File", "Recycle");
+        f.Parent.Children.Remove(f);
         return "";
     }
 
@@ -104,8 +104,8 @@ public partial class PSStorage
         if (f == null) return NoFile(url);
         string refusal = S.CheckedOutByOther(f, Me);
         if (refusal != null) return refusal;
-        f.Parent.Children.Remove(f);
         S.Audit(Me, Web, f.Path, "File", "Delete");
+        f.Parent.Children.Remove(f);
         return "";
     }
 
@@ -118,8 +118,7 @@ public partial class PSStorage
     {
         var f = FindFile(url);
         if (f == null) return NoFile(url);
-        string dest = (newUrl ?? "").Replace('\\', '/');
-        if (Uri.TryCreate(dest, UriKind.Absolute, out var uri) && uri.Scheme.StartsWith("http")) dest = uri.AbsolutePath;
+        string dest = State.PathOf(newUrl);
         var (p, rest) = dest.StartsWith('/') ? S.SplitPath(dest) : (Web, dest);
         var target = S.FindItem(p, rest);
         string path = target != null && target.IsFolder ? target.Path + "/" + f.Name : string.Join("/", S.ItemPath(p, rest));

@@ -32,7 +32,6 @@ public partial class PSStorage
             set = S.StoredProperties[owner.Value.Id] = new PropertySet();
         else if (operation != "Update" || set == null)
             return "0";
-        set.OwnerType = owner.Value.Type;
         // The client doubles single quotes in values (SQL style).
         set.Values = doc.SelectNodes("//Properties/Property[@Name]").Cast<XmlElement>()
             .Select(e => (e.GetAttribute("Name"), e.GetAttribute("Value").Replace("''", "'"), e.GetAttribute("Type"))).ToList();

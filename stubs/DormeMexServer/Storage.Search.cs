@@ -28,7 +28,7 @@ public partial class PSStorage
         var exts = SearchList(q, "FileExt").Select(x => x.TrimStart('*', '.')).ToList();
         string owner = q.GetAttribute("Owner");
         string ownerName = owner == "" ? "" : S.FindUser(owner)?.Name ?? owner;
-        var found = S.AllProjects(scope).SelectMany(p => p.DocLibs).SelectMany(S.Descendants).Where(it =>
+        var found = S.AllProjects(scope).SelectMany(S.AllItems).Where(it =>
             (types.Count == 0 || types.Contains(it.IsFolder ? "Folder" : "File", StringComparer.OrdinalIgnoreCase)) &&
             (exts.Count == 0 || !it.IsFolder && exts.Contains(Path.GetExtension(it.Name).TrimStart('.'), StringComparer.OrdinalIgnoreCase)) &&
             (owner == "" || it.Author.Equals(owner, StringComparison.OrdinalIgnoreCase) || it.Author.Equals(ownerName, StringComparison.OrdinalIgnoreCase)) &&

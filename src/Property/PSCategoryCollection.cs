@@ -14,7 +14,7 @@ namespace DormeMex.ClientLibrary.Property
     /// </summary>
     [Editor(typeof(PSCategoryCollectionEditor), typeof(UITypeEditor))]
     [TypeConverter(typeof(PSCollectionConverter))]
-    public class PSCategoryCollection : CollectionBase, ICustomTypeDescriptor
+    public class PSCategoryCollection : PSDescriptorCollection
     {
         private PSPropertyTempLate _Package;
 
@@ -80,31 +80,7 @@ namespace DormeMex.ClientLibrary.Property
             }
         }
 
-        /// <summary>
-        /// Every change of the collection (for example the collection editor's Clear and Add on
-        /// OK) raises the template's PropertyChanged.
-        /// </summary>
-        protected override void OnInsertComplete(int index, object value)
-        {
-            this.Changed();
-        }
-
-        protected override void OnSetComplete(int index, object oldValue, object newValue)
-        {
-            this.Changed();
-        }
-
-        protected override void OnRemoveComplete(int index, object value)
-        {
-            this.Changed();
-        }
-
-        protected override void OnClearComplete()
-        {
-            this.Changed();
-        }
-
-        private void Changed()
+        protected override void Changed()
         {
             if (this._Package != null)
             {
@@ -114,65 +90,10 @@ namespace DormeMex.ClientLibrary.Property
 
         #region ICustomTypeDescriptor
 
-        public string GetClassName()
-        {
-            return TypeDescriptor.GetClassName(this, true);
-        }
-
-        public AttributeCollection GetAttributes()
-        {
-            return TypeDescriptor.GetAttributes(this, true);
-        }
-
-        public string GetComponentName()
-        {
-            return TypeDescriptor.GetComponentName(this, true);
-        }
-
-        public TypeConverter GetConverter()
-        {
-            return TypeDescriptor.GetConverter(this, true);
-        }
-
-        public EventDescriptor GetDefaultEvent()
-        {
-            return TypeDescriptor.GetDefaultEvent(this, true);
-        }
-
-        public PropertyDescriptor GetDefaultProperty()
-        {
-            return TypeDescriptor.GetDefaultProperty(this, true);
-        }
-
-        public object GetEditor(Type editorBaseType)
-        {
-            return TypeDescriptor.GetEditor(this, editorBaseType, true);
-        }
-
-        public EventDescriptorCollection GetEvents(Attribute[] attributes)
-        {
-            return TypeDescriptor.GetEvents(this, attributes, true);
-        }
-
-        public EventDescriptorCollection GetEvents()
-        {
-            return TypeDescriptor.GetEvents(this, true);
-        }
-
-        public object GetPropertyOwner(PropertyDescriptor pd)
-        {
-            return this;
-        }
-
-        public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
-        {
-            return this.GetProperties();
-        }
-
         /// <summary>
         /// One row per category, in collection order.
         /// </summary>
-        public PropertyDescriptorCollection GetProperties()
+        public override PropertyDescriptorCollection GetProperties()
         {
             PropertyDescriptorCollection pds = new PropertyDescriptorCollection(null);
             for (int i = 0; i < this.Count; i++)

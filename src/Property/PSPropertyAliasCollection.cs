@@ -13,7 +13,7 @@ namespace DormeMex.ClientLibrary.Property
     /// </summary>
     [Editor(typeof(PSPropertyAliasCollectionEditor), typeof(UITypeEditor))]
     [TypeConverter(typeof(PSCollectionConverter))]
-    public class PSPropertyAliasCollection : CollectionBase, ICustomTypeDescriptor
+    public class PSPropertyAliasCollection : PSDescriptorCollection
     {
         /// <summary>
         /// 初始化空的别名集合
@@ -93,65 +93,10 @@ namespace DormeMex.ClientLibrary.Property
 
         #region ICustomTypeDescriptor
 
-        public string GetClassName()
-        {
-            return TypeDescriptor.GetClassName(this, true);
-        }
-
-        public AttributeCollection GetAttributes()
-        {
-            return TypeDescriptor.GetAttributes(this, true);
-        }
-
-        public string GetComponentName()
-        {
-            return TypeDescriptor.GetComponentName(this, true);
-        }
-
-        public TypeConverter GetConverter()
-        {
-            return TypeDescriptor.GetConverter(this, true);
-        }
-
-        public EventDescriptor GetDefaultEvent()
-        {
-            return TypeDescriptor.GetDefaultEvent(this, true);
-        }
-
-        public PropertyDescriptor GetDefaultProperty()
-        {
-            return TypeDescriptor.GetDefaultProperty(this, true);
-        }
-
-        public object GetEditor(Type editorBaseType)
-        {
-            return TypeDescriptor.GetEditor(this, editorBaseType, true);
-        }
-
-        public EventDescriptorCollection GetEvents(Attribute[] attributes)
-        {
-            return TypeDescriptor.GetEvents(this, attributes, true);
-        }
-
-        public EventDescriptorCollection GetEvents()
-        {
-            return TypeDescriptor.GetEvents(this, true);
-        }
-
-        public object GetPropertyOwner(PropertyDescriptor pd)
-        {
-            return this;
-        }
-
-        public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
-        {
-            return this.GetProperties();
-        }
-
         /// <summary>
         /// One row per alias, in collection order.
         /// </summary>
-        public PropertyDescriptorCollection GetProperties()
+        public override PropertyDescriptorCollection GetProperties()
         {
             PropertyDescriptorCollection pds = new PropertyDescriptorCollection(null);
             for (int i = 0; i < this.Count; i++)

@@ -393,7 +393,7 @@ namespace DormeMex.ClientLibrary
                 }
                 else
                 {
-                    if (ParentProject != null && !ParentProject.Groups.Contains((PSGroup)item))
+                    if (ParentProject != null && !ParentProject.Groups.Contains(item.Id))
                     {
                         hasRemoved = true;
                         break;

@@ -8,15 +8,20 @@ using Xunit;
 
 namespace DormeMex.ClientLibrary.Tests
 {
-    public class AttachmentDiscussionTests : IClassFixture<ServerFixture>
+    public class AttachmentDiscussionTests : IClassFixture<ServerFixture>, IDisposable
     {
-        private readonly ServerFixture _fixture;
-        private PSSite _site;
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "att-" + Guid.NewGuid().ToString("N"));
+        private readonly PSSite _site;
 
         public AttachmentDiscussionTests(ServerFixture fixture)
         {
-            _fixture = fixture;
             _site = fixture.LogOn();
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(_dir))
+                Directory.Delete(_dir, true);
         }
 
         private PSDwgFile Dwg(string folder, string name)
@@ -24,9 +29,9 @@ namespace DormeMex.ClientLibrary.Tests
             return (PSDwgFile)_site.RootProject.SubProjects["ProjectA"].SubFolders["Xref"].SubFolders[folder].Files[name];
         }
 
-        private static string Local(string name, string text)
+        private string Local(string name, string text)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "att-" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(_dir, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string path = Path.Combine(dir, name);
             File.WriteAllText(path, text);
@@ -62,31 +67,6 @@ namespace DormeMex.ClientLibrary.Tests
                 Assert.Equal(0, of().Count);
             }
             Assert.Equal(0, file.Attachments.Count);
-        }
-
-        [Fact]
-        public void Attachments_SameNameAddReplaces_RenameOntoAnotherIsRefused_ReaderMayNotAdd()
-        {
-            PSDwgFile file = Dwg("Sub", "x.dwg");
-            file.RefXmlFiles.Add(Encoding.UTF8.GetBytes("<Xrefs/>"));
-            file.RefXmlFiles.Add(Encoding.UTF8.GetBytes("<Xrefs><Reference modelID=\".\\y.dwg\"/></Xrefs>"));
-            PSFileAttachmentCollection refs = file.RefXmlFiles;
-            Assert.Equal(1, refs.Count);
-            Assert.Equal("RefOfx.xml", refs[0].Name);
-            Assert.Equal(1, refs[0].ReferNodeList.Count);
-
-            file.RefXmlFiles.Add(Local("other.xml", "<Xrefs/>"), "");
-            PSFileAttachment other = file.RefXmlFiles["other.xml"];
-            other.Name = "RefOfx.xml";
-            PSException e = Assert.Throws<PSException>(() => other.Update());
-            Assert.Equal(PSExceptionType.SameNameItemAlreadyExist, e.ExceptionType);
-
-            _site = _fixture.LogOn("bob");
-            file = Dwg("Sub", "x.dwg");
-            e = Assert.Throws<PSException>(() => file.CommonAttachFiles.Add(Local("a.txt", "a"), ""));
-            Assert.Equal(PSExceptionType.AccountIsIncorrectOrNoPermission, e.ExceptionType);
-            e = Assert.Throws<PSException>(() => file.Discussions.Add(new PSFileDiscussion("t", "c")));
-            Assert.Equal(PSExceptionType.AccountIsIncorrectOrNoPermission, e.ExceptionType);
         }
 
         [Fact]

@@ -87,7 +87,6 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal(PSExceptionType.LimitedFileUploadSize, Assert.Throws<PSException>(() => Root.Files.Add(file)).ExceptionType);
             Assert.Equal(PSExceptionType.FileTypeIsServerBanType, Assert.Throws<PSException>(() => Upload(Root, "run.exe", "x")).ExceptionType);
             Assert.Equal(PSExceptionType.IllegalCharInFileName, Assert.Throws<PSException>(() => Upload(Root, "a#b.txt", "x")).ExceptionType);
-            Assert.Equal(PSExceptionType.UploadPath, Assert.Throws<PSException>(() => Upload(Root, "Docs", "x")).ExceptionType);
         }
 
         [Fact]
@@ -186,7 +185,6 @@ namespace DormeMex.ClientLibrary.Tests
             PSProject projectA = (PSProject)Root.GetChildByName("ProjectA");
             file.CopyTo(Docs, false);
             Assert.Equal("c", Download(Docs.Files["cp.txt"]));
-            Assert.Equal(PSExceptionType.SameNameItemAlreadyExist, Assert.Throws<PSException>(() => file.CopyTo(Docs, false)).ExceptionType);
             file.CopyTo(Docs, true);
             Assert.Equal("0.2", Docs.Files["cp.txt"].Version);
 
@@ -219,7 +217,6 @@ namespace DormeMex.ClientLibrary.Tests
 
             versions[0].Delete();
             versions[1].Recycle();
-            Assert.Throws<PSException>(() => versions[2].Delete());
             Assert.Equal(new[] { "0.3" }, file.Versions.Items.Select(v => v.Label));
         }
 

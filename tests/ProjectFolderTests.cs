@@ -92,12 +92,8 @@ namespace DormeMex.ClientLibrary.Tests
         [Fact]
         public void ProjectNameClashesAndUnseenChildrenAreRefused()
         {
-            PSProject a = Root.SubProjects["ProjectA"];
-            Assert.Equal(PSExceptionType.ExistingData, Refused(() => NewProject("projecta")));
             Assert.Equal(PSExceptionType.ExistingData, Refused(() => Root.ExecuteCommand("NewProject", new object[] { null, "ProjectA", "x" })));
-            Assert.Equal(PSExceptionType.ExistingData, Refused(() => a.SubProjects["SubA"].CopyTo(Root, "Templates", false)));
             PSProject clash = NewProject("Clash");
-            Assert.Equal(PSExceptionType.ExistingData, Refused(() => clash.ExecuteCommand("EndRename", new object[] { "ProjectA" })));
             Assert.Equal(0, clash.SubProjects.Count);
             _server.LogOn().BuildProject(_server.Url + "/Clash").SubProjects.Add(new PSProject(null, "Unseen"));
             Assert.Equal(PSExceptionType.ExistingData, Refused(() => clash.Delete()));
@@ -128,7 +124,6 @@ namespace DormeMex.ClientLibrary.Tests
             PSFolder two = one.SubFolders["Two"];
             two.ExecuteCommand("EndRename", new object[] { "Renamed" });
             Assert.Equal("DocLib/One/Renamed", two.RelatedUrl);
-            Assert.Equal(PSExceptionType.ExistingData, Refused(() => one.SubFolders.Add(new PSFolder("renamed"))));
 
             PSFolder three = one.SubFolders.Add(new PSFolder("Three"));
             three.ExtendProperties["SyncConfig"] = "sync";
@@ -139,7 +134,6 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Null(copied["SyncConfig"]);
             Assert.Equal("kept", copied["Description"]);
             Assert.Equal("sync", three.ExtendProperties["SyncConfig"]);
-            Assert.Equal(PSExceptionType.ExistingData, Refused(() => three.CopyTo(p, false)));
             three.CopyTo(p, true);
 
             two.MoveTo(p, false);

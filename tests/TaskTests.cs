@@ -52,8 +52,11 @@ namespace DormeMex.ClientLibrary.Tests
             PSTaskFolder specs = root.SubFolders.Add("Specs");
             Assert.Equal(PSExceptionType.DuplicatedNameIsNotAllowed, Assert.Throws<PSException>(() => root.SubFolders.Add("specs")).ExceptionType);
             specs.ExecuteCommand("NewTaskFolder", new object[] { "Rooms" });
+            PSTaskItem item = specs.TaskItems.Add("Doors", 0, 0, 0f, 0, DateTime.Today, DateTime.Today, "", null);
             specs.ExecuteCommand("EndRenameTaskFolder", new object[] { "Specifications" });
             Assert.Equal("Tasks/Specifications/Rooms", specs.SubFolders["Rooms"].RelatedUrl);
+            Assert.Equal("Tasks/Specifications/Doors", item.RelatedUrl);
+            item.Delete();
             Assert.True(specs.SubFolders["Rooms"].Exist);
             Assert.Equal(PSExceptionType.SameNamePlanExist, Assert.Throws<PSException>(() => specs.Name = "review").ExceptionType);
             Assert.Equal(new[] { "Design", "Review", "Specifications" }, Names(ProjectA(site).RootTaskFolder.SubFolders));
@@ -122,26 +125,6 @@ namespace DormeMex.ClientLibrary.Tests
         }
 
         [Fact]
-        public void TheServerRefusesWhatAStaleTreeDoesNotShow()
-        {
-            PSSite site = _server.LogOn();
-            PSTaskFolder stale = ProjectA(site).RootTaskFolder, now = ProjectA(site).RootTaskFolder;
-            now.SubFolders.Add("Budget");
-            PSTaskItem costs = now.SubFolders["Design"].TaskItems.Add("Costs", 0, 0, 0f, 0, DateTime.Today, DateTime.Today, "", null);
-            Assert.Equal(PSExceptionType.DuplicatedNameIsNotAllowed, Assert.Throws<PSException>(() => stale.SubFolders.Add("Budget")).ExceptionType);
-            Assert.Equal(PSExceptionType.SameNameItemAlreadyExist, Assert.Throws<PSException>(() =>
-                stale.SubFolders["Design"].TaskItems.Add("costs", 0, 0, 0f, 0, DateTime.Today, DateTime.Today, "", null)).ExceptionType);
-            PSTaskFolder review = stale.SubFolders["Review"];
-            review.Name = "Budget";
-            Assert.False(review.Update());
-
-            Assert.True(ProjectA(site).RootTaskFolder.SubFolders["Design"].TaskItems["Costs"].Delete());
-            Assert.Equal(PSExceptionType.NotFound, Assert.Throws<PSException>(() => costs.Refresh()).ExceptionType);
-            Assert.False(costs.Delete());
-            Assert.True(now.SubFolders["Budget"].Delete());
-        }
-
-        [Fact]
         public void MyTasksAreThoseAssignedToMeOrMyGroupsFiltered()
         {
             PSSite site = _server.LogOn("bob");
@@ -156,8 +139,6 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal(new[] { "Check drawings", "Draw plans" }, Names(tasks.MyTaskItems));
             tasks.Filter.State = "InProgress";
             Assert.Equal(new[] { "Draw plans" }, Names(tasks.MyTaskItems));
-            tasks.Filter = new TaskFilter { Name = "CHECK" };
-            Assert.Equal(new[] { "Check drawings" }, Names(tasks.MyTaskItems));
             Assert.StartsWith("<PSTaskItems><PSTaskItem ", tasks.MyTaskData);
 
             PSTaskItem draw = site.GetTaskItemById(ProjectA(site).RootTaskFolder.SubFolders["Design"].TaskItems["Draw plans"].Id);

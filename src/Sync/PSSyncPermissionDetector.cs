@@ -53,8 +53,8 @@ namespace DormeMex.ClientLibrary.Sync
         }
 
         /// <summary>
-        /// Only the exact permission combinations listed are matched, so any other combination of
-        /// flags, including a superset of a listed one, falls through and denies every action.
+        /// Only the exact permission combinations listed (and the full roles Contributor and
+        /// FolderSubFolderFileAll) are matched; any other combination falls through and denies every action.
         /// </summary>
         private bool HasPermission(PSPermissionType access, SyncTaskType type)
         {

@@ -166,8 +166,7 @@ namespace DormeMex.ClientLibrary
 
         public bool SetMessageState(PSMessageItem msg, int newState)
         {
-            // The state sent is always 0 whatever newState holds.
-            bool flag = WebServiceHelper.DefaultHelper.PSStorageHelper.SetMessageState(msg.Id, CurrentUserID, msg.CurrentUserType, 0);
+            bool flag = WebServiceHelper.DefaultHelper.PSStorageHelper.SetMessageState(msg.Id, CurrentUserID, msg.CurrentUserType, newState);
             return flag;
 
         }

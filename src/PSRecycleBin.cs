@@ -112,10 +112,8 @@ namespace DormeMex.ClientLibrary
             string result;
             foreach (string url in collection)
             {
-                // _helper is replaced for each project URL, and the previous helper is not
-                // disposed. After the loop, Content queries the last project, not the root.
-                this._helper = new WebServiceHelper(url);
-                result = this._helper.PSStorageHelper.DeleteAllRecycleBinItems();
+                using (WebServiceHelper helper = new WebServiceHelper(url))
+                    result = helper.PSStorageHelper.DeleteAllRecycleBinItems();
                 // A failing result stops the loop partway, so earlier bins stay emptied and the
                 // refresh event is not fired.
                 WebServiceHelper.HandleResult(result);

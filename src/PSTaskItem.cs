@@ -106,6 +106,7 @@ namespace DormeMex.ClientLibrary
             // Needs ParentID in the node and can return null when no folder in the project matches
             // it.
             _parent = GetParentObject(node);
+            _relatedUrl = _parent == null ? _name : _parent.RelatedUrl + "/" + _name;
         }
 
         /// <summary>

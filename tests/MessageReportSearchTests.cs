@@ -71,6 +71,8 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal(notes.Id, read.Attachments.Single().FileId);
             Assert.True(messages.SetMessageState(read, 0));
             Assert.Equal(0, messages.GetItem(listed.Id.ToString()).State);
+            Assert.True(messages.SetMessageState(read, 1));
+            Assert.Equal(1, messages.GetItem(listed.Id.ToString()).State);
             read.Delete();
             Assert.DoesNotContain(messages.GetItems("all"), m => m.Id == listed.Id);
         }
@@ -162,6 +164,11 @@ namespace DormeMex.ClientLibrary.Tests
             query.Scope = site.RootProject;
             query.Owner = null;
             Assert.Single(query.Execute(out error));
+            none(() => query.ExPropertys.Add(new PSPropertySearchItem("Description", "centrifugal duty")));
+            PSObjectProperty props = ((PSObject)site.GetObject(hit.Path)).ExtendProperties;
+            props["Description"] = "centrifugal duty";
+            props.Update();
+            Assert.Single(query.Execute(out error));
         }
 
         [Fact]
@@ -182,6 +189,8 @@ namespace DormeMex.ClientLibrary.Tests
 
             site.RecycleBin.ExecuteCommand("DropAllDeletedItems", null);
             Assert.DoesNotContain("SPRecycleBinItem", _server.LogOn().RecycleBin.Content);
+            ((PSFolder)site.RootProject.Children.First(n => n.Name == "Docs")).Recycle();
+            Assert.Contains("LeafName=\"Docs\"", site.RecycleBin.Content);
         }
     }
 }

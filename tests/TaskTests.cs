@@ -72,7 +72,7 @@ namespace DormeMex.ClientLibrary.Tests
             PSTaskFolder root = site.RootProject.RootTaskFolder;
             PSTaskItem item = root.TaskItems.Add("Write specs", 0, (int)PSTaskState.NotStarted, 10f, (int)PSTaskPriority.Normal,
                 new DateTime(2024, 3, 1), new DateTime(2024, 3, 8), "All rooms",
-                new List<IPSMember> { site.Users.GetById("3"), site.Groups.GetById("2") });
+                new List<IPSMember> { site.Users.GetById("3"), site.Groups.GetById("5") });
             Assert.Equal(PSExceptionType.SameNameItemAlreadyExist, Assert.Throws<PSException>(() =>
                 root.TaskItems.Add("write SPECS", 0, 0, 0f, 0, DateTime.Today, DateTime.Today, "", null)).ExceptionType);
             item.Name = "Write specifications";
@@ -144,10 +144,16 @@ namespace DormeMex.ClientLibrary.Tests
             PSTaskItem draw = site.GetTaskItemById(ProjectA(site).RootTaskFolder.SubFolders["Design"].TaskItems["Draw plans"].Id);
             Assert.Equal(new[] { "Draw plans", "ProjectA", "Design" }, new[] { draw.Name, draw.ParentProject.Name, draw.Parent.Name });
             Assert.True(draw.AssignedToCurrentUser);
+            PSTaskItem listed = ProjectA(site).RootTaskFolder.SubFolders["Design"].TaskItems["Draw plans"];
+            listed.EndTime = new DateTime(2024, 3, 15);
+            listed.Update();
+            draw.Refresh();
+            Assert.Equal(new DateTime(2024, 3, 15), draw.EndTime);
             draw.EndTime = new DateTime(2024, 3, 1);
             draw.Update();
             Assert.Equal(new DateTime(2024, 3, 1), ProjectA(site).RootTaskFolder.SubFolders["Design"].TaskItems["Draw plans"].EndTime);
             Assert.Null(site.GetTaskItemById(Guid.NewGuid().ToString()));
+            Assert.False(_server.LogOn().RootProject.RootTaskFolder.TaskItems["Check drawings"].AssignedToCurrentUser);
         }
     }
 }

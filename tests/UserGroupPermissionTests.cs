@@ -114,11 +114,13 @@ namespace DormeMex.ClientLibrary.Tests
             folder.Permission.ActionChange(PSPermissionActionType.BreakInheritanceAndCopyRoleAssignment);
             PSPermission.SetMemberPermission(folder, bob, PSPermissionType.Read);
             PSPermission.SetMemberPermission(folder, alice, PSPermissionType.None);
+            PSPermission.SetMemberPermission(folder, site.Groups.GetByName("Managers"), PSPermissionType.Read);
             folder.Permission.Update(folder);
             folder.Refresh();
             Assert.True(folder.Permission.IsUnique);
             Assert.Equal(PSPermissionType.Read, PSPermission.GetMemberPermission(folder, bob));
             Assert.Equal(PSPermissionType.None, PSPermission.GetMemberPermission(folder, alice));
+            Assert.Equal(PSPermissionType.Read, PSPermission.GetMemberPermission(folder, site.Groups.GetByName("Managers")));
             Assert.Equal(PSPermissionType.Read, Get(_server.LogOn("bob"), "/ProjectA/DocLib/Drawings").CurrentUserPermission);
             Assert.Equal(PSPermissionType.None, Get(_server.LogOn("alice"), "/ProjectA/DocLib/Drawings").CurrentUserPermission);
         }

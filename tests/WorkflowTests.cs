@@ -24,7 +24,7 @@ namespace DormeMex.ClientLibrary.Tests
         private static PSTaskItem NewTask(PSSite site, string name)
         {
             return site.RootProject.RootTaskFolder.TaskItems.Add(name, 0, (int)PSTaskState.NotStarted, 0f, (int)PSTaskPriority.Normal,
-                new DateTime(2024, 4, 1), new DateTime(2024, 4, 5), "", new List<IPSMember> { site.Groups.GetById("1") }, site.WorkflowTemplates[ApprovalId]);
+                new DateTime(2024, 4, 1), new DateTime(2024, 4, 5), "", new List<IPSMember> { site.Groups.GetById("4") }, site.WorkflowTemplates[ApprovalId]);
         }
 
         /// <summary>Launches a new task's workflow with its default first action (Submit to the task's Designers).</summary>
@@ -158,7 +158,8 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal(new object[] { 1, 2, "Alice", 1 }, new object[] { instance.StateOperation.StepNumber, instance.LatestOperation.StepNumber,
                 instance.LatestOperation.From.Name, instance.GetStep("submit").Single().StepNumber });
             Assert.Null(instance.DefaultAction);
-            Assert.Equal(new[] { "Designers", "Designers", "Designers" }, new[] { "Approve", "Return", "Reject" }.Select(a => instance.CurrentState.Actions[a].MemberNames));
+            Assert.Equal(new[] { "Designers", "Designers", "Designers", "Administrator;Alice;Designers" },
+                new[] { "Approve", "Return", "Reject", "Comment" }.Select(a => instance.CurrentState.Actions[a].MemberNames));
             Assert.Equal(PSWorkflowAssignType.AssignedToUser, instance.GetIdentityType(new PSWorkflowUser(alice.CurrentUser, alice)));
             Assert.Equal(PSWorkflowAssignType.OwnedByUser, instance.GetIdentityType(new PSWorkflowUser(alice.Users.GetById("1"), alice)));
             Assert.Equal(alice.RootProject.RootTaskFolder.TaskItems["History"].InstanceTemplate.ID, instance.InstanceTemplate.ID);

@@ -13,7 +13,8 @@ public partial class PSStorage
     /// Runs a PSQuery: every word of KeyWord in the name or the text of the item; modified between
     /// StartTime and EndTime (DateTime.MinValue: no bound); in the project Scope (its id) and below;
     /// Owner the author's name or login; Types "File" and/or "Folder"; FileExt extensions (both lists
-    /// split by "," or ";", empty: any); TrimDuplicates keeps one file of each content.
+    /// split by "," or ";", empty: any); ExProperty one "[name]:value" per line, each the value of a
+    /// stored extended property of the item; TrimDuplicates keeps one file of each content.
     /// </summary>
     [OperationContract]
     public string Search(string queryXml)
@@ -28,11 +29,13 @@ public partial class PSStorage
         var exts = SearchList(q, "FileExt").Select(x => x.TrimStart('*', '.')).ToList();
         string owner = q.GetAttribute("Owner");
         string ownerName = owner == "" ? "" : S.FindUser(owner)?.Name ?? owner;
+        var props = q.GetAttribute("ExProperty").Split('\n', StringSplitOptions.RemoveEmptyEntries);
         var found = S.AllProjects(scope).SelectMany(S.AllItems).Where(it =>
             (types.Count == 0 || types.Contains(it.IsFolder ? "Folder" : "File", StringComparer.OrdinalIgnoreCase)) &&
             (exts.Count == 0 || !it.IsFolder && exts.Contains(Path.GetExtension(it.Name).TrimStart('.'), StringComparer.OrdinalIgnoreCase)) &&
             (owner == "" || it.Author.Equals(owner, StringComparison.OrdinalIgnoreCase) || it.Author.Equals(ownerName, StringComparison.OrdinalIgnoreCase)) &&
             (from == DateTime.MinValue || it.Modified >= from) && (to == DateTime.MinValue || it.Modified <= to) &&
+            props.All(p => S.StoredProperties.TryGetValue(it.Id, out var set) && set.Values.Any(v => $"[{v.Name}]:{v.Value}" == p)) &&
             words.All(w => it.Name.Contains(w, StringComparison.OrdinalIgnoreCase) || !it.IsFolder && Encoding.UTF8.GetString(it.Content).Contains(w, StringComparison.OrdinalIgnoreCase)));
         if (q.GetAttribute("TrimDuplicates") != "False")
             found = found.GroupBy(it => it.IsFolder ? it.Id : Convert.ToHexString(SHA1.HashData(it.Content))).Select(g => g.First());

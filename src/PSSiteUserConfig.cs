@@ -16,7 +16,7 @@ namespace DormeMex.ClientLibrary
         internal PSSiteUserConfig(LogOnUser _LogonInformation)
         {
             string currentNodePath = GetSetingsPath(_LogonInformation);
-            string UserNodePath = "/UserSetings/Site[@Url='" + _LogonInformation.SiteUrl.ToLower(CultureInfo.CurrentCulture) + "']/User[@UserName='" + _LogonInformation.UserName.ToLower(CultureInfo.CurrentCulture) + "']";
+            string UserNodePath = "/UserSetings/Site[@Url=" + UserSetting.XPathLiteral(_LogonInformation.SiteUrl.ToLower(CultureInfo.CurrentCulture)) + "]/User[@UserName=" + UserSetting.XPathLiteral(_LogonInformation.UserName.ToLower(CultureInfo.CurrentCulture)) + "]";
 
             _currentNode = UserSetting.Config.SelectSingleNode(currentNodePath);
 
@@ -53,7 +53,7 @@ namespace DormeMex.ClientLibrary
 
         public static string GetSetingsPath(LogOnUser logOnInformation)
         {
-            return "/UserSetings/Site[@Url='" + logOnInformation.SiteUrl.ToLower(CultureInfo.CurrentCulture) + "']/User[@UserName='" + logOnInformation.UserName.ToLower(CultureInfo.CurrentCulture) + "']/Setings";
+            return "/UserSetings/Site[@Url=" + UserSetting.XPathLiteral(logOnInformation.SiteUrl.ToLower(CultureInfo.CurrentCulture)) + "]/User[@UserName=" + UserSetting.XPathLiteral(logOnInformation.UserName.ToLower(CultureInfo.CurrentCulture)) + "]/Setings";
         }
 
         #region config

@@ -217,25 +217,25 @@ namespace DormeMex.ClientLibrary
         #region setting
         private void SetLogonUser()
         {
-            if (string.IsNullOrEmpty(_ReadSetting("/UserSetings/Site[@Url='" + _LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture) + "']", "Url")))
+            if (string.IsNullOrEmpty(_ReadSetting("/UserSetings/Site[@Url=" + XPathLiteral(_LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture)) + "]", "Url")))
             {
                 _WriteSetting("/UserSetings/Site", "Url", _LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture), false);
             }
-            if (string.IsNullOrEmpty(_ReadSetting("/UserSetings/Site[@Url='" + _LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture) + "']/User[@UserName='" + _LogonInformation.UserName.ToLower(System.Globalization.CultureInfo.CurrentCulture) + "']", "UserName")))
+            if (string.IsNullOrEmpty(_ReadSetting("/UserSetings/Site[@Url=" + XPathLiteral(_LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture)) + "]/User[@UserName=" + XPathLiteral(_LogonInformation.UserName.ToLower(System.Globalization.CultureInfo.CurrentCulture)) + "]", "UserName")))
             {
-                _WriteSetting("/UserSetings/Site[@Url='" + _LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture) + "']/User", "UserName", _LogonInformation.UserName.ToLower(System.Globalization.CultureInfo.CurrentCulture), false);
-                _WriteSetting("/UserSetings/Site[@Url='" + _LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture) + "']/User[@UserName='" + _LogonInformation.UserName.ToLower(System.Globalization.CultureInfo.CurrentCulture) + "']/Setings", "", false);
+                _WriteSetting("/UserSetings/Site[@Url=" + XPathLiteral(_LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture)) + "]/User", "UserName", _LogonInformation.UserName.ToLower(System.Globalization.CultureInfo.CurrentCulture), false);
+                _WriteSetting("/UserSetings/Site[@Url=" + XPathLiteral(_LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture)) + "]/User[@UserName=" + XPathLiteral(_LogonInformation.UserName.ToLower(System.Globalization.CultureInfo.CurrentCulture)) + "]/Setings", "", false);
             }
             switch (_LogonInformation.SaveInfo)
             {
                 case 0:
-                    _WriteSetting("/UserSetings/Site[@Url='" + _LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture) + "']/User[@UserName='" + _LogonInformation.UserName.ToLower(System.Globalization.CultureInfo.CurrentCulture) + "']", "Password", "", true);
+                    _WriteSetting("/UserSetings/Site[@Url=" + XPathLiteral(_LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture)) + "]/User[@UserName=" + XPathLiteral(_LogonInformation.UserName.ToLower(System.Globalization.CultureInfo.CurrentCulture)) + "]", "Password", "", true);
                     break;
                 case 1:
-                    _WriteSetting("/UserSetings/Site[@Url='" + _LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture) + "']/User[@UserName='" + _LogonInformation.UserName.ToLower(System.Globalization.CultureInfo.CurrentCulture) + "']", "Password", EncryptString(_LogonInformation.Password), true);
+                    _WriteSetting("/UserSetings/Site[@Url=" + XPathLiteral(_LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture)) + "]/User[@UserName=" + XPathLiteral(_LogonInformation.UserName.ToLower(System.Globalization.CultureInfo.CurrentCulture)) + "]", "Password", EncryptString(_LogonInformation.Password), true);
                     break;
             }
-            _WriteSetting("/UserSetings/Site[@Url='" + _LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture) + "']/User[@UserName='" + _LogonInformation.UserName.ToLower(System.Globalization.CultureInfo.CurrentCulture) + "']", "LastLogon", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.CurrentCulture), true);
+            _WriteSetting("/UserSetings/Site[@Url=" + XPathLiteral(_LogonInformation.SiteUrl.ToLower(System.Globalization.CultureInfo.CurrentCulture)) + "]/User[@UserName=" + XPathLiteral(_LogonInformation.UserName.ToLower(System.Globalization.CultureInfo.CurrentCulture)) + "]", "LastLogon", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.CurrentCulture), true);
         }
 
         #endregion
@@ -267,6 +267,22 @@ namespace DormeMex.ClientLibrary
                 Directory.CreateDirectory(FolderPath);
             }
             xd.Save(Path.Combine(FolderPath, _configFileName));
+        }
+
+        /// <summary>
+        /// Quotes a value as an XPath string literal, so an apostrophe in it cannot end the literal.
+        /// </summary>
+        internal static string XPathLiteral(string value)
+        {
+            if (value.IndexOf('\'') < 0)
+            {
+                return "'" + value + "'";
+            }
+            if (value.IndexOf('"') < 0)
+            {
+                return "\"" + value + "\"";
+            }
+            return "concat('" + value.Replace("'", "',\"'\",'") + "')";
         }
 
         private static string _ReadSetting(string Xpath)

@@ -87,6 +87,9 @@ namespace DormeMex.ClientLibrary.Tests
             LogOnUser[] users = UserSetting.LogOnUsers.Where(u => u.SiteUrl == _fx.Url.ToLowerInvariant()).ToArray();
             Assert.Equal("admin", users.Single(u => u.UserName == "admin").Password);
             Assert.Equal("", users.Single(u => u.UserName == "bob").Password);
+            UserSetting obrien = new UserSetting(new LogOnUser(_fx.Url, "O'Brien", "pw", 1));
+            Assert.Equal("pw", UserSetting.LogOnUsers.Single(u => u.UserName == "o'brien").Password);
+            Assert.Equal(1200, obrien.ConfigSetting.SyncTimeStep);
             XmlDocument saved = new XmlDocument();
             saved.Load(UserSetting.ConfigPath);
             string stored = saved.SelectSingleNode("//User[@UserName='admin']/@Password").Value;

@@ -423,8 +423,8 @@ namespace DormeMex.ClientLibrary
         }
         public override int GetHashCode()
         {
-            // The hash code stays reference-based even though Equals compares logon names.
-            return base.GetHashCode();
+            // Hashes the logon name ignoring case, as Equals(PSUser) compares it.
+            return this.LogOnName == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(this.LogOnName);
         }
 
         #region IEquatable<PSUser> 成员

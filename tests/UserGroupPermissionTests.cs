@@ -33,6 +33,7 @@ namespace DormeMex.ClientLibrary.Tests
         {
             PSSite site = _server.LogOn();
             Assert.Equal(new[] { "Administrator", "Alice", "Bob" }, PSUser.Users.Take(3).Select(u => u.Name));
+            Assert.Contains(User("bob"), new System.Collections.Generic.HashSet<PSUser>(PSUser.Users.Cast<PSUser>()));
             PSWorkflowMemberCollection members = new PSWorkflowMemberCollection();
             members.Add(new PSWorkflowGroup(site.Groups.GetByName("Managers"), site));
             Assert.True(members.AssignedToMember("1", PSWorkflowMemberType.User));

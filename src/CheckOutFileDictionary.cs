@@ -51,6 +51,8 @@ namespace DormeMex.ClientLibrary
 
         public void AddCheckFile(string guid, string url, string localPath)
         {
+            CheckOutFile coFile = new CheckOutFile(url, localPath);
+            this.Add(guid, coFile);
             XmlNode checkFileNode = _checkFilesNode.OwnerDocument.CreateNode(XmlNodeType.Element, "COFile", "");
             checkFileNode.InnerText = localPath;
 
@@ -64,8 +66,6 @@ namespace DormeMex.ClientLibrary
 
             _checkFilesNode.AppendChild(checkFileNode);
             _checkFilesNode.OwnerDocument.Save(UserSetting.ConfigPath);
-            CheckOutFile coFile = new CheckOutFile(url, localPath);
-            this.Add(guid, coFile);
         }
 
         public void RemoveCheckFile(string guid)
@@ -76,6 +76,7 @@ namespace DormeMex.ClientLibrary
                 if (node.Attributes["GUID"].Value == guid)
                 {
                     _checkFilesNode.RemoveChild(node);
+                    i--;
                 }
             }
 

@@ -63,7 +63,7 @@ namespace DormeMex.ClientLibrary
             {
                 LogOnUser user = (LogOnUser)obj;
 
-                return (user.UserName.Equals(this._userName));
+                return (user.UserName.Equals(this._userName, StringComparison.OrdinalIgnoreCase));
             }
             catch
             {
@@ -73,7 +73,7 @@ namespace DormeMex.ClientLibrary
 
         public override int GetHashCode()
         {
-            return this._userName.GetHashCode();
+            return this._userName == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(this._userName);
         }
 
         public static bool operator ==(LogOnUser user1, LogOnUser user2)

@@ -481,7 +481,7 @@ namespace DormeMex.ClientLibrary
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Id;
         }
     }
 }

@@ -62,8 +62,10 @@ namespace DormeMex.ClientLibrary
             {
                 string result = string.Empty;
                 System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
-                WebServiceHelper webservice = new WebServiceHelper(this._owner.ProjectUrl);
-                result = webservice.PSPermissionHelper.GetGroupCollectionFromWeb();
+                using (WebServiceHelper webservice = new WebServiceHelper(this._owner.ProjectUrl))
+                {
+                    result = webservice.PSPermissionHelper.GetGroupCollectionFromWeb();
+                }
 
                 WebServiceHelper.HandleResult(result);
                 xmlDoc.LoadXml(result);

@@ -1028,7 +1028,7 @@ namespace DormeMex.ClientLibrary.Property
                     text.BorderStyle = BorderStyle.None;
                     // Bare line feeds become CR LF so a TextBox shows the lines apart. Saved text
                     // keeps CR LF.
-                    text.Text = ((System.String)value).Replace("\n", "\r\n");
+                    text.Text = ((System.String)value).Replace("\r\n", "\n").Replace("\n", "\r\n");
                     edSvc.DropDownControl(text);
                     return text.Text;
                 }

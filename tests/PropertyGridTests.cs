@@ -172,6 +172,7 @@ namespace DormeMex.ClientLibrary.Tests
             }).Edit();
             PSPropertyAlias english = template.Aliases["en-US"];
             english.Description = (string)new MultilineTextEditor().EditValue(new Editing(english, "Description", box => box.Text += "\r\nline 3"), "line 1\nline 2");
+            Assert.Equal(english.Description, new MultilineTextEditor().EditValue(new Editing(english, "Description", box => { }), english.Description));
 
             string xml = template.Serialize();
             PSPropertyTempLate back = PSPropertyTempLate.DeSerialize(xml);

@@ -201,6 +201,10 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.True(name.PropertyDescriptor.IsReadOnly);
             Assert.Single(name.Parent.GridItems);
             Assert.DoesNotContain("Keywords", merged.Serialize());
+
+            PSPropertyTempLate drawing = PSPropertyTempLates.PropertyTempLates["PSItem.PSFile.DWG"];
+            drawing.TemplateContent = drawing.TemplateContent.Replace("\"Drawing\"", "\"Owner's drawing\"");
+            Assert.Contains("\"Owner's drawing\"", drawing.GetTemplateContent());
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.Runtime.InteropServices;
+using System.Security;
 using System.Text;
 
 namespace DormeMex.ClientLibrary.Property
@@ -103,10 +104,9 @@ namespace DormeMex.ClientLibrary.Property
         public string ToXml()
         {
             var sb = new StringBuilder();
-            // Values are inserted into the XML without escaping, so a quote or '<' in a name or
-            // description produces malformed XML.
+            // Values are XML-escaped; the XML constructor reads them back unchanged.
             sb.AppendFormat("<Alias Language=\"{1}\" Name=\"{0}\" Description=\"{2}\" />\n",
-                this.DisPlayName, this.CultureCode, this.Description);
+                SecurityElement.Escape(this.DisPlayName), SecurityElement.Escape(this.CultureCode), SecurityElement.Escape(this.Description));
             return sb.ToString();
         }
 

@@ -8,6 +8,7 @@ using DormeMex.Common;
 using DormeMex.ClientLibrary.Resources;
 using System.Reflection;
 using System.Globalization;
+using System.Security;
 
 namespace DormeMex.ClientLibrary.Property
 {
@@ -492,9 +493,9 @@ namespace DormeMex.ClientLibrary.Property
                     }
                 }
                 StringBuilder sb = new StringBuilder();
-                // Values are inserted without XML escaping, so a name or default containing
-                // quotes, ampersands or angle brackets produces malformed XML.
-                sb.AppendFormat(CultureInfo.CurrentCulture, @"<Property Name=""{0}"" PropertyType=""{1}"" DefaultValue=""{2}"" CanSearch=""{3}"" WriteToLog=""{4}"" ReadLevel=""{5}"" WriteLevel=""{6}"" CanDesign=""{7}"">", PropertyName, PropertyType, DefaultValue, CanSearch, WriteToLog, ReadLevel, WriteLevel, CanDesign);
+                // The name and default are XML-escaped; the XML constructor reads them back
+                // unchanged.
+                sb.AppendFormat(CultureInfo.CurrentCulture, @"<Property Name=""{0}"" PropertyType=""{1}"" DefaultValue=""{2}"" CanSearch=""{3}"" WriteToLog=""{4}"" ReadLevel=""{5}"" WriteLevel=""{6}"" CanDesign=""{7}"">", SecurityElement.Escape(PropertyName), PropertyType, SecurityElement.Escape(DefaultValue), CanSearch, WriteToLog, ReadLevel, WriteLevel, CanDesign);
                 sb.Append(this.Aliases.ToXml());
                 sb.Append(this.Constrain.ToXml());
                 sb.Append("</Property>");

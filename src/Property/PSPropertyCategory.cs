@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using DormeMex.ClientLibrary.Resources;
 using DormeMex.ClientLibrary.Property;
 using System.Globalization;
+using System.Security;
 using System.Text;
 
 namespace DormeMex.ClientLibrary.Property
@@ -147,12 +148,12 @@ namespace DormeMex.ClientLibrary.Property
        
         /// <summary>
         /// Returns an empty string when no property writes any XML, so an empty category is dropped
-        /// entirely, aliases included. The name is written unescaped.
+        /// entirely, aliases included. The name is XML-escaped.
         /// </summary>
         public string ToXml(params bool[] ignoreError)
         {
             StringBuilder builder = new StringBuilder();
-            builder.AppendFormat("\t<PropertyCategory Name=\"{0}\">\n", _CategoryName);
+            builder.AppendFormat("\t<PropertyCategory Name=\"{0}\">\n", SecurityElement.Escape(_CategoryName));
 
             string propertyXml = string.Empty;
             builder.Append(Aliases.ToXml());

@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Security;
 using System.Text;
 
 namespace DormeMex.ClientLibrary.Property
@@ -71,10 +72,10 @@ namespace DormeMex.ClientLibrary.Property
             var sb = new StringBuilder();
             if (!string.IsNullOrEmpty(this.QueryString))
             {
-                // The format string contains placeholders but no arguments are passed, so
-                // AppendFormat throws a FormatException whenever QueryString is not empty.
+                // The property name is XML-escaped.
                 sb.AppendFormat(CultureInfo.CurrentCulture, 
-                    "<Query LogicalOperator=\"{0}\" PropertyName=\"{1}\" ProperytType=\"{2}\" />");
+                    "<Query LogicalOperator=\"{0}\" PropertyName=\"{1}\" ProperytType=\"{2}\" />",
+                    this.LogicalOperator, SecurityElement.Escape(this.QueryProperty.PropertyName), this.QueryProperty.PropertyType);
             }
             return sb.ToString();
         }

@@ -124,8 +124,16 @@ namespace DormeMex.ClientLibrary.Property
                     {
                         // A category is matched by its Name attribute, so same-named categories
                         // from different levels merge into one node instead of repeating. A
-                        // PropertyCategory without a Name attribute throws here.
-                        XmlNode category = xmlDocment.SelectSingleNode(string.Format(System.Globalization.CultureInfo.CurrentCulture, "//Properties/*[@Name='{0}']", ((XmlElement)node).Attributes["Name"].Value));
+                        // PropertyCategory without a Name attribute throws here. The name is
+                        // compared in code, so any character in it is matched as written.
+                        XmlNode category = null;
+                        foreach (XmlElement merged in propertiesNode.ChildNodes)
+                        {
+                            if (category == null && merged.GetAttribute("Name") == ((XmlElement)node).Attributes["Name"].Value)
+                            {
+                                category = merged;
+                            }
+                        }
                         // Only properties from an ancestor level are stamped with Inherit; the
                         // template's own level is copied unmarked.
                         if (tempype != TemplateType)
@@ -225,12 +233,10 @@ namespace DormeMex.ClientLibrary.Property
 		{
 			StringBuilder tempStr = new StringBuilder();
 
-			// Dates are written with the current culture and DeSerialize reads them with the
-			// current culture, so a template saved under one culture may fail to parse under
-			// another.
+			// Dates are written in the sortable form, the same under every culture.
 			tempStr.AppendFormat(
-                System.Globalization.CultureInfo.CurrentCulture,
-                "<TempLate ID=\"{0}\" Type=\"{1}\" Creator=\"{2}\" Modifier=\"{3}\" Create=\"{4}\" Modify=\"{5}\">", 
+                System.Globalization.CultureInfo.InvariantCulture,
+                "<TempLate ID=\"{0}\" Type=\"{1}\" Creator=\"{2}\" Modifier=\"{3}\" Create=\"{4:s}\" Modify=\"{5:s}\">", 
                 _ID, _TemplateType,_Creator,_Modifier ,_CreateDate,_ModifyDate);
 
 			tempStr.Append("<PropertyTempLate>");
@@ -353,9 +359,13 @@ namespace DormeMex.ClientLibrary.Property
 
 			tempLate._Modifier = root.Attributes["Modifier"].Value.ToString();
 
-			tempLate._CreateDate = DateTime.Parse(root.Attributes["Create"].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture);
+			// Dates in the sortable form Serialize writes are read culture-free; templates saved
+			// earlier with the current culture still read.
+			if (!DateTime.TryParseExact(root.Attributes["Create"].Value, "s", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out tempLate._CreateDate))
+				tempLate._CreateDate = DateTime.Parse(root.Attributes["Create"].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture);
 
-			tempLate._ModifyDate = DateTime.Parse(root.Attributes["Modify"].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture);
+			if (!DateTime.TryParseExact(root.Attributes["Modify"].Value, "s", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out tempLate._ModifyDate))
+				tempLate._ModifyDate = DateTime.Parse(root.Attributes["Modify"].Value.ToString(), System.Globalization.CultureInfo.CurrentCulture);
 
 			// Only PropertyCategory elements that are grandchildren of the root are read here,
 			// unlike the deep search in the public constructor.

@@ -103,10 +103,12 @@ namespace DormeMex.ClientLibrary {
       NewPSObjectProperty._Owner = new PropertyOwner(newOwner);
       NewPSObjectProperty._PropertyTempLate = _PropertyTempLate;
       // The template is parsed from the source's type and text, but the content is fetched for the
-      // source owner, not the new one.
+      // source owner, not the new one. The source's record id is dropped, so Update inserts a record
+      // for the new owner.
       NewPSObjectProperty.Properties = GetPropertyFromXML(Owner.OwnerType, _PropertyTempLate);
       NewPSObjectProperty._PropertyContent = GetObjectProperty(_Owner.Serialize());
       NewPSObjectProperty.DeSerialize(NewPSObjectProperty._PropertyContent);
+      NewPSObjectProperty.PropertiesID = null;
       return NewPSObjectProperty;
     }
 
@@ -264,7 +266,8 @@ namespace DormeMex.ClientLibrary {
     /// </summary>
     /// <param name="Property"></param>
     /// <param name="value"></param>
-    private void CheckProperty(PSProperty Property, object value) {
+    private void CheckProperty(PSProperty Property, ref object value) {
+      object given = value;
       if (value != null) {
         switch (Property.PropertyType) {
           case PSPropertyType.Category:
@@ -277,14 +280,14 @@ namespace DormeMex.ClientLibrary {
               } else {
                 constrain = Property.Constrain.ToString().Split(',');
               }
-              // A value outside the list only clears PropertyValue; it does not throw, and
-              // SetProperty may store it again afterwards.
+              // A value outside the list is cleared; it does not throw, and SetProperty stores
+              // no value.
               if (Array.IndexOf<string>(constrain, value.ToString()) < 0)
-                Property.PropertyValue = null;
+                value = null;
             } else {
               // A non-string category value must be an int, or the cast throws; 0 means "none".
               if ((int)value == 0)
-                Property.PropertyValue = null;
+                value = null;
             }
             break;
           case PSPropertyType.Date:
@@ -301,8 +304,10 @@ namespace DormeMex.ClientLibrary {
         }
       }
 
-      // Runs even when value is null; a null Constrain throws here.
-      Property.Constrain.CheckConstrain(value);
+      // Runs on the value as given, even when it is null; a property without a Constrain has
+      // only the checks above.
+      if (Property.Constrain != null)
+        Property.Constrain.CheckConstrain(given);
     }
 
     private void SetProperty(string PropertyName, object value, params bool[] args) {
@@ -315,7 +320,7 @@ namespace DormeMex.ClientLibrary {
         }
         return;
       }
-      CheckProperty(Property, value);
+      CheckProperty(Property, ref value);
       // An empty string is stored as null, the same as no value.
       if (value == null || string.IsNullOrEmpty(value.ToString())) {
         Property.PropertyValue = null;

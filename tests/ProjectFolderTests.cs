@@ -160,7 +160,14 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal("Closed", props["Status"]);
             Assert.Equal("Civil's", props["Type"]);
             Assert.Equal(PSExceptionType.IllegalPropertyValue, Refused(() => props["Status"] = "Lost"));
+            Assert.Equal("Closed", props["Status"]);
             Assert.Equal(PSExceptionType.IllegalPropertyValue, Refused(() => props["Type"] = new string('x', 51)));
+            PSProject sub = Root.SubProjects["ProjectA"].SubProjects["SubA"];
+            Assert.True(props.Clone(sub).Update());
+            Assert.Equal("Closed", sub.ExtendProperties["Status"]);
+            props.Properties["Status"].Constrain = null;
+            props["Status"] = "Lost";
+            Assert.Null(props["Status"]);
 
             PSFolder docs = _site.BuildFolder(_server.Url, "DocLib/Docs");
             Assert.True(PSObjectProperty.SetPropertyXml(docs, "<ExtendProperties><Properties><Property Name=\"Description\" Value=\"Manuals\" Type=\"String\"/></Properties></ExtendProperties>"));

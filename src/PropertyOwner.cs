@@ -61,11 +61,10 @@ namespace DormeMex.ClientLibrary
             {
                 if (((PSUploadItem)owner).IsFile)
                 {
-                    // An upload file with no dot yields the whole file name in upper case as the
-                    // extension.
+                    // An upload file with no dot yields an empty extension, as a stored file does.
                     _Type =
-                        "PSItem.PSFile." +
-                        ((PSUploadItem)owner).FileName.Substring(((PSUploadItem)owner).FileName.LastIndexOf(".", StringComparison.OrdinalIgnoreCase) + 1).ToUpper(CultureInfo.CurrentCulture);
+                        "PSItem.PSFile." + (((PSUploadItem)owner).FileName.IndexOf(".", StringComparison.OrdinalIgnoreCase) < 0 ? string.Empty :
+                        ((PSUploadItem)owner).FileName.Substring(((PSUploadItem)owner).FileName.LastIndexOf(".", StringComparison.OrdinalIgnoreCase) + 1).ToUpper(CultureInfo.CurrentCulture));
                 }
                 else
                 {
@@ -105,10 +104,9 @@ namespace DormeMex.ClientLibrary
 
         public string Serialize()
         {
-            // Values are inserted without XML escaping, so quotes or ampersands in them produce
-            // invalid XML.
+            // Values are XML-escaped.
             return string.Format(CultureInfo.CurrentCulture, "<Owner ID=\"{0}\" Type=\"{1}\" SiteUrl=\"{2}\" CurrentUser=\"{3}\"/>",
-                                 Id, OwnerType, SiteUrl,CurrentUser);
+                                 SecurityElement.Escape(Id), SecurityElement.Escape(OwnerType), SecurityElement.Escape(SiteUrl), SecurityElement.Escape(CurrentUser));
         }
 
         private PropertyOwner()

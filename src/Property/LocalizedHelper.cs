@@ -15,9 +15,8 @@ namespace DormeMex.ClientLibrary.Property
             {
                 if (_uICultureInfo == null)
                 {
-                    // Defaults to the formatting culture, not CurrentUICulture, and the value is
-                    // fixed on first read.
-                    _uICultureInfo = CultureInfo.CurrentCulture;
+                    // Defaults to the UI culture, and the value is fixed on first read.
+                    _uICultureInfo = CultureInfo.CurrentUICulture;
                 }
                 return _uICultureInfo;
             }

@@ -21,7 +21,7 @@ namespace DormeMex.ClientLibrary.Property
 
         public override bool CanResetValue(object component)
         {
-            return true;
+            return false;
         }
 
         public override Type ComponentType

@@ -31,14 +31,13 @@ namespace DormeMex.ClientLibrary
         #region IPSGetFileContent 成员
 
         /// <summary>
-        /// Cancel only does something while a download is running. Disposing the client ends that
-        /// download.
+        /// Cancel aborts the request of a running download, so OpenBinary throws a WebException.
         /// </summary>
         public void Cancel()
         {
-            if (_client != null && _client.IsBusy)
+            if (_client != null)
             {
-                _client.Dispose();
+                _client.CancelAsync();
                 _client = null;
             }
         }

@@ -54,9 +54,9 @@ namespace DormeMex.ClientLibrary
 
         public void Cancel()
         {
-            if (wc != null && wc.IsBusy)
+            if (wc != null)
             {
-                wc.Dispose();
+                wc.CancelAsync();
                 wc = null;
             }
         }

@@ -26,8 +26,8 @@ namespace DormeMex.ClientLibrary
             // for one document by its related URL.
             String url = String.Format(CultureInfo.CurrentCulture, "{0}/_vti_bin/_vti_aut/author.dll", _file.ProjectUrl);
             String method = "get document:6.0.2.5523";
-            // The document name is put in as it is, without URL encoding.
-            String postData = String.Format(CultureInfo.CurrentCulture, "method={0}&service_name=/&document_name={1}", method, _file.RelatedUrl);
+            // The document name is URL-encoded, as a form value.
+            String postData = String.Format(CultureInfo.CurrentCulture, "method={0}&service_name=/&document_name={1}", method, Uri.EscapeDataString(_file.RelatedUrl));
             byte[] data = Encoding.UTF8.GetBytes(postData);
 
             wc = new WebClient();
@@ -38,12 +38,15 @@ namespace DormeMex.ClientLibrary
             byte[] content = wc.UploadData(url, data);
 
             //html头
-            String fileStr = Encoding.UTF8.GetString(content);
+            String fileStr = Encoding.GetEncoding("iso-8859-1").GetString(content);
             // The response is an HTML header followed by the file bytes. The body starts 8
-            // characters after "</html>" begins, one past its 7 characters. The index comes from
-            // the UTF-8 decoded text, so it matches the byte offset only when the header is
-            // single-byte text.
+            // characters after "</html>" begins, one past its 7 characters. The text is decoded
+            // one character per byte, so the index is the byte offset.
             Int64 hXIndex = fileStr.IndexOf("</html>", StringComparison.OrdinalIgnoreCase) + 8;
+            if (hXIndex < 8)
+            {
+                throw new WebException(StringInformationRes.WebAccessFail);
+            }
 
             //从</html>开始，截取html之后的文件流
             Int64 newDataLenth = content.Length - hXIndex;

@@ -101,6 +101,8 @@ namespace DormeMex.ClientLibrary.Tests
             PSFile code = Upload(Docs, "page.cs", "class Page {}");
             Assert.Equal(PSFileType.CS, code.FileType);
             Assert.Equal("class Page {}", Download(code));
+            Assert.Equal("class Plus {}", Download(Upload(Docs, "a+b.cs", "class Plus {}")));
+            Assert.Equal("class Kana {}", Download(Upload(Docs, "ページ.cs", "class Kana {}")));
         }
 
         [Fact]

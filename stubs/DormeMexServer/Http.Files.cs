@@ -41,7 +41,8 @@ public static partial class Http
 
     /// <summary>
     /// The FrontPage RPC "get document" POST to &lt;project&gt;/_vti_bin/_vti_aut/author.dll (used for .dwt,
-    /// .master and .cs files): an ASCII HTML header ending in "&lt;/html&gt;" and one newline, then the bytes.
+    /// .master and .cs files) with a form-encoded document_name: a UTF-8 HTML header that names the document,
+    /// ending in "&lt;/html&gt;" and one newline, then the bytes.
     /// </summary>
     static async Task<bool> HandleAuthorDll(HttpContext ctx, State state)
     {
@@ -49,7 +50,7 @@ public static partial class Http
             return false;
         string body = await new StreamReader(ctx.Request.Body, Encoding.UTF8).ReadToEndAsync();
         var p = (Project)ctx.Items["project"];
-        string name = body.Split('&').Where(x => x.StartsWith("document_name=")).Select(x => x.Substring("document_name=".Length)).FirstOrDefault();
+        string name = body.Split('&').Where(x => x.StartsWith("document_name=")).Select(x => System.Net.WebUtility.UrlDecode(x.Substring("document_name=".Length))).FirstOrDefault();
         var f = name == null ? null : state.FindItem(p, name);
         if (f == null || f.IsFolder)
         {
@@ -57,7 +58,7 @@ public static partial class Http
             return true;
         }
         state.Audit((User)ctx.Items["user"], p, f.Path, "File", "View");
-        var header = Encoding.ASCII.GetBytes("<html><head><title>vermeer RPC packet</title></head>\n<body>\n<p>method=get document:6.0.2.5523\n</body>\n</html>\n");
+        var header = Encoding.UTF8.GetBytes("<html><head><title>vermeer RPC packet</title></head>\n<body>\n<p>method=get document:6.0.2.5523\n<p>message=successfully retrieved document '" + name + "'\n</body>\n</html>\n");
         await Send(ctx, header.Concat(f.Content).ToArray());
         return true;
     }

@@ -543,9 +543,11 @@ namespace DormeMex.ClientLibrary
                         proxy.Status = DownloadStatus.Error;
                         MessageBox.Show(StringInformationRes.CacheDirectorySameNameFileUsing, StringInformationRes.SystemError,
                             MessageBoxButtons.OK, MessageBoxIcon.Stop);
-                        return;
                     }
-                    SaveFile(localFilePath, e.Result);
+                    else
+                    {
+                        SaveFile(localFilePath, e.Result);
+                    }
                 }
                 catch (OutOfMemoryException ex)
                 {

@@ -189,6 +189,25 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal("Main drawing.", File.ReadAllText(Path.Combine(to, "Main", "main.dwg")));
             Assert.Equal("Base drawing.", File.ReadAllText(Path.Combine(to, "Main", "base.dwg")));
             Assert.Equal("Drawing x.", File.ReadAllText(Path.Combine(to, "Sub", "x.dwg")));
+
+            // A local file held open is left as it is, after a message that the test closes, and
+            // the queue still empties.
+            EventHandler close = null;
+            close = delegate
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                if (box == null) return;
+                Application.Idle -= close;
+                box.Close();
+            };
+            Application.Idle += close;
+            using (new FileStream(Path.Combine(to, "Sub", "x.dwg"), FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                StorageHelper.DownLoadObject(_site.RootProject.SubProjects["ProjectA"].SubFolders["Xref"].SubFolders["Sub"], Path.Combine(to, "Sub"));
+                for (int i = 0; i < 300 && StorageHelper.FileDownloads.Count > 0; i++)
+                    Thread.Sleep(100);
+            }
+            Assert.Empty(StorageHelper.FileDownloads);
         }
 
         [Fact]

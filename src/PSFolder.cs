@@ -364,8 +364,8 @@ namespace DormeMex.ClientLibrary
         }
 
         /// <summary>
-        /// A move is a copy followed by a delete. When the destination is already the parent, it
-        /// stops after the copy and the source is not deleted.
+        /// A move is a copy followed by a delete. When the destination is this folder or lies below
+        /// it, it stops after the copy and the source is not deleted.
         /// </summary>
         public override void MoveTo(PSObject destNode, bool overWrite)
         {

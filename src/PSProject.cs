@@ -410,8 +410,8 @@ namespace DormeMex.ClientLibrary
         }
 
         /// <summary>
-        /// Copies first, then deletes the source unless the destination is its parent. The copy
-        /// stays in place if the delete throws.
+        /// Copies first, then deletes the source unless the destination is this project or lies
+        /// below it. The copy stays in place if the delete throws.
         /// </summary>
         public override void MoveTo(PSObject destNode, bool overWrite)
         {

@@ -160,12 +160,11 @@ namespace DormeMex.ClientLibrary
             if ((from is PSProject && to is PSProject) ||
            (from is PSFolder && to is PSFolder))
             {
-                // The loop walks up from the target while the source URL is shorter. The test
-                // inside only checks the target's direct parent, so a true result means that
-                // parent's URL equals the source URL.
-                for (IPSNode topNode = from, bottomNode = to; topNode.ProjectUrl.Length < bottomNode.ProjectUrl.Length; bottomNode = bottomNode.Parent)
+                // The loop walks up from the target while the source URL is not longer. A true
+                // result means the target is the source itself or lies somewhere below it.
+                for (PSObject topNode = (PSObject)from, bottomNode = (PSObject)to; topNode.Url.Length <= bottomNode.Url.Length; bottomNode = (PSObject)bottomNode.Parent)
                 {
-                    if (to.Parent.ProjectUrl == from.ProjectUrl)
+                    if (bottomNode.Url == topNode.Url)
                     {
                         flag = true;
                         break;

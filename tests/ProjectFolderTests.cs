@@ -124,6 +124,7 @@ namespace DormeMex.ClientLibrary.Tests
             PSFolder two = one.SubFolders["Two"];
             two.ExecuteCommand("EndRename", new object[] { "Renamed" });
             Assert.Equal("DocLib/One/Renamed", two.RelatedUrl);
+            Assert.True(StorageHelper.FromIsToParent(one, two.SubFolders.Add(new PSFolder("Deep"))));
 
             PSFolder three = one.SubFolders.Add(new PSFolder("Three"));
             three.ExtendProperties["SyncConfig"] = "sync";

@@ -994,16 +994,16 @@ namespace DormeMex.ClientLibrary
                     {
                         if (!string.IsNullOrEmpty(one))
                         {
-                            // Only one level up is supported. Every ".." resets the path to the
-                            // target's parent, so "..\..\x" also resolves to one level up, and a
-                            // project target fails.
+                            // Each ".." goes one level further up from the target. Going up
+                            // from a project fails.
                             if (one == "..")
                             {
                                 if (toNode is PSProject)
                                 {
                                     return string.Empty;
                                 }
-                                toPath = toNode.Parent.RelatedUrl;
+                                toNode = toNode.Parent;
+                                toPath = toNode.RelatedUrl;
                             }
                             else if (one == ".")
                             {

@@ -150,6 +150,19 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal("Y", Encoding.UTF8.GetString(Content(y)));
             Assert.Equal("RefOfy.xml", y.RefXmlFiles[0].Name);
             Assert.Equal("RefOfmain.xml", ((PSDwgFile)Server("DocLib/Drawings/main.dwg", "/ProjectA")).RefXmlFiles[0].Name);
+
+            // Two levels up from Xref/Main is the library root.
+            PSDwgXref deep = new PSDwgXref { RealFile = Write(Path.Combine("plans", "deep.dwg"), "D"), RefData = Encoding.UTF8.GetBytes("<Xrefs/>") };
+            deep.Children.Add(new PSDwgXref
+            {
+                oParentNode = deep, RealFile = Write(Path.Combine("Refs", "z.dwg"), "Z"), RefPath = @"..\..\Refs\z.dwg",
+                RefPathType = RefPathType.Relative, RefData = Encoding.UTF8.GetBytes("<Xrefs/>")
+            });
+            PSUploadItem.InitRoot(new List<string> { deep.RealFile });
+            PSUploadItem.Root.Files[0].DwgXref = deep;
+            StorageHelper.UploadPSItem(PSUploadItem.Root, _site.RootProject.SubProjects["ProjectA"].SubFolders["Xref"].SubFolders["Main"], PSFileUploadType.None);
+            WaitUploads();
+            Assert.Equal("Z", Encoding.UTF8.GetString(Content(Server("DocLib/Refs/z.dwg", "/ProjectA"))));
         }
 
         [Fact]

@@ -433,19 +433,19 @@ namespace DormeMex.ClientLibrary
 
         public static void InitRoot(List<string> files)
         {
-            try
+            Root = new PSUploadItem();
+
+            if (files != null)
             {
-                Root = new PSUploadItem();
+                PSUploadItem item;
 
-                if (files != null)
+                foreach (string file in files)
                 {
-                    PSUploadItem item;
-
-                    foreach (string file in files)
+                    try
                     {
-                        // GetItem returns null for a path that is neither a file nor a folder. The
-                        // next line then throws, the catch below ends the loop, and Root keeps
-                        // only the items added so far.
+                        // GetItem throws for a path that is neither a file nor a folder, and so
+                        // does reading a folder that denies access. The catch below leaves out
+                        // only that path, and the loop goes on with the next.
                         item = GetItem(file, Root);
 
                         if (!item._isFile)
@@ -458,11 +458,11 @@ namespace DormeMex.ClientLibrary
                         else
                             Root.Files.Add(item);
                     }
+                    catch (Exception ex)
+                    {
+                        Console.WriteLine(ex.ToString());
+                    }
                 }
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine(ex.ToString());
             }
         }
 

@@ -248,6 +248,9 @@ namespace DormeMex.ClientLibrary.Tests
             PSUploadItem.InitRoot(new List<string> { sel });
             Assert.Equal(new[] { "sel", "sub", "a.txt", "b.txt" }, PSUploadItem.GetFileAndFolderEntityList(PSUploadItem.Root, true).Select(i => i.FileName));
             Assert.Equal(new[] { "sel" }, PSUploadItem.GetFileAndFolderEntityList(PSUploadItem.Root, false).Select(i => i.FileName));
+            // A dropped path that is gone is left out, and the paths after it are kept.
+            PSUploadItem.InitRoot(new List<string> { Path.Combine(_dir, "gone.txt"), z });
+            Assert.Equal(new[] { "z.txt" }, PSUploadItem.Root.SubItemList.Select(i => i.FileName));
         }
     }
 }

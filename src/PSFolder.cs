@@ -179,9 +179,9 @@ namespace DormeMex.ClientLibrary
             }
             finally
             {
-                // If Create throws, fs is still null here, and Close raises a
-                // NullReferenceException that hides the original error.
-                fs.Close();
+                // If Create throws, fs is still null here, and the original error goes on.
+                if (fs != null)
+                    fs.Close();
             }
             psFile = PSFile.FactoryCreate(fileName, path);
             psFile.Site = this.Site;

@@ -256,9 +256,8 @@ namespace DormeMex.ClientLibrary
                         }
                         catch
                         {
-                            // The lookup uses this instance's ProjectUrl, not the URL of the
-                            // project being deleted.
-                            IPSNode projectNode = Site.GetObject(ProjectUrl);
+                            // The lookup uses the URL of the project being deleted.
+                            IPSNode projectNode = Site.GetObject(project.ProjectUrl);
                             if (projectNode == null)
                                 throw new PSException(PSExceptionType.Storage,
                                                       StringInformationRes.ProjectNotFound);

@@ -179,9 +179,9 @@ namespace DormeMex.ClientLibrary
             }
             finally
             {
-                // If Create throws, fs is still null here, and Close raises a
-                // NullReferenceException that hides the original error.
-                fs.Close();
+                // If Create throws, fs is still null here, and the original error goes on.
+                if (fs != null)
+                    fs.Close();
             }
             psFile = PSFile.FactoryCreate(fileName, path);
             psFile.Site = this.Site;
@@ -364,8 +364,8 @@ namespace DormeMex.ClientLibrary
         }
 
         /// <summary>
-        /// A move is a copy followed by a delete. When the destination is already the parent, it
-        /// stops after the copy and the source is not deleted.
+        /// A move is a copy followed by a delete. When the destination is this folder or lies below
+        /// it, it stops after the copy and the source is not deleted.
         /// </summary>
         public override void MoveTo(PSObject destNode, bool overWrite)
         {

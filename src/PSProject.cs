@@ -256,9 +256,8 @@ namespace DormeMex.ClientLibrary
                         }
                         catch
                         {
-                            // The lookup uses this instance's ProjectUrl, not the URL of the
-                            // project being deleted.
-                            IPSNode projectNode = Site.GetObject(ProjectUrl);
+                            // The lookup uses the URL of the project being deleted.
+                            IPSNode projectNode = Site.GetObject(project.ProjectUrl);
                             if (projectNode == null)
                                 throw new PSException(PSExceptionType.Storage,
                                                       StringInformationRes.ProjectNotFound);
@@ -410,8 +409,8 @@ namespace DormeMex.ClientLibrary
         }
 
         /// <summary>
-        /// Copies first, then deletes the source unless the destination is its parent. The copy
-        /// stays in place if the delete throws.
+        /// Copies first, then deletes the source unless the destination is this project or lies
+        /// below it. The copy stays in place if the delete throws.
         /// </summary>
         public override void MoveTo(PSObject destNode, bool overWrite)
         {

@@ -160,12 +160,11 @@ namespace DormeMex.ClientLibrary
             if ((from is PSProject && to is PSProject) ||
            (from is PSFolder && to is PSFolder))
             {
-                // The loop walks up from the target while the source URL is shorter. The test
-                // inside only checks the target's direct parent, so a true result means that
-                // parent's URL equals the source URL.
-                for (IPSNode topNode = from, bottomNode = to; topNode.ProjectUrl.Length < bottomNode.ProjectUrl.Length; bottomNode = bottomNode.Parent)
+                // The loop walks up from the target while the source URL is not longer. A true
+                // result means the target is the source itself or lies somewhere below it.
+                for (PSObject topNode = (PSObject)from, bottomNode = (PSObject)to; topNode.Url.Length <= bottomNode.Url.Length; bottomNode = (PSObject)bottomNode.Parent)
                 {
-                    if (to.Parent.ProjectUrl == from.ProjectUrl)
+                    if (bottomNode.Url == topNode.Url)
                     {
                         flag = true;
                         break;
@@ -543,9 +542,11 @@ namespace DormeMex.ClientLibrary
                         proxy.Status = DownloadStatus.Error;
                         MessageBox.Show(StringInformationRes.CacheDirectorySameNameFileUsing, StringInformationRes.SystemError,
                             MessageBoxButtons.OK, MessageBoxIcon.Stop);
-                        return;
                     }
-                    SaveFile(localFilePath, e.Result);
+                    else
+                    {
+                        SaveFile(localFilePath, e.Result);
+                    }
                 }
                 catch (OutOfMemoryException ex)
                 {
@@ -993,16 +994,16 @@ namespace DormeMex.ClientLibrary
                     {
                         if (!string.IsNullOrEmpty(one))
                         {
-                            // Only one level up is supported. Every ".." resets the path to the
-                            // target's parent, so "..\..\x" also resolves to one level up, and a
-                            // project target fails.
+                            // Each ".." goes one level further up from the target. Going up
+                            // from a project fails.
                             if (one == "..")
                             {
                                 if (toNode is PSProject)
                                 {
                                     return string.Empty;
                                 }
-                                toPath = toNode.Parent.RelatedUrl;
+                                toNode = toNode.Parent;
+                                toPath = toNode.RelatedUrl;
                             }
                             else if (one == ".")
                             {

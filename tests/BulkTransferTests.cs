@@ -150,6 +150,19 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal("Y", Encoding.UTF8.GetString(Content(y)));
             Assert.Equal("RefOfy.xml", y.RefXmlFiles[0].Name);
             Assert.Equal("RefOfmain.xml", ((PSDwgFile)Server("DocLib/Drawings/main.dwg", "/ProjectA")).RefXmlFiles[0].Name);
+
+            // Two levels up from Xref/Main is the library root.
+            PSDwgXref deep = new PSDwgXref { RealFile = Write(Path.Combine("plans", "deep.dwg"), "D"), RefData = Encoding.UTF8.GetBytes("<Xrefs/>") };
+            deep.Children.Add(new PSDwgXref
+            {
+                oParentNode = deep, RealFile = Write(Path.Combine("Refs", "z.dwg"), "Z"), RefPath = @"..\..\Refs\z.dwg",
+                RefPathType = RefPathType.Relative, RefData = Encoding.UTF8.GetBytes("<Xrefs/>")
+            });
+            PSUploadItem.InitRoot(new List<string> { deep.RealFile });
+            PSUploadItem.Root.Files[0].DwgXref = deep;
+            StorageHelper.UploadPSItem(PSUploadItem.Root, _site.RootProject.SubProjects["ProjectA"].SubFolders["Xref"].SubFolders["Main"], PSFileUploadType.None);
+            WaitUploads();
+            Assert.Equal("Z", Encoding.UTF8.GetString(Content(Server("DocLib/Refs/z.dwg", "/ProjectA"))));
         }
 
         [Fact]
@@ -189,6 +202,25 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal("Main drawing.", File.ReadAllText(Path.Combine(to, "Main", "main.dwg")));
             Assert.Equal("Base drawing.", File.ReadAllText(Path.Combine(to, "Main", "base.dwg")));
             Assert.Equal("Drawing x.", File.ReadAllText(Path.Combine(to, "Sub", "x.dwg")));
+
+            // A local file held open is left as it is, after a message that the test closes, and
+            // the queue still empties.
+            EventHandler close = null;
+            close = delegate
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                if (box == null) return;
+                Application.Idle -= close;
+                box.Close();
+            };
+            Application.Idle += close;
+            using (new FileStream(Path.Combine(to, "Sub", "x.dwg"), FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                StorageHelper.DownLoadObject(_site.RootProject.SubProjects["ProjectA"].SubFolders["Xref"].SubFolders["Sub"], Path.Combine(to, "Sub"));
+                for (int i = 0; i < 300 && StorageHelper.FileDownloads.Count > 0; i++)
+                    Thread.Sleep(100);
+            }
+            Assert.Empty(StorageHelper.FileDownloads);
         }
 
         [Fact]
@@ -216,6 +248,9 @@ namespace DormeMex.ClientLibrary.Tests
             PSUploadItem.InitRoot(new List<string> { sel });
             Assert.Equal(new[] { "sel", "sub", "a.txt", "b.txt" }, PSUploadItem.GetFileAndFolderEntityList(PSUploadItem.Root, true).Select(i => i.FileName));
             Assert.Equal(new[] { "sel" }, PSUploadItem.GetFileAndFolderEntityList(PSUploadItem.Root, false).Select(i => i.FileName));
+            // A dropped path that is gone is left out, and the paths after it are kept.
+            PSUploadItem.InitRoot(new List<string> { Path.Combine(_dir, "gone.txt"), z });
+            Assert.Equal(new[] { "z.txt" }, PSUploadItem.Root.SubItemList.Select(i => i.FileName));
         }
     }
 }

@@ -747,7 +747,7 @@ namespace DormeMex.ClientLibrary
         private bool IsCheckOut()
         {
             InternalRefresh();
-            if (this.CheckOutStatus == StringInformationRes.CheckOutTheLongterm)
+            if (this.CheckOutStatus != StringInformationRes.NotCheckOut)
                 return true;
             else
                 return false;

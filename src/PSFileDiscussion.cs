@@ -292,9 +292,9 @@ namespace DormeMex.ClientLibrary
         /// <returns>Returns the hash code of discussion.</returns>
         public override int GetHashCode()
         {
-            // This throws NullReferenceException when UniqueID is null, as it is for discussions
-            // built by the public constructors.
-            return this.UniqueID.GetHashCode();
+            // Discussions built by the public constructors have no UniqueID yet; they all hash
+            // alike, as they all compare equal.
+            return this.UniqueID == null ? 0 : this.UniqueID.GetHashCode();
         }
         #endregion
     }

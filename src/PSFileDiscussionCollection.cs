@@ -7,8 +7,8 @@ using DormeMex.ClientLibrary.Resources;
 namespace DormeMex.ClientLibrary
 {
     /// <summary>
-    /// The collection is its own non-generic enumerator, so it keeps a single shared cursor. Two
-    /// enumerations running at once over the same instance interfere with each other.
+    /// The collection is its own non-generic enumerator; GetEnumerator hands out a copy with its
+    /// own cursor, so two enumerations running at once over the same instance do not interfere.
     /// </summary>
     public class PSFileDiscussionCollection : IEnumerator,IEnumerable<PSFileDiscussion>
     {
@@ -119,9 +119,8 @@ namespace DormeMex.ClientLibrary
             if (index < 0)
             {
                 // This throws IndexOutOfRangeException, not ArgumentException as the summary says.
-                // A null value throws NullReferenceException here on value.ToString().
                 throw new IndexOutOfRangeException(string.Format(System.Globalization.CultureInfo.CurrentCulture,
-                                                                 StringInformationRes.FileVersionNotExist, value.ToString()));
+                                                                 StringInformationRes.FileVersionNotExist, value));
             }
             // This only removes the item from the local list. Nothing is deleted on the server.
             this._items.Remove(discussion);
@@ -163,10 +162,11 @@ namespace DormeMex.ClientLibrary
 
         public IEnumerator GetEnumerator()
         {
-            // Every enumeration starts by resetting the shared cursor, which restarts any loop
-            // that is already in progress.
-            this.Reset();
-            return this;
+            // Every enumeration gets a copy with its own cursor over the same items, so a loop
+            // already in progress is not restarted.
+            IEnumerator enumerator = (IEnumerator)this.MemberwiseClone();
+            enumerator.Reset();
+            return enumerator;
         }
 
         #endregion
@@ -174,8 +174,8 @@ namespace DormeMex.ClientLibrary
         #region IEnumerable<PSFileDiscussion> Members
         IEnumerator<PSFileDiscussion> IEnumerable<PSFileDiscussion>.GetEnumerator()
         {
-            // This wraps the same shared cursor to give typed access. The wrapper adds no
-            // independent state of its own.
+            // This wraps a copy with its own cursor to give typed access. The wrapper adds no
+            // state of its own.
             return new PSFileDiscussionCollectionEnumerator(((IEnumerable)this).GetEnumerator());
         }
         #endregion

@@ -113,13 +113,14 @@ namespace DormeMex.ClientLibrary
         /// </summary>
         private int pos = -1;
         /// <summary>
-        /// Calling this resets the shared cursor, so two loops over the same collection, nested or
-        /// interleaved, disturb each other.
+        /// Each call gives a copy with its own cursor over the same items, so two loops over the
+        /// same collection, nested or interleaved, do not disturb each other.
         /// </summary>
         public IEnumerator GetEnumerator()
         {
-            this.Reset();
-            return this;
+            IEnumerator enumerator = (IEnumerator)this.MemberwiseClone();
+            enumerator.Reset();
+            return enumerator;
         }
 
         public object Current
@@ -157,8 +158,7 @@ namespace DormeMex.ClientLibrary
 
         #region "note:for intellisence"
         /// <summary>
-        /// Wraps the shared non-generic enumerator, so the generic form has the same shared-cursor
-        /// behaviour.
+        /// Wraps the non-generic enumerator, so the generic form also has a cursor of its own.
         /// </summary>
         System.Collections.Generic.IEnumerator<PSFileVersion> IEnumerable<PSFileVersion>.GetEnumerator()
         {

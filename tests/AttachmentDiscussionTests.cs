@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -91,9 +92,13 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal("Administrator", topic.Author);
             Assert.Equal(file.Version, topic.Version);
 
-            file.ReplyDiscussion(new PSFileDiscussion("Re", "Agreed", topic, file), topic);
+            PSFileDiscussion unsaved = new PSFileDiscussion("Re", "Agreed", topic, file);
+            Assert.Contains(unsaved, new HashSet<PSFileDiscussion> { unsaved });
+            file.ReplyDiscussion(unsaved, topic);
             PSFileDiscussion reply = file.Discussions.Items.Single(d => !d.IsTopic);
             Assert.Equal(topic, reply.ParentDiscussion);
+            PSFileDiscussionCollection both = file.Discussions;
+            Assert.Equal(4, both.SelectMany(d => both).Count());
 
             reply.Title = "Re: plan";
             reply.Content = "Changed";

@@ -207,6 +207,7 @@ namespace DormeMex.ClientLibrary.Tests
             file.CheckIn(Local("ver3.txt", "third"), "checked");
             PSFileVersionCollection versions = file.Versions;
             Assert.Equal(new[] { "0.1", "0.2", "0.3" }, versions.Items.Select(v => v.Label));
+            Assert.Equal(9, versions.SelectMany(v => versions).Count());
             Assert.Equal("first", System.Text.Encoding.UTF8.GetString(versions[0].OpenBinary()));
             string path = Path.Combine(_dir, "v", "ver.txt");
             versions[1].DownLoad(path);

@@ -270,27 +270,32 @@ namespace DormeMex.ClientLibrary
             WebRequest req = WebRequest.Create(uri);
             req.Credentials = WebServiceHelper.DefaultCredentials;
 
-            WebResponse res = req.GetResponse();
-
-            Stream st = res.GetResponseStream();
-            // This relies on the response reporting ContentLength. A value of -1 makes the array
-            // allocation throw OverflowException.
-            byte[] image = new byte[res.ContentLength];
-            int size = (int)res.ContentLength;
-            int count1 = 0;
-            while (size > 0)
+            using (WebResponse res = req.GetResponse())
             {
-                int count2 = st.Read(image, count1, size);
-                // If the stream ends early, the loop stops and the tail of the array stays zeros.
-                // It is still returned at full length.
-                if (count2 == 0)
-                    break;
-                count1 = count1 + count2;
-                size = size - count2;
-            }
-            res.Close();
+                Stream st = res.GetResponseStream();
+                // A reply without a ContentLength (-1, e.g. a chunked one) is read to its end.
+                if (res.ContentLength < 0)
+                {
+                    MemoryStream whole = new MemoryStream();
+                    st.CopyTo(whole);
+                    return whole.ToArray();
+                }
+                byte[] image = new byte[res.ContentLength];
+                int size = (int)res.ContentLength;
+                int count1 = 0;
+                while (size > 0)
+                {
+                    int count2 = st.Read(image, count1, size);
+                    // If the stream ends early, the loop stops and the tail of the array stays zeros.
+                    // It is still returned at full length.
+                    if (count2 == 0)
+                        break;
+                    count1 = count1 + count2;
+                    size = size - count2;
+                }
 
-            return image;
+                return image;
+            }
         }
 
 

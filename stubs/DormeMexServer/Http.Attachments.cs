@@ -1,5 +1,5 @@
 // Stand-in server: a GET of an attachment's url, "<project>/_vti_bin/Attachments/<unique id>/<name>",
-// answers its bytes with a Content-Length (PSFileAttachment.OpenBinary sizes its buffer from it).
+// answers its bytes chunked, with no Content-Length, so PSFileAttachment.OpenBinary reads them to their end.
 namespace DormeMexServer;
 
 public static partial class Http
@@ -16,7 +16,8 @@ public static partial class Http
             ctx.Response.StatusCode = 404;
             return true;
         }
-        await Send(ctx, a.Content);
+        ctx.Response.ContentType = "application/octet-stream";
+        await ctx.Response.Body.WriteAsync(a.Content);
         return true;
     }
 }

@@ -153,15 +153,15 @@ namespace DormeMex.ClientLibrary
         public bool AddMessage(PSMessageItem newMsg)
         {
             Guid msgId = WebServiceHelper.DefaultHelper.PSStorageHelper.AddMessage(newMsg.Serialize());
-            // Returns true only when the service hands back Guid.Empty.
-            return msgId == Guid.Empty;
+            // Returns true only when the service hands back the new message's id.
+            return msgId != Guid.Empty;
         }
 
         public static bool SendMessage(PSMessageItem newMsg)
         {
             string result = newMsg.Serialize();
             Guid msgId = WebServiceHelper.DefaultHelper.PSStorageHelper.AddMessage(result);
-            return msgId == Guid.Empty;
+            return msgId != Guid.Empty;
         }
 
         public bool SetMessageState(PSMessageItem msg, int newState)

@@ -8,9 +8,9 @@ public partial class PSStorage
 {
     /// <summary>
     /// Stores a message from the signed-in user to the To, CC and Bcc addresses (types 2, 3, 4;
-    /// the sender's address, type 1, is taken from the sign-in). The client counts only Guid.Empty
-    /// as sent, so that is the reply for a stored message; a refused one (no recipient, an unknown
-    /// address type, user or group, an attachment that is no file) gets its non-empty id.
+    /// the sender's address, type 1, is taken from the sign-in). A stored message gets its new id
+    /// back; a refused one (no recipient, an unknown address type, user or group, an attachment
+    /// that is no file) gets Guid.Empty.
     /// </summary>
     [OperationContract]
     public Guid AddMessage(string messageXml)
@@ -33,18 +33,18 @@ public partial class PSStorage
                 MemberId = a.GetAttribute("MemberID"), Extend = a.SelectSingleNode("Extend")?.InnerXml ?? ""
             };
             if (address.Type == 1) continue;
-            if (address.Type < 2 || address.Type > 4 || !S.Known(address)) return m.Id;
+            if (address.Type < 2 || address.Type > 4 || !S.Known(address)) return Guid.Empty;
             m.Addresses.Add(address);
             foreach (var u in S.Reached(address))
                 if (!m.Roles.ContainsKey(u.Id) || m.Roles[u.Id] > address.Type) m.Roles[u.Id] = address.Type;
         }
         var files = e.SelectNodes(".//Attachment[@ID]").Cast<XmlElement>().ToList();
-        if (m.Addresses.Count == 0 || files.Any(f => S.FindItemById(f.GetAttribute("ID")) == null)) return m.Id;
+        if (m.Addresses.Count == 0 || files.Any(f => S.FindItemById(f.GetAttribute("ID")) == null)) return Guid.Empty;
         m.Attachments = string.Concat(files.Select(f => f.OuterXml));
         m.Roles[Me.Id] = 1;
         foreach (var u in m.Roles.Keys) m.States[u] = u == Me.Id ? 0 : 1;
         S.Messages.Add(m);
-        return Guid.Empty;
+        return m.Id;
     }
 
     /// <summary>The messages the user sent or received and has not deleted, newest first.</summary>

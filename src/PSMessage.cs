@@ -10,14 +10,13 @@ using System.Collections.Generic;
 namespace DormeMex.ClientLibrary
 {
     /// <summary>
-    /// Message node of a site. CurrentSite and CurrentUserID are static, so constructing any
-    /// instance overwrites them for every other instance and for the static members.
+    /// Message node of a site. Each instance keeps the site and the user it was built for.
     /// </summary>
     public class PSMessage : PSNode
     {
-        private static PSSite CurrentSite;
+        private PSSite CurrentSite;
         private EventBroker _Events;
-        private static string CurrentUserID;
+        private string CurrentUserID;
 
         internal PSMessage(PSSite site, IPSNode parent, XmlNode node)
         {
@@ -176,7 +175,7 @@ namespace DormeMex.ClientLibrary
         /// index 0 of the lowercased site URL. The site URL is then joined with the rest of the
         /// original argument. Throws if the argument is empty or the prefix grows past its end.
         /// </summary>
-        internal static string ConvertUrl(string DirName_LeafName)
+        internal string ConvertUrl(string DirName_LeafName)
         {
             string str = CurrentSite.Url.ToLower(CultureInfo.CurrentCulture);
             string str2 = DirName_LeafName.ToLower(CultureInfo.CurrentCulture);

@@ -59,6 +59,7 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Single(mine.Single(m => m.Title == "R&D plan").Attachments);
             Assert.Empty(mine.Single(m => m.Title == "Hello").Attachments);
 
+            PSMessage sent = messages;
             site = _server.LogOn("alice");
             messages = Messages(site);
             PSMessageItem listed = messages.GetItems("receive").Single(m => m.Title == "R&D plan");
@@ -75,6 +76,8 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal(1, messages.GetItem(listed.Id.ToString()).State);
             read.Delete();
             Assert.DoesNotContain(messages.GetItems("all"), m => m.Id == listed.Id);
+            _server.LogOn();
+            Assert.Contains(sent.GetItems("send"), m => m.Title == "Hello");
         }
 
         [Fact]

@@ -166,7 +166,7 @@ namespace DormeMex.ClientLibrary
             xml.AppendFormat(CultureInfo.CurrentCulture, "<PSMessage ID=\"{0}\" Title=\"{1}\" CreateTime=\"{2}\" Method=\"{3}\" Type=\"{4}\" State=\"0\">",
                 Id, SecurityElement.Escape(Title), CreateTime, Mothod, CurrentUserType);
             // Content is written raw if it already parses as an XML fragment, otherwise escaped,
-            // so DeSerialize can read it back through InnerXml.
+            // so DeSerialize reads markup back through InnerXml and escaped text through InnerText.
             xml.AppendFormat(CultureInfo.CurrentCulture, "<Content>{0}</Content>",
                 ContentXml(Content));
 
@@ -242,7 +242,7 @@ namespace DormeMex.ClientLibrary
             xmlNode.Mothod = int.Parse(xml.Attributes["Method"].Value, CultureInfo.CurrentCulture);
             if (xml.SelectSingleNode("Content") != null)
             {
-                xmlNode.Content = xml.SelectSingleNode("Content").InnerXml;
+                xmlNode.Content = xml.SelectSingleNode("Content/*") == null ? xml.SelectSingleNode("Content").InnerText : xml.SelectSingleNode("Content").InnerXml;
             }
             if (xml.Attributes["State"] != null)
             {

@@ -53,11 +53,13 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.True(messages.AddMessage(msg));
             PSMessageItem other = new PSMessageItem(adminId) { Title = "Hello", From = Address(site.CurrentUser, 1) };
             other.To.Add(Address(site.Users["DORMEMEX\\bob"], 2));
+            other.Content = "1 < 2";
             Assert.True(PSMessage.SendMessage(other));
             Assert.Equal(2, messages.GetItems("send").Count(m => m.Title == "Hello" || m.Title == "R&D plan"));
             List<PSMessageItem> mine = PSMessageHelper.GetMessage(adminId);
             Assert.Single(mine.Single(m => m.Title == "R&D plan").Attachments);
             Assert.Empty(mine.Single(m => m.Title == "Hello").Attachments);
+            Assert.Equal("1 < 2", messages.GetItem(mine.Single(m => m.Title == "Hello").Id.ToString()).Content);
 
             PSMessage sent = messages;
             site = _server.LogOn("alice");

@@ -145,8 +145,8 @@ namespace DormeMex.ClientLibrary
 
                     foreach (XmlNode node in _ReportTemplate.SelectNodes(".//param"))
                     {
-                        // Parameter values are appended without URL encoding.
-                        visitUrl += string.Format(CultureInfo.CurrentCulture,"&{0}={1}", node.Attributes["name"].Value, node.InnerText);
+                        // Parameter values are URL-encoded, so "R&D A" is sent as "R%26D%20A".
+                        visitUrl += string.Format(CultureInfo.CurrentCulture,"&{0}={1}", node.Attributes["name"].Value, Uri.EscapeDataString(node.InnerText));
                     }                    
                     break;
                 case PSReportType.Local:

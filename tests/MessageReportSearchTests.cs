@@ -109,6 +109,8 @@ namespace DormeMex.ClientLibrary.Tests
             {
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
                 Assert.Equal("Site summary", summary.Label);
+                summary.SetParam("project", "R&D A");
+                Assert.EndsWith("&project=R%26D%20A", summary.BuildVisitUrl());
                 summary.SetParam("project", "ProjectA");
                 Assert.Equal(site.Url + "/_vti_bin/PSXsltReportView.aspx?ReportId=SiteSummary&Lang=en-US&project=ProjectA", summary.BuildVisitUrl());
             }

@@ -96,8 +96,8 @@ namespace DormeMex.ClientLibrary
         {
             StringBuilder result = new StringBuilder();
             // MemberType is written as its integer value. AddressID stays 0 unless it was set by
-            // DeSerialize.
-            result.AppendFormat(System.Globalization.CultureInfo.CurrentCulture, "<Address ID=\"{0}\" Type=\"{1}\" MemberID=\"{2}\" MemberType=\"{3}\">", this.AddressID, this.AddressType, this.MemberID, (int)this.MemberType);
+            // DeSerialize. MemberName carries AddressName, which DeSerialize reads back.
+            result.AppendFormat(System.Globalization.CultureInfo.CurrentCulture, "<Address ID=\"{0}\" Type=\"{1}\" MemberID=\"{2}\" MemberType=\"{3}\" MemberName=\"{4}\">", this.AddressID, this.AddressType, System.Security.SecurityElement.Escape(this.MemberID), (int)this.MemberType, System.Security.SecurityElement.Escape(this.AddressName));
             if (!String.IsNullOrEmpty(this.Extend))
             {
                 // Extend is written raw, so it must already be valid XML content.

@@ -50,6 +50,9 @@ namespace DormeMex.ClientLibrary.Tests
             msg.CC.Add(new PSMessageAddress("carol@dormemex.test") { AddressType = 3 });
             PSFile notes = File(site, "notes.txt");
             msg.Attachments.Add(new PSAttachement(notes.Id, notes.RelatedUrl, "0", notes.Name, "Alice"));
+            XmlDocument draft = new XmlDocument();
+            draft.LoadXml(msg.Serialize());
+            Assert.Equal("Alice", PSMessageItem.DeSerialize(draft.DocumentElement, false, adminId).To.Single().AddressName);
             Assert.True(messages.AddMessage(msg));
             PSMessageItem other = new PSMessageItem(adminId) { Title = "Hello", From = Address(site.CurrentUser, 1) };
             other.To.Add(Address(site.Users["DORMEMEX\\bob"], 2));

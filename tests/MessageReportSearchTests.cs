@@ -50,15 +50,21 @@ namespace DormeMex.ClientLibrary.Tests
             msg.CC.Add(new PSMessageAddress("carol@dormemex.test") { AddressType = 3 });
             PSFile notes = File(site, "notes.txt");
             msg.Attachments.Add(new PSAttachement(notes.Id, notes.RelatedUrl, "0", notes.Name, "Alice"));
+            XmlDocument draft = new XmlDocument();
+            draft.LoadXml(msg.Serialize());
+            Assert.Equal("Alice", PSMessageItem.DeSerialize(draft.DocumentElement, false, adminId).To.Single().AddressName);
             Assert.True(messages.AddMessage(msg));
             PSMessageItem other = new PSMessageItem(adminId) { Title = "Hello", From = Address(site.CurrentUser, 1) };
             other.To.Add(Address(site.Users["DORMEMEX\\bob"], 2));
+            other.Content = "1 < 2";
             Assert.True(PSMessage.SendMessage(other));
             Assert.Equal(2, messages.GetItems("send").Count(m => m.Title == "Hello" || m.Title == "R&D plan"));
             List<PSMessageItem> mine = PSMessageHelper.GetMessage(adminId);
             Assert.Single(mine.Single(m => m.Title == "R&D plan").Attachments);
             Assert.Empty(mine.Single(m => m.Title == "Hello").Attachments);
+            Assert.Equal("1 < 2", messages.GetItem(mine.Single(m => m.Title == "Hello").Id.ToString()).Content);
 
+            PSMessage sent = messages;
             site = _server.LogOn("alice");
             messages = Messages(site);
             PSMessageItem listed = messages.GetItems("receive").Single(m => m.Title == "R&D plan");
@@ -75,6 +81,8 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal(1, messages.GetItem(listed.Id.ToString()).State);
             read.Delete();
             Assert.DoesNotContain(messages.GetItems("all"), m => m.Id == listed.Id);
+            _server.LogOn();
+            Assert.Contains(sent.GetItems("send"), m => m.Title == "Hello");
         }
 
         [Fact]
@@ -104,6 +112,8 @@ namespace DormeMex.ClientLibrary.Tests
             {
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
                 Assert.Equal("Site summary", summary.Label);
+                summary.SetParam("project", "R&D A");
+                Assert.EndsWith("&project=R%26D%20A", summary.BuildVisitUrl());
                 summary.SetParam("project", "ProjectA");
                 Assert.Equal(site.Url + "/_vti_bin/PSXsltReportView.aspx?ReportId=SiteSummary&Lang=en-US&project=ProjectA", summary.BuildVisitUrl());
             }

@@ -175,10 +175,11 @@ namespace DormeMex.ClientLibrary
 
         public IEnumerator GetEnumerator()
         {
-            // Resets the shared position and returns this same object, so starting a new loop
-            // restarts any loop already in progress.
-            this.Reset();
-            return this;
+            // Returns a shallow copy with its own position, so a new loop leaves any loop already in
+            // progress alone.
+            IEnumerator enumerator = (IEnumerator)this.MemberwiseClone();
+            enumerator.Reset();
+            return enumerator;
         }
 
         System.Collections.Generic.IEnumerator<PSTaskFolder> System.Collections.Generic.IEnumerable<PSTaskFolder>.GetEnumerator()

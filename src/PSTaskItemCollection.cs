@@ -222,19 +222,20 @@ namespace DormeMex.ClientLibrary
         }
 
         /// <summary>
-        /// Returns the collection itself after a reset, so nested or concurrent enumerations share
-        /// one position and disturb each other.
+        /// Returns a shallow copy of the collection with its own position, so nested or concurrent
+        /// enumerations do not disturb each other.
         /// </summary>
         public IEnumerator GetEnumerator()
         {
-            this.Reset();
-            return this;
+            IEnumerator enumerator = (IEnumerator)this.MemberwiseClone();
+            enumerator.Reset();
+            return enumerator;
         }
 
         #region Implementation of System.Collections.Generic.IEnumerable<PSTaskItem>
 
         /// <summary>
-        /// Wraps the shared enumerator, so typed enumeration shares the same position.
+        /// Wraps a new enumerator, so typed enumeration has its own position.
         /// </summary>
         IEnumerator<PSTaskItem> IEnumerable<PSTaskItem>.GetEnumerator()
         {

@@ -156,7 +156,7 @@ namespace DormeMex.ClientLibrary
         /// </summary>
         public object Current
         {
-            // The collection is its own enumerator, so Current reads the one shared _position.
+            // The collection is its own enumerator; each copy from GetEnumerator reads its own _position.
             get { return _items[_position]; }
         }
 
@@ -193,10 +193,11 @@ namespace DormeMex.ClientLibrary
         /// </summary>
         public IEnumerator GetEnumerator()
         {
-            // Every call resets the shared position and returns the same object. Nested or
-            // overlapping loops over one collection therefore move each other's position.
-            Reset();
-            return this;
+            // Every call returns a shallow copy with its own position, so nested or overlapping
+            // loops over one collection do not move each other's position.
+            IEnumerator enumerator = (IEnumerator)this.MemberwiseClone();
+            enumerator.Reset();
+            return enumerator;
         }
 
         /// <summary>
@@ -233,8 +234,8 @@ namespace DormeMex.ClientLibrary
         /// </returns>
         IEnumerator<PSWorkflowInstanceStep> IEnumerable<PSWorkflowInstanceStep>.GetEnumerator()
         {
-            // The typed wrapper delegates to the collection itself, so it shares the same position
-            // as the non-generic enumerator.
+            // The typed wrapper delegates to a new non-generic enumerator, so it has its own
+            // position.
             return new PSWorkflowInstanceStepEnumerator(GetEnumerator());
         }
 

@@ -31,6 +31,7 @@ namespace DormeMex.ClientLibrary.Tests
             PSTaskFolder root = ProjectA(_server.LogOn()).RootTaskFolder;
             Assert.True(root.IsRoot);
             Assert.Equal(new[] { "Design", "Review" }, Names(root.SubFolders));
+            Assert.Equal(4, root.SubFolders.SelectMany(f => root.SubFolders).Count());
             PSTaskFolder design = root.SubFolders["Design"];
             design.Refresh();
             Assert.Equal("Tasks/Design", design.RelatedUrl);
@@ -119,6 +120,7 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal("Tasks/Review/Sketch", review.TaskItems["Sketch"].RelatedUrl);
             Assert.Equal(new[] { "Sketch" }, Names(fresh.TaskItems));
             Assert.Equal(new[] { "Draw plans", "Sketch" }, Names(fresh.SubFolders["Design"].TaskItems));
+            Assert.Equal(4, fresh.SubFolders["Design"].TaskItems.SelectMany(i => fresh.SubFolders["Design"].TaskItems).Count());
             PSTaskItem copy = fresh.SubFolders["Review"].TaskItems.Single();
             Assert.NotEqual(sketch.Id, copy.Id);
             Assert.Equal(new object[] { 20, "Pencil", "Administrator" }, new object[] { copy.Persent, copy.Description, copy.AssignedUsers.Single().Name });

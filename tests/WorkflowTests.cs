@@ -155,6 +155,7 @@ namespace DormeMex.ClientLibrary.Tests
 
             instance = Reload(alice, "History");
             Assert.Equal(new[] { 1, 2 }, instance.Steps.Select(s => s.StepNumber));
+            Assert.Equal(4, instance.Steps.SelectMany(s => instance.Steps).Count());
             Assert.Equal(new object[] { 1, 2, "Alice", 1 }, new object[] { instance.StateOperation.StepNumber, instance.LatestOperation.StepNumber,
                 instance.LatestOperation.From.Name, instance.GetStep("submit").Single().StepNumber });
             Assert.Null(instance.DefaultAction);

@@ -168,12 +168,11 @@ namespace DormeMex.ClientLibrary
             bool retult2 = bool.Parse(result);
             if (retult2)
             {
-                // The node leaves the parent's Children only when the server reports success. The
-                // Deleted event fires either way, so handlers should not assume the folder is
-                // gone.
+                // The node leaves the parent's Children and the Deleted event fires only when the
+                // server reports success.
                 this.Parent.Children.Remove(this);
+                this.Events.FireDeleted(this);
             }
-            this.Events.FireDeleted(this);
             return retult2;
         }
 

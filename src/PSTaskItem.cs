@@ -411,13 +411,16 @@ namespace DormeMex.ClientLibrary
         {
             //Delete the task item from server
             WebServiceHelper helper = new WebServiceHelper(ProjectUrl);
-            // The local tree is changed and Deleted fires even when the server returns "false";
-            // the server reply is parsed only afterwards.
+            // The local tree is changed and Deleted fires only when the server returns "true".
             string xml = helper.PSStorageHelper.DeleteTaskItem(RelatedUrl);
+            if (!bool.Parse(xml))
+            {
+                return false;
+            }
             // Parent must be set, or this throws before the event fires.
             Parent.Children.Remove(this);
             Events.FireDeleted(this);
-            return bool.Parse(xml);
+            return true;
         }
 
         /// <summary>

@@ -94,6 +94,13 @@ namespace DormeMex.ClientLibrary.Tests
             item.Refresh();
             Assert.Equal(75, item.Persent);
 
+            // renamed elsewhere: the server declines the delete by the old path and the item stays
+            fresh.Name = "Specs";
+            fresh.Update();
+            Assert.False(item.Delete());
+            Assert.Same(item, root.TaskItems["Write specifications"]);
+            fresh.Name = "Write specifications";
+            fresh.Update();
             Assert.True(item.Delete());
             Assert.Null(site.RootProject.RootTaskFolder.TaskItems["Write specifications"]);
         }

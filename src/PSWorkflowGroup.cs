@@ -18,7 +18,7 @@ namespace DormeMex.ClientLibrary
             : base(node, instance, site)
         {
             // Resolving here needs Instance set by the base constructor; a null result leaves
-            // Group null and makes ToString throw.
+            // Group null and makes ToString return an empty string.
             _group = GetGroup();
         }
         internal PSWorkflowGroup(string id, PSWorkflowInstance instance, PSSite site)
@@ -69,7 +69,7 @@ namespace DormeMex.ClientLibrary
 
         public override string ToString()
         {
-            return Group.Name; ;
+            return Group != null ? Group.Name : string.Empty;
         }
     }
 }

@@ -428,9 +428,7 @@ namespace DormeMex.ClientLibrary
             writer.WriteElementString("percent", Percent.ToString(CultureInfo.CurrentCulture));
             writer.WriteElementString("fromstate", FromState.Name);
             writer.WriteElementString("tostate", ToState.Name);
-            // ToLongTimeString writes only the time of day, so the date part of SubmitTime is not
-            // sent.
-            writer.WriteElementString("submittime", SubmitTime.ToLongTimeString());
+            writer.WriteElementString("submittime", SubmitTime.ToString(CultureInfo.CurrentCulture));
 
             writer.WriteStartElement("owner");
             // The owner is written without masks. Only the "from" member below gets a masks

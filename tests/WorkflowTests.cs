@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Xml;
 using DormeMex.ClientLibrary.ExtentionServices;
 using DormeMex.Common;
 using Xunit;
@@ -156,6 +157,12 @@ namespace DormeMex.ClientLibrary.Tests
             instance = Reload(alice, "History");
             Assert.Equal(new[] { 1, 2 }, instance.Steps.Select(s => s.StepNumber));
             Assert.Equal(4, instance.Steps.SelectMany(s => instance.Steps).Count());
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(instance.LatestOperation.Xml);
+            doc.DocumentElement["submittime"].InnerText = "2024-04-01T10:30:00";
+            doc.LoadXml(new PSWorkflowInstanceStep(doc.DocumentElement, instance).Xml);
+            Assert.Equal(new DateTime(2024, 4, 1, 10, 30, 0), new PSWorkflowInstanceStep(doc.DocumentElement, instance).SubmitTime);
+            Assert.Equal("", new PSWorkflowGroup().ToString());
             Assert.Equal(new object[] { 1, 2, "Alice", 1 }, new object[] { instance.StateOperation.StepNumber, instance.LatestOperation.StepNumber,
                 instance.LatestOperation.From.Name, instance.GetStep("submit").Single().StepNumber });
             Assert.Null(instance.DefaultAction);

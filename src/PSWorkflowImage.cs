@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using DormeMex.Common;
 using System.IO;
+using DormeMex.ClientLibrary.Resources;
 
 namespace DormeMex.ClientLibrary
 {
@@ -86,14 +87,18 @@ namespace DormeMex.ClientLibrary
         /// <param name="localPath">本地路径</param>
         public void Download(string localPath)
         {
-            // The old file is deleted before downloading. If OpenBinary returns null, the write
-            // throws after that deletion and _localPath keeps its previous value.
+            // The old file is deleted only after a successful download. If OpenBinary returns null,
+            // the old file is kept, _localPath keeps its previous value and a WebException is thrown.
+            byte[] bytes = OpenBinary();
+            if (bytes == null)
+            {
+                throw new WebException(StringInformationRes.WebAccessFail);
+            }
             FileInfo f = new FileInfo(localPath);
             if (f.Exists)
             {
                 f.Delete();
             }
-            byte[] bytes = OpenBinary();
             using (FileStream fs = new FileStream(localPath, FileMode.Create, FileAccess.Write))
             {
                 fs.Write(bytes, 0, bytes.Length);
@@ -108,16 +113,17 @@ namespace DormeMex.ClientLibrary
         {
             try
             {
-                 // The cache is keyed by Name alone. A cached value is returned without a request.
-                 // Otherwise the image is downloaded with the default credentials and then stored.
-                 _bytes = PSWorkflowHelper.ImageCache[Name];
+                 // The cache is keyed by ServerPath, so images of the same name in other templates
+                 // are kept apart. A cached value is returned without a request. Otherwise the
+                 // image is downloaded with the default credentials and then stored.
+                 _bytes = PSWorkflowHelper.ImageCache[ServerPath];
                 if (_bytes == null)
                 {
                     WebClient client = new WebClient();
                     client.Credentials = WebServiceHelper.DefaultCredentials;
                     _bytes = client.DownloadData(ServerPath);
                     //缓存图
-                    PSWorkflowHelper.ImageCache.Cache(Name, _bytes);
+                    PSWorkflowHelper.ImageCache.Cache(ServerPath, _bytes);
                 }
                 return _bytes;
             }
@@ -199,11 +205,14 @@ namespace DormeMex.ClientLibrary
         /// <param name="e"></param>
         void wc_DownloadDataCompleted(object sender, DownloadDataCompletedEventArgs e)
         {
-            // Reading Result throws when the download failed or was cancelled. In that case
-            // nothing is cached and DownloadDataCompleted is not raised.
-            _bytes = e.Result;
-            //缓存图
-            PSWorkflowHelper.ImageCache.Cache(Name, _bytes);
+            // Result is read only when the download succeeded. When it failed or was cancelled,
+            // nothing is cached and DownloadDataCompleted is raised with e.Error or e.Cancelled set.
+            if (e.Error == null && !e.Cancelled)
+            {
+                _bytes = e.Result;
+                //缓存图
+                PSWorkflowHelper.ImageCache.Cache(ServerPath, _bytes);
+            }
             if (DownloadDataCompleted != null)
             {
                 DownloadDataCompleted(sender, e);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace DormeMex.ClientLibrary
 {
     /// <summary>
-    /// 工作流图缓存: image bytes keyed by image name, shared by the whole process. Asynchronous
+    /// 工作流图缓存: image bytes keyed by the image's server path, shared by the whole process. Asynchronous
     /// downloads may store from another thread, hence the lock.
     /// </summary>
     public class WorkflowImageCache

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using System.Xml;
 using DormeMex.ClientLibrary.ExtentionServices;
@@ -222,11 +223,17 @@ namespace DormeMex.ClientLibrary.Tests
         [Fact]
         public void TheDiagramIsDownloadedFromTheServer()
         {
-            PSWorkflowImage image = _server.LogOn().WorkflowTemplates[ApprovalId].Image;
+            PSSite site = _server.LogOn();
+            PSWorkflowImage image = site.WorkflowTemplates[ApprovalId].Image;
             byte[] png = image.OpenBinary();
             Assert.Equal(new object[] { 131, (byte)0x89, (byte)'P' }, new object[] { png.Length, png[0], png[1] });
             string path = Path.GetTempFileName();
             image.Download(path);
+            Assert.Equal(png, File.ReadAllBytes(path));
+            // the other template's image of the same name has no file on the server
+            PSWorkflowImage missing = site.WorkflowTemplates.Values.Single(x => x.Index == 2).Image;
+            Assert.Null(missing.OpenBinary());
+            Assert.Throws<WebException>(() => missing.Download(path));
             Assert.Equal(png, File.ReadAllBytes(path));
             File.Delete(path);
 
@@ -236,6 +243,12 @@ namespace DormeMex.ClientLibrary.Tests
             image.OpenBinaryAsync();
             Assert.True(done.WaitOne(10000));
             Assert.Equal(png, async);
+            Exception error = null;
+            ManualResetEvent failed = new ManualResetEvent(false);
+            missing.DownloadDataCompleted += (s, e) => { error = e.Error; failed.Set(); };
+            missing.OpenBinaryAsync();
+            Assert.True(failed.WaitOne(10000));
+            Assert.NotNull(error);
         }
 
         [Fact]

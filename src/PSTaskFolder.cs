@@ -344,9 +344,13 @@ namespace DormeMex.ClientLibrary
                     break;
                 case "EndRenameTaskFolder":
                     // Name is set before Update so that the duplicate and length checks run before
-                    // any server call.
+                    // any server call. If the server keeps the old name, the old name is restored.
+                    string oldName = this.Name;
                     this.Name = (string)args[0];
-                    this.Update();
+                    if (!this.Update())
+                    {
+                        this._name = oldName;
+                    }
                     break;
                 case "PasteTaskItem":
                     this.Paste();

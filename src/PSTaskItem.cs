@@ -428,8 +428,6 @@ namespace DormeMex.ClientLibrary
         /// </summary>
         public bool Update()
         {
-            //Update the task item in server
-            WebServiceHelper helper = new WebServiceHelper(ProjectUrl);
             //Due to the cross site reference can't update the instance of PSTaskItem, we have to use the following code here
 
             if (Parent != null)
@@ -439,6 +437,8 @@ namespace DormeMex.ClientLibrary
                 _parentProject = Parent.ParentProject;
                 _projectUrl = ParentProject.ProjectUrl;
             }
+            //Update the task item in server
+            WebServiceHelper helper = new WebServiceHelper(ProjectUrl);
 
             // A null RelatedUrl means the item has no server path yet, so one is built from the
             // parent path and the name.
@@ -479,8 +479,6 @@ namespace DormeMex.ClientLibrary
         /// </returns>
         public bool UpdateTaskState()
         {
-            //Update the task item in server
-            WebServiceHelper helper = new WebServiceHelper(ProjectUrl);
             //Due to the cross site reference can't update the instance of PSTaskItem, we have to use the following code here
            
             if (Parent != null)
@@ -488,6 +486,8 @@ namespace DormeMex.ClientLibrary
                 _parentProject = Parent.ParentProject;
                 _projectUrl = ParentProject.ProjectUrl;
             }
+            //Update the task item in server
+            WebServiceHelper helper = new WebServiceHelper(ProjectUrl);
                
 
             // Unlike Update, this gives up and returns false when there is no path and no parent,

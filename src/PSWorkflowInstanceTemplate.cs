@@ -184,12 +184,15 @@ public class PSWorkflowInstanceTemplate : IPSWorkflowInstanceOwner, IPSWorkflowT
     /// </summary>
     public PSWorkflowInstance LaunchWorkflow(PSTaskItem task)
     {
-        WebServiceHelper helper = new WebServiceHelper(_site.Url);
-        // The server identifies the instance template by Index and records the current user as the
-        // starter.
-        string resultXml = helper.PSExtentionHelper.NewWorkflowInstance(
-            Index.ToString(CultureInfo.CurrentCulture),
-            _site.CurrentUser.Id.ToString(CultureInfo.CurrentCulture));
+        string resultXml;
+        using (WebServiceHelper helper = new WebServiceHelper(_site.Url))
+        {
+            // The server identifies the instance template by Index and records the current user as the
+            // starter.
+            resultXml = helper.PSExtentionHelper.NewWorkflowInstance(
+                Index.ToString(CultureInfo.CurrentCulture),
+                _site.CurrentUser.Id.ToString(CultureInfo.CurrentCulture));
+        }
 
         // HandleResult runs before the empty check, so an empty reply also passes through it
         // before null is returned.

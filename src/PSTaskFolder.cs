@@ -168,12 +168,11 @@ namespace DormeMex.ClientLibrary
             bool retult2 = bool.Parse(result);
             if (retult2)
             {
-                // The node leaves the parent's Children only when the server reports success. The
-                // Deleted event fires either way, so handlers should not assume the folder is
-                // gone.
+                // The node leaves the parent's Children and the Deleted event fires only when the
+                // server reports success.
                 this.Parent.Children.Remove(this);
+                this.Events.FireDeleted(this);
             }
-            this.Events.FireDeleted(this);
             return retult2;
         }
 
@@ -345,9 +344,13 @@ namespace DormeMex.ClientLibrary
                     break;
                 case "EndRenameTaskFolder":
                     // Name is set before Update so that the duplicate and length checks run before
-                    // any server call.
+                    // any server call. If the server keeps the old name, the old name is restored.
+                    string oldName = this.Name;
                     this.Name = (string)args[0];
-                    this.Update();
+                    if (!this.Update())
+                    {
+                        this._name = oldName;
+                    }
                     break;
                 case "PasteTaskItem":
                     this.Paste();

@@ -411,13 +411,16 @@ namespace DormeMex.ClientLibrary
         {
             //Delete the task item from server
             WebServiceHelper helper = new WebServiceHelper(ProjectUrl);
-            // The local tree is changed and Deleted fires even when the server returns "false";
-            // the server reply is parsed only afterwards.
+            // The local tree is changed and Deleted fires only when the server returns "true".
             string xml = helper.PSStorageHelper.DeleteTaskItem(RelatedUrl);
+            if (!bool.Parse(xml))
+            {
+                return false;
+            }
             // Parent must be set, or this throws before the event fires.
             Parent.Children.Remove(this);
             Events.FireDeleted(this);
-            return bool.Parse(xml);
+            return true;
         }
 
         /// <summary>
@@ -425,8 +428,6 @@ namespace DormeMex.ClientLibrary
         /// </summary>
         public bool Update()
         {
-            //Update the task item in server
-            WebServiceHelper helper = new WebServiceHelper(ProjectUrl);
             //Due to the cross site reference can't update the instance of PSTaskItem, we have to use the following code here
 
             if (Parent != null)
@@ -436,6 +437,8 @@ namespace DormeMex.ClientLibrary
                 _parentProject = Parent.ParentProject;
                 _projectUrl = ParentProject.ProjectUrl;
             }
+            //Update the task item in server
+            WebServiceHelper helper = new WebServiceHelper(ProjectUrl);
 
             // A null RelatedUrl means the item has no server path yet, so one is built from the
             // parent path and the name.
@@ -476,8 +479,6 @@ namespace DormeMex.ClientLibrary
         /// </returns>
         public bool UpdateTaskState()
         {
-            //Update the task item in server
-            WebServiceHelper helper = new WebServiceHelper(ProjectUrl);
             //Due to the cross site reference can't update the instance of PSTaskItem, we have to use the following code here
            
             if (Parent != null)
@@ -485,6 +486,8 @@ namespace DormeMex.ClientLibrary
                 _parentProject = Parent.ParentProject;
                 _projectUrl = ParentProject.ProjectUrl;
             }
+            //Update the task item in server
+            WebServiceHelper helper = new WebServiceHelper(ProjectUrl);
                
 
             // Unlike Update, this gives up and returns false when there is no path and no parent,

@@ -31,6 +31,7 @@ namespace DormeMex.ClientLibrary.Tests
             PSTaskFolder root = ProjectA(_server.LogOn()).RootTaskFolder;
             Assert.True(root.IsRoot);
             Assert.Equal(new[] { "Design", "Review" }, Names(root.SubFolders));
+            Assert.Equal(4, root.SubFolders.SelectMany(f => root.SubFolders).Count());
             PSTaskFolder design = root.SubFolders["Design"];
             design.Refresh();
             Assert.Equal("Tasks/Design", design.RelatedUrl);
@@ -93,6 +94,13 @@ namespace DormeMex.ClientLibrary.Tests
             item.Refresh();
             Assert.Equal(75, item.Persent);
 
+            // renamed elsewhere: the server declines the delete by the old path and the item stays
+            fresh.Name = "Specs";
+            fresh.Update();
+            Assert.False(item.Delete());
+            Assert.Same(item, root.TaskItems["Write specifications"]);
+            fresh.Name = "Write specifications";
+            fresh.Update();
             Assert.True(item.Delete());
             Assert.Null(site.RootProject.RootTaskFolder.TaskItems["Write specifications"]);
         }
@@ -119,6 +127,7 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal("Tasks/Review/Sketch", review.TaskItems["Sketch"].RelatedUrl);
             Assert.Equal(new[] { "Sketch" }, Names(fresh.TaskItems));
             Assert.Equal(new[] { "Draw plans", "Sketch" }, Names(fresh.SubFolders["Design"].TaskItems));
+            Assert.Equal(4, fresh.SubFolders["Design"].TaskItems.SelectMany(i => fresh.SubFolders["Design"].TaskItems).Count());
             PSTaskItem copy = fresh.SubFolders["Review"].TaskItems.Single();
             Assert.NotEqual(sketch.Id, copy.Id);
             Assert.Equal(new object[] { 20, "Pencil", "Administrator" }, new object[] { copy.Persent, copy.Description, copy.AssignedUsers.Single().Name });

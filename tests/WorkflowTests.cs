@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading;
+using System.Xml;
 using DormeMex.ClientLibrary.ExtentionServices;
 using DormeMex.Common;
 using Xunit;
@@ -155,6 +157,13 @@ namespace DormeMex.ClientLibrary.Tests
 
             instance = Reload(alice, "History");
             Assert.Equal(new[] { 1, 2 }, instance.Steps.Select(s => s.StepNumber));
+            Assert.Equal(4, instance.Steps.SelectMany(s => instance.Steps).Count());
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(instance.LatestOperation.Xml);
+            doc.DocumentElement["submittime"].InnerText = "2024-04-01T10:30:00";
+            doc.LoadXml(new PSWorkflowInstanceStep(doc.DocumentElement, instance).Xml);
+            Assert.Equal(new DateTime(2024, 4, 1, 10, 30, 0), new PSWorkflowInstanceStep(doc.DocumentElement, instance).SubmitTime);
+            Assert.Equal("", new PSWorkflowGroup().ToString());
             Assert.Equal(new object[] { 1, 2, "Alice", 1 }, new object[] { instance.StateOperation.StepNumber, instance.LatestOperation.StepNumber,
                 instance.LatestOperation.From.Name, instance.GetStep("submit").Single().StepNumber });
             Assert.Null(instance.DefaultAction);
@@ -214,11 +223,17 @@ namespace DormeMex.ClientLibrary.Tests
         [Fact]
         public void TheDiagramIsDownloadedFromTheServer()
         {
-            PSWorkflowImage image = _server.LogOn().WorkflowTemplates[ApprovalId].Image;
+            PSSite site = _server.LogOn();
+            PSWorkflowImage image = site.WorkflowTemplates[ApprovalId].Image;
             byte[] png = image.OpenBinary();
             Assert.Equal(new object[] { 131, (byte)0x89, (byte)'P' }, new object[] { png.Length, png[0], png[1] });
             string path = Path.GetTempFileName();
             image.Download(path);
+            Assert.Equal(png, File.ReadAllBytes(path));
+            // the other template's image of the same name has no file on the server
+            PSWorkflowImage missing = site.WorkflowTemplates.Values.Single(x => x.Index == 2).Image;
+            Assert.Null(missing.OpenBinary());
+            Assert.Throws<WebException>(() => missing.Download(path));
             Assert.Equal(png, File.ReadAllBytes(path));
             File.Delete(path);
 
@@ -228,6 +243,12 @@ namespace DormeMex.ClientLibrary.Tests
             image.OpenBinaryAsync();
             Assert.True(done.WaitOne(10000));
             Assert.Equal(png, async);
+            Exception error = null;
+            ManualResetEvent failed = new ManualResetEvent(false);
+            missing.DownloadDataCompleted += (s, e) => { error = e.Error; failed.Set(); };
+            missing.OpenBinaryAsync();
+            Assert.True(failed.WaitOne(10000));
+            Assert.NotNull(error);
         }
 
         [Fact]

@@ -305,6 +305,14 @@ namespace DormeMex.ClientLibrary.Tests
         }
 
         [Fact]
+        public void Milliseconds()
+        {
+            PSSyncConverter converter = new PSSyncConverter();
+            DateTime noon = new DateTime(2000, 1, 1, 12, 30, 5);
+            Assert.Equal(noon, converter.ToDateTime(converter.ToMilliSencond(noon)));
+        }
+
+        [Fact]
         public void FailedTasks()
         {
             string local, rel;

@@ -527,12 +527,7 @@ namespace DormeMex.ClientLibrary.Sync
         {
             int minute = dt.Minute;
             int second = dt.Second;
-            int hour = 0;
-            // Hour 12 is counted as 0.
-            if (dt.Hour != 12)
-            {
-                hour = dt.Hour;
-            }
+            int hour = dt.Hour;
             return this.ToMilliSencond(hour, minute, second);
         }
     }

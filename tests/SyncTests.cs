@@ -301,6 +301,7 @@ namespace DormeMex.ClientLibrary.Tests
             invoker.SyncDo(c);
             Assert.Equal("c3", ServerText(rel + "/sub/c.txt"));
             Assert.Equal(File.GetLastWriteTime(c), invoker.GetLastState(new[] { c })[c].LocalModifiedTime);
+            Assert.Equal(File.GetLastWriteTime(c), invoker.GetLastState(_fx.Url + "/" + rel + "/sub/c.txt").LocalModifiedTime);
             SyncModel.Instance.CurrentUserConfig.RemoveItem(item);
         }
 

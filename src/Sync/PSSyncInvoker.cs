@@ -32,7 +32,7 @@ namespace DormeMex.ClientLibrary.Sync
 
         private SyncConfigItem GetSyncConfigItem(string fullPath)
         {
-            PathType type = GetLocalPathType(fullPath);
+            PathType type = GetPathType(fullPath);
 
             switch (type)
             {

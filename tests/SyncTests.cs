@@ -303,6 +303,13 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal(File.GetLastWriteTime(c), invoker.GetLastState(new[] { c })[c].LocalModifiedTime);
             Assert.Equal(File.GetLastWriteTime(c), invoker.GetLastState(_fx.Url + "/" + rel + "/sub/c.txt").LocalModifiedTime);
             SyncModel.Instance.CurrentUserConfig.RemoveItem(item);
+
+            // A file of a pairing whose server folder is gone is refused with the sync error.
+            string lost = NewDir();
+            Write(Path.Combine(lost, "x.txt"), "x");
+            SyncConfigItem gone = SyncModel.Instance.CurrentUserConfig.NewItem(_fx.Url, "DocLib/Nothing", lost);
+            Assert.Equal("Sync CAD_File Fail!", Assert.Throws<Exception>(() => SyncModel.Instance.SyncDo(Path.Combine(lost, "x.txt"))).Message);
+            SyncModel.Instance.CurrentUserConfig.RemoveItem(gone);
         }
 
         [Fact]

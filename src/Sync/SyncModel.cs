@@ -333,6 +333,10 @@ namespace DormeMex.ClientLibrary.Sync
 		public void SyncDo(string fullPath)
 		{
 			SyncTask aTask = SyncCadFile(fullPath);
+			if (aTask == null)
+			{
+				throw new Exception("Sync CAD_File Fail!");
+			}
 			aTask.Excute();
 		}
 

@@ -260,6 +260,10 @@ namespace DormeMex.ClientLibrary.Tests
             // The log is kept for the next start.
             SyncLogListHelper.Save();
             Assert.Contains(SyncLogListHelper.Get(), log => log.FileName == "gone.txt" && log.Result == LogDoneResult.Success);
+            // A missing folder right under the library is created too.
+            string top = "DocLib/Top" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Assert.NotNull(new PSSyncNetProxy().UpLoad(_fx.Url, top));
+            Assert.NotNull(_fx.LogOn().BuildFolder(_fx.Url, top));
             SyncModel.Instance.CurrentUserConfig.RemoveItem(item);
         }
 

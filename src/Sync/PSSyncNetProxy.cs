@@ -252,15 +252,14 @@ namespace DormeMex.ClientLibrary.Sync
                         //取得父文件夹的url，获取父文件夹
                         if (i > 1)
                         {
-                            // The parent path covers segments 0 through i-1. When i is 1 the loop
-                            // is skipped, so the path stays null and Remove throws.
+                            // The parent path covers segments 0 through i-1.
                             for (int k = 0; k <= i - 1; k++)
                             {
                                 conrrentFolderProPath = conrrentFolderProPath + "/" + folderPath[k];
                             }
                         }
-                        conrrentFolderProPath = conrrentFolderProPath.Remove(0, 1);
-                        PSFolder conrrentFolderPro = GetFolder(projectUrl, conrrentFolderProPath);
+                        // A folder right under the library (i is 1) has the project as its parent.
+                        PSObject conrrentFolderPro = i > 1 ? (PSObject)GetFolder(projectUrl, conrrentFolderProPath.Remove(0, 1)) : GetProject(projectUrl);
 
                         //存在则添加子文件夹，同时保存下来xml
                         try

@@ -348,6 +348,17 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal(LogDoneResult.Fail, deleted.Log.Result);
             Assert.Contains("gone.txt", deleted.Log.Description);
             Assert.DoesNotContain("{0}", deleted.Log.Description);
+
+            // A new file that Alice puts on the server and checks out before the run fails with the server's reason.
+            Write(Path.Combine(local, "late.txt"), "late local");
+            SyncModel.Instance.Sync(item);
+            SyncTask late = SyncModel.Instance.CurrentUserTaskDictionary[rel + "/late.txt"];
+            ServerWrite(rel + "/late.txt", "late server");
+            _fx.LogOn("alice").BuildFile(_fx.Url, rel + "/late.txt").CheckOut();
+            _fx.LogOn();
+            SyncModel.Instance.Excute();
+            Assert.Equal(TaskDoResult.Serious, late.Result);
+            Assert.Contains("checked out by Alice", late.Log.Description);
             SyncModel.Instance.CurrentUserConfig.RemoveItem(item);
         }
     }

@@ -315,6 +315,7 @@ namespace DormeMex.ClientLibrary.Sync
             catch
             {
                 cloneFile.Delete();
+                throw;
             }
         }
 

@@ -23,9 +23,15 @@ namespace DormeMex.ClientLibrary
             get
             {
                 string str = XmlHelper.GetAttribute(_node, "ModifyTime", DateTime.Now.ToString());
+                DateTime time;
+                // Times are written in the round-trip form; older files hold the current culture's form.
+                if (DateTime.TryParseExact(str, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out time))
+                {
+                    return time;
+                }
                 return Convert.ToDateTime(str,CultureInfo.CurrentCulture);
             }
-            set { XmlHelper.SetAttribute(_node, "ModifyTime", value.ToString()); }
+            set { XmlHelper.SetAttribute(_node, "ModifyTime", value.ToString("o", CultureInfo.InvariantCulture)); }
         }
 
         public string LocalFolderPath

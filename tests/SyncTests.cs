@@ -147,6 +147,15 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.False(new PathUrlDetector().HasLocalFolder(Path.Combine(local, "none")));
             // The pairing is kept in UserSetting.xml: a new start finds it.
             Assert.Contains(new SyncConfig(UserSetting.CurrentUserSetting), i => i.Context.Guid == item.Context.Guid);
+            // Its time reads back the same after the user's culture changes.
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            DateTime modified = new DateTime(2024, 5, 6, 7, 8, 9);
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            item.Context.ModifyTime = modified;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-GB");
+            DateTime read = item.Context.ModifyTime;
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            Assert.Equal(modified, read);
 
             // A pairing whose folder is gone on either side is not synced.
             SyncConfigItem gone = config.NewItem(_fx.Url, "DocLib/Nothing", NewDir());

@@ -166,10 +166,10 @@ namespace DormeMex.ClientLibrary.Sync
                     fs.Close();
                     return new SyncLogList();
                 }
-                FileStream fsRead = File.OpenRead(userPath);
-                object obj = bf.Deserialize(fsRead);
-                fsRead.Close();
-                return (SyncLogList)obj;
+                using (FileStream fsRead = File.OpenRead(userPath))
+                {
+                    return (SyncLogList)bf.Deserialize(fsRead);
+                }
             }
             catch
             {

@@ -233,10 +233,10 @@ namespace DormeMex.ClientLibrary.Sync
             {
                 BinaryFormatter bf = new BinaryFormatter();
 
-                FileStream fsRead = File.OpenRead(item.TagPath);
-                SyncFolderTag tag = (SyncFolderTag)bf.Deserialize(fsRead);
-                fsRead.Close();
-                return tag;
+                using (FileStream fsRead = File.OpenRead(item.TagPath))
+                {
+                    return (SyncFolderTag)bf.Deserialize(fsRead);
+                }
             }
             catch
             {

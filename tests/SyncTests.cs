@@ -150,6 +150,15 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.False(new PathUrlDetector().HasLocalFolder(Path.Combine(local, "none")));
             // The pairing is kept in UserSetting.xml: a new start finds it.
             Assert.Contains(new SyncConfig(UserSetting.CurrentUserSetting), i => i.Context.Guid == item.Context.Guid);
+            // Its time reads back the same after the user's culture changes.
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            DateTime modified = new DateTime(2024, 5, 6, 7, 8, 9);
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            item.Context.ModifyTime = modified;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-GB");
+            DateTime read = item.Context.ModifyTime;
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            Assert.Equal(modified, read);
 
             // A pairing whose folder is gone on either side is not synced.
             SyncConfigItem gone = config.NewItem(_fx.Url, "DocLib/Nothing", NewDir());
@@ -263,6 +272,10 @@ namespace DormeMex.ClientLibrary.Tests
             // The log is kept for the next start.
             SyncLogListHelper.Save();
             Assert.Contains(SyncLogListHelper.Get(), log => log.FileName == "gone.txt" && log.Result == LogDoneResult.Success);
+            // A missing folder right under the library is created too.
+            string top = "DocLib/Top" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Assert.NotNull(new PSSyncNetProxy().UpLoad(_fx.Url, top));
+            Assert.NotNull(_fx.LogOn().BuildFolder(_fx.Url, top));
             SyncModel.Instance.CurrentUserConfig.RemoveItem(item);
         }
 
@@ -304,7 +317,23 @@ namespace DormeMex.ClientLibrary.Tests
             invoker.SyncDo(c);
             Assert.Equal("c3", ServerText(rel + "/sub/c.txt"));
             Assert.Equal(File.GetLastWriteTime(c), invoker.GetLastState(new[] { c })[c].LocalModifiedTime);
+            Assert.Equal(File.GetLastWriteTime(c), invoker.GetLastState(_fx.Url + "/" + rel + "/sub/c.txt").LocalModifiedTime);
             SyncModel.Instance.CurrentUserConfig.RemoveItem(item);
+
+            // A file of a pairing whose server folder is gone is refused with the sync error.
+            string lost = NewDir();
+            Write(Path.Combine(lost, "x.txt"), "x");
+            SyncConfigItem gone = SyncModel.Instance.CurrentUserConfig.NewItem(_fx.Url, "DocLib/Nothing", lost);
+            Assert.Equal("Sync CAD_File Fail!", Assert.Throws<Exception>(() => SyncModel.Instance.SyncDo(Path.Combine(lost, "x.txt"))).Message);
+            SyncModel.Instance.CurrentUserConfig.RemoveItem(gone);
+        }
+
+        [Fact]
+        public void Milliseconds()
+        {
+            PSSyncConverter converter = new PSSyncConverter();
+            DateTime noon = new DateTime(2000, 1, 1, 12, 30, 5);
+            Assert.Equal(noon, converter.ToDateTime(converter.ToMilliSencond(noon)));
         }
 
         [Fact]
@@ -331,6 +360,17 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Equal(LogDoneResult.Fail, deleted.Log.Result);
             Assert.Contains("gone.txt", deleted.Log.Description);
             Assert.DoesNotContain("{0}", deleted.Log.Description);
+
+            // A new file that Alice puts on the server and checks out before the run fails with the server's reason.
+            Write(Path.Combine(local, "late.txt"), "late local");
+            SyncModel.Instance.Sync(item);
+            SyncTask late = SyncModel.Instance.CurrentUserTaskDictionary[rel + "/late.txt"];
+            ServerWrite(rel + "/late.txt", "late server");
+            _fx.LogOn("alice").BuildFile(_fx.Url, rel + "/late.txt").CheckOut();
+            _fx.LogOn();
+            SyncModel.Instance.Excute();
+            Assert.Equal(TaskDoResult.Serious, late.Result);
+            Assert.Contains("checked out by Alice", late.Log.Description);
             SyncModel.Instance.CurrentUserConfig.RemoveItem(item);
         }
     }

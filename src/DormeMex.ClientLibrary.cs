@@ -597,8 +597,9 @@ namespace DormeMex.ClientLibrary
 
         public System.Collections.IEnumerator GetEnumerator()
         {
-            this.Reset();
-            return this;
+            System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator)this.MemberwiseClone();
+            enumerator.Reset();
+            return enumerator;
         }
 
         public PSObject Parent
@@ -1379,16 +1380,16 @@ namespace DormeMex.ClientLibrary
 
         public System.Collections.IEnumerator GetEnumerator()
         {
-            this.Reset();
-            return this;
+            System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator)this.MemberwiseClone();
+            enumerator.Reset();
+            return enumerator;
         }
 
         // Declare the MoveNext method required by IEnumerator:
         public bool MoveNext()
         {
-            // The collection is its own enumerator and shares _position, so two loops over the
-            // same instance at once disturb each other. GetEnumerator resets the position on each
-            // call.
+            // The collection is its own enumerator; GetEnumerator gives each loop a copy with its
+            // own _position.
             if (_position < _items.Count - 1)
             {
                 _position++;

@@ -12,8 +12,8 @@ using DormeMex.ClientLibrary.Resources;
 namespace DormeMex.ClientLibrary
 {
     /// <summary>
-    /// The collection is its own enumerator. GetEnumerator resets and returns this, so two
-    /// enumerations running at once share one position. Only PSFile nodes of the parent's children
+    /// The collection is its own enumerator. GetEnumerator returns a copy with its own position, so
+    /// two enumerations running at once do not disturb each other. Only PSFile nodes of the parent's children
     /// are visible; other node types are skipped.
     /// </summary>
     public class PSFileCollection : IPSFileCollection, System.Collections.IEnumerator, System.Collections.Generic.IEnumerable<PSFile>, System.Collections.IEnumerable
@@ -86,8 +86,9 @@ namespace DormeMex.ClientLibrary
         #region IEnumerator 成员
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return this;
+            IEnumerator enumerator = (IEnumerator)this.MemberwiseClone();
+            enumerator.Reset();
+            return enumerator;
         }
         #region 异步同步操作
 
@@ -339,7 +340,7 @@ namespace DormeMex.ClientLibrary
 
         #region IEnumerable<PSFile> 成员
         /// <summary>
-        /// Wraps the collection's own enumerator, so Reset and MoveNext move the shared position.
+        /// Wraps a copy of the collection's enumerator, so Reset and MoveNext move its own position.
         /// </summary>
         class PSFileCollectionEnumerator : IEnumerator<PSFile>
         {

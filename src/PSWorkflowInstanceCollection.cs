@@ -7,8 +7,8 @@ using System.Collections;
 namespace DormeMex.ClientLibrary
 {
     /// <summary>
-    /// The collection is its own enumerator, so it holds one shared position and nested or
-    /// concurrent enumerations interfere with each other.
+    /// The collection is its own enumerator; GetEnumerator returns a copy with its own position, so
+    /// nested or concurrent enumerations do not interfere with each other.
     /// </summary>
     public class PSWorkflowInstanceCollection : IEnumerator, IDisposable , IEnumerable<PSWorkflowInstance>
     {
@@ -108,12 +108,13 @@ namespace DormeMex.ClientLibrary
         #region IEnumerable Members
 
         /// <summary>
-        /// Resets the shared position and returns this instance rather than a fresh enumerator.
+        /// Returns a copy of this instance with its own position.
         /// </summary>
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return this;
+            IEnumerator enumerator = (IEnumerator)this.MemberwiseClone();
+            enumerator.Reset();
+            return enumerator;
         }
 
         #endregion
@@ -144,8 +145,8 @@ namespace DormeMex.ClientLibrary
 
         #region IEnumerable<PSWorkflowInstance> Members
         /// <summary>
-        /// Typed wrapper over the shared non-generic enumerator; Reset and MoveNext act on the
-        /// collection's own position.
+        /// Typed wrapper over a non-generic enumerator copy; Reset and MoveNext act on the copy's
+        /// own position.
         /// </summary>
         private class PSWorkflowInstanceCollectionEnumerator :
             IEnumerator<PSWorkflowInstance>

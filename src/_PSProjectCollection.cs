@@ -8,7 +8,8 @@ namespace DormeMex.ClientLibrary
 {
     /// <summary>
     /// A project-only view over the parent's children, which may also hold other node types. It is
-    /// its own enumerator, so two enumerations at once share one position.
+    /// its own enumerator; GetEnumerator returns a copy with its own position, so two enumerations
+    /// at once do not disturb each other.
     /// </summary>
     public class PSProjectCollection : IPSProjectCollection, IEnumerator, IEnumerable<PSProject>, IEnumerable
     {
@@ -160,9 +161,10 @@ namespace DormeMex.ClientLibrary
 
         public IEnumerator GetEnumerator()
         {
-            // Every GetEnumerator call rewinds the shared position.
-            Reset();
-            return this;
+            // Every GetEnumerator call returns a copy with its own position.
+            IEnumerator enumerator = (IEnumerator)this.MemberwiseClone();
+            enumerator.Reset();
+            return enumerator;
         }
 
         public object Current

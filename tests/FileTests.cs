@@ -74,6 +74,8 @@ namespace DormeMex.ClientLibrary.Tests
             Docs.ExecuteCommand("NewFile", new object[] { "made.txt", Path.Combine(_dir, "new") });
             Assert.Equal(0, Root.Files["made.txt"].Length);
             Assert.Equal("DocLib/Docs/made.txt", Docs.Files["made.txt"].RelatedUrl);
+            PSFileCollection files = Docs.Files;
+            Assert.Equal(files.Count * files.Count, files.SelectMany(f => files).Count());
         }
 
         [Fact]

@@ -40,6 +40,9 @@ namespace DormeMex.ClientLibrary.Tests
             PSProject a = Root.SubProjects["ProjectA"];
             a.Expand();
             Assert.Equal(a.SubProjects.Count + a.SubFolders.Count + a.Files.Count, a.Children.Count);
+            PSProjectCollection projects = Root.SubProjects;
+            PSFolderCollection folders = a.SubFolders;
+            Assert.Equal(new[] { projects.Count * projects.Count, 4 }, new[] { projects.OfType<PSProject>().SelectMany(p => projects.OfType<PSProject>()).Count(), folders.SelectMany(f => folders).Count() });
             Assert.Equal("SubA", a.SubProjects[0].Name);
             Assert.Equal(PSNodeType.Folder, a.SubFolders["Drawings"].NodeType);
             Assert.Equal("DocLib/plan.txt", a.Files["plan.txt"].RelatedUrl);

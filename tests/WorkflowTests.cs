@@ -169,6 +169,8 @@ namespace DormeMex.ClientLibrary.Tests
             Assert.Null(instance.DefaultAction);
             Assert.Equal(new[] { "Designers", "Designers", "Designers", "Administrator;Alice;Designers" },
                 new[] { "Approve", "Return", "Reject", "Comment" }.Select(a => instance.CurrentState.Actions[a].MemberNames));
+            PSWorkflowMemberCollection members = instance.CurrentState.Actions["Comment"].AllowedMembers;
+            Assert.Equal(9, members.SelectMany(m => members).Count());
             Assert.Equal(PSWorkflowAssignType.AssignedToUser, instance.GetIdentityType(new PSWorkflowUser(alice.CurrentUser, alice)));
             Assert.Equal(PSWorkflowAssignType.OwnedByUser, instance.GetIdentityType(new PSWorkflowUser(alice.Users.GetById("1"), alice)));
             Assert.Equal(alice.RootProject.RootTaskFolder.TaskItems["History"].InstanceTemplate.ID, instance.InstanceTemplate.ID);
@@ -204,6 +206,11 @@ namespace DormeMex.ClientLibrary.Tests
             alone.AutoRun(alone.RequestInitialStep(alone.DefaultAction));
             free.LoadWorkflowInstance();
             Assert.Equal(alone.Id, free.WorkflowInstances.Single().Id);
+            PSWorkflowInstance second = free.LaunchWorkflow();
+            second.AutoRun(second.RequestInitialStep(second.DefaultAction));
+            free.LoadWorkflowInstance();
+            PSWorkflowInstanceCollection both = free.WorkflowInstances;
+            Assert.Equal(4, both.SelectMany(i => both).Count());
             PSTaskItem task = admin.RootProject.RootTaskFolder.TaskItems["Listed"];
             task.LoadWorkflowInstance();
             Assert.Equal("Listed", task.WorkflowInstances.Single().Name);

@@ -124,16 +124,8 @@ namespace DormeMex.ClientLibrary.Property
                     {
                         // A category is matched by its Name attribute, so same-named categories
                         // from different levels merge into one node instead of repeating. A
-                        // PropertyCategory without a Name attribute throws here. The name is
-                        // compared in code, so any character in it is matched as written.
-                        XmlNode category = null;
-                        foreach (XmlElement merged in propertiesNode.ChildNodes)
-                        {
-                            if (category == null && merged.GetAttribute("Name") == ((XmlElement)node).Attributes["Name"].Value)
-                            {
-                                category = merged;
-                            }
-                        }
+                        // PropertyCategory without a Name attribute throws here.
+                        XmlNode category = xmlDocment.SelectSingleNode("//Properties/*[@Name=" + UserSetting.XPathLiteral(((XmlElement)node).Attributes["Name"].Value) + "]");
                         // Only properties from an ancestor level are stamped with Inherit; the
                         // template's own level is copied unmarked.
                         if (tempype != TemplateType)

@@ -49,25 +49,27 @@ namespace DormeMex.ClientLibrary
             }
             if (r == null)
             {
-                using (WebServiceHelper ws = new WebServiceHelper(Parent.ProjectUrl))
+                WebServiceHelper ws = new WebServiceHelper(Parent.ProjectUrl);
+                string remoteUrl = string.Empty;
+                // In a folder the remote path is relative, e.g. RelatedUrl "Docs" and name "a.txt"
+                // give "Docs/a.txt". At the project root it is the bare name. Any other parent
+                // type leaves it empty.
+                if (Parent is PSFolder)
                 {
-                    string remoteUrl = string.Empty;
-                    // In a folder the remote path is relative, e.g. RelatedUrl "Docs" and name "a.txt"
-                    // give "Docs/a.txt". At the project root it is the bare name. Any other parent
-                    // type leaves it empty.
-                    if (Parent is PSFolder)
-                    {
-                        remoteUrl = Parent.RelatedUrl + "/" + name;
-                    }
-                    else if (Parent is PSProject)
-                    {
-                        remoteUrl = name;
-                    }
-                    string result = ws.PSStorageHelper.UploadFile(remoteUrl, StorageHelper.LoadContent(path));
-                    // The result is checked before FactoryCreate builds a node from it.
-                    WebServiceHelper.HandleResult(result);
-                    r = (PSFile)PSFile.FactoryCreate(result, (IPSNode)Parent);
+                    remoteUrl = Parent.RelatedUrl + "/" + name;
                 }
+                else if (Parent is PSProject)
+                {
+                    remoteUrl = name;
+                }
+                string result;
+                using (ws)
+                {
+                    result = ws.PSStorageHelper.UploadFile(remoteUrl, StorageHelper.LoadContent(path));
+                }
+                // The result is checked before FactoryCreate builds a node from it.
+                WebServiceHelper.HandleResult(result);
+                r = (PSFile)PSFile.FactoryCreate(result, (IPSNode)Parent);
             }
             else
             {

@@ -25,7 +25,7 @@ namespace DormeMex.ClientLibrary
         private string _url;
         private EventBroker _events;
         private IPSNode _currentNode;
-        private PSProject _rootPrject;
+        private PSProject _rootProject;
         private PSRecycleBin _recycleBin;
         private PSSearch _search;
         private PSSystemConfig _siteConfig;
@@ -157,13 +157,13 @@ namespace DormeMex.ClientLibrary
             {
                 // Built lazily and expanded at once, so the first access makes a server round
                 // trip. Refresh clears this so the next access reloads it.
-                if (_rootPrject == null)
+                if (_rootProject == null)
                 {
-                    _rootPrject = new PSProject(this.Url);
-                    _rootPrject.Site = this;
-                    _rootPrject.Expand();
+                    _rootProject = new PSProject(this.Url);
+                    _rootProject.Site = this;
+                    _rootProject.Expand();
                 }
-                return _rootPrject;
+                return _rootProject;
             }
         }
 
@@ -399,7 +399,7 @@ namespace DormeMex.ClientLibrary
         /// </summary>
         public override void Refresh()
         {
-            this._rootPrject = null;
+            this._rootProject = null;
             this._reports.Clear();
         }
         public override void ExecuteCommand(string cmd, object[] args)
@@ -835,11 +835,11 @@ namespace DormeMex.ClientLibrary
         /// <summary>
         /// 获取工作流实例数据并生成WorkflowInstances对象列表
         /// </summary>
-        /// <param name="Filter"></param>
+        /// <param name="filter"></param>
         /// <returns></returns>
-        internal PSWorkflowInstanceCollection GetWorklfowInstances(string Filter)
+        internal PSWorkflowInstanceCollection GetWorkflowInstances(string filter)
         {
-            string xml = this.GetMyWorkflowInstancesData(Filter);
+            string xml = this.GetMyWorkflowInstancesData(filter);
             PSWorkflowInstanceCollection instances = new PSWorkflowInstanceCollection(xml, this);
             return instances;
         }

@@ -25,7 +25,7 @@ namespace DormeMex.ClientLibrary
         }
         public PSWorkflowInstanceCollection GetWorkflowItems(WorkflowInstanceFilter filter)
         {
-            return this.Site.GetWorklfowInstances(filter.Serialize());
+            return this.Site.GetWorkflowInstances(filter.Serialize());
         }
         public string GetMyWorkflowInstanceListData(WorkflowInstanceFilter filter)
         {

@@ -319,11 +319,11 @@ namespace DormeMex.ClientLibrary
                         StringInformationRes.MyWorkflow,
                         StringInformationRes.MyWorkspace,
                         StringInformationRes.ProjectManagement);
-                    XmlDocument xmlNode = new XmlDocument();
-                    xmlNode.LoadXml(personalXml);
+                    XmlDocument doc = new XmlDocument();
+                    doc.LoadXml(personalXml);
                     // The desktop hangs under the root project as its parent but is not added to
                     // the root project's children.
-                    this._personalRoot = this.createChild(this.RootProject, xmlNode.DocumentElement);
+                    this._personalRoot = this.createChild(this.RootProject, doc.DocumentElement);
                 }
                 return this._personalRoot;
             }
@@ -348,14 +348,14 @@ namespace DormeMex.ClientLibrary
         /// <returns></returns>
         private Dictionary<string, PSWorkflowTemplate> GetWorkflowTemplates()
         {
-            Dictionary<string, PSWorkflowTemplate> _templates = new Dictionary<string, PSWorkflowTemplate>();
+            Dictionary<string, PSWorkflowTemplate> templates = new Dictionary<string, PSWorkflowTemplate>();
             // This uses _helper, so the result depends on whichever helper was set last.
             string xml = this._helper.PSExtentionHelper.GetWorkflowTemplates();
             WebServiceHelper.HandleResult(xml);
 
             if (string.IsNullOrEmpty(xml))
             {
-                return _templates;
+                return templates;
             }
 
             XmlDocument doc = new XmlDocument();
@@ -372,7 +372,7 @@ namespace DormeMex.ClientLibrary
             XmlNodeList wftNodes = doc.SelectNodes("workflowtemplatelist/workflowtemplate");
             if (wftNodes == null || wftNodes.Count == 0)
             {
-                return _templates;
+                return templates;
             }
             else
             {
@@ -381,14 +381,14 @@ namespace DormeMex.ClientLibrary
                     PSWorkflowTemplate template = new PSWorkflowTemplate(node, this);
                     // When template ids repeat, the first one wins and later duplicates are
                     // ignored silently.
-                    if (!_templates.ContainsKey(template.ID.ToString()))
+                    if (!templates.ContainsKey(template.ID.ToString()))
                     {
-                        _templates.Add(template.ID.ToString(), template);
+                        templates.Add(template.ID.ToString(), template);
                     }
                 }
             }
            
-            return _templates;
+            return templates;
         }
 
         #endregion
@@ -733,12 +733,12 @@ namespace DormeMex.ClientLibrary
             if (tempNode == null) return tempNode;
 
             tempNode.Children.Clear();
-            foreach (XmlNode tempNode2 in node.ChildNodes)
+            foreach (XmlNode childXmlNode in node.ChildNodes)
             {
-                IPSNode node2 = this.createChild(tempNode, tempNode2);
-                if (node2 != null)
+                IPSNode childNode = this.createChild(tempNode, childXmlNode);
+                if (childNode != null)
                 {
-                    tempNode.Children.Add(node2);
+                    tempNode.Children.Add(childNode);
                 }
             }
             return tempNode;

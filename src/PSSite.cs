@@ -510,13 +510,10 @@ namespace DormeMex.ClientLibrary
         {
             try
             {
-                PSFolder f = null;
                 // Path.Combine accepts a url here because GetObject turns backslashes into slashes
                 // afterward.
                 string url = Path.Combine(projectUrl, relateUrl);
-                IPSNode o = this.GetObject(url);
-                f = o as PSFolder;
-                return f;
+                return this.GetObject(url) as PSFolder;
             }
             catch
             {
@@ -532,10 +529,7 @@ namespace DormeMex.ClientLibrary
         {
             try
             {
-                PSProject p = null;
-                IPSNode o = this.GetObject(projectUrl);
-                p = o as PSProject;
-                return p;
+                return this.GetObject(projectUrl) as PSProject;
             }
             catch
             {
@@ -552,11 +546,8 @@ namespace DormeMex.ClientLibrary
         {
             try
             {
-                PSFile f = null;
                 string url = Path.Combine(projectUrl, relateUrl);
-                IPSNode o = this.GetObject(url);
-                f = o as PSFile;
-                return f;
+                return this.GetObject(url) as PSFile;
             }
             catch
             {
@@ -612,9 +603,7 @@ namespace DormeMex.ClientLibrary
             {
                 return project;
             }
-            IPSNode obj = this.GetFileOrFolder(relateUrl, project);
-
-            return obj;
+            return this.GetFileOrFolder(relateUrl, project);
         }
         private IPSNode GetFileOrFolder(string relateUrl, PSProject project)
         {
@@ -666,8 +655,7 @@ namespace DormeMex.ClientLibrary
             PSProject tempProject = null;
             if (projectArray.Length == 0)
             {
-                tempProject = null;
-                return tempProject;
+                return null;
             }
             RootProject.Site = this;
             RootProject.Expand();

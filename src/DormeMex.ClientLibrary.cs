@@ -729,9 +729,9 @@ namespace DormeMex.ClientLibrary
         {
             private System.Collections.IEnumerator _enumerator;
 
-            public PSFolderCollectionEnumerator(System.Collections.IEnumerator enmuerator)
+            public PSFolderCollectionEnumerator(System.Collections.IEnumerator enumerator)
             {
-                _enumerator = enmuerator;
+                _enumerator = enumerator;
             }
             public PSFolder Current
             {
@@ -1167,7 +1167,7 @@ namespace DormeMex.ClientLibrary
             _instance = instance;
             _site = site;
 
-            GetAllowdMemberList(node, _site);
+            GetAllowedMemberList(node, _site);
         }
 
         /// <summary>
@@ -1188,7 +1188,7 @@ namespace DormeMex.ClientLibrary
         }
 
 
-        private void GetAllowdMemberList(System.Xml.XmlNode node, PSSite site)
+        private void GetAllowedMemberList(System.Xml.XmlNode node, PSSite site)
         {
             if (node == null) return;
 

@@ -1112,9 +1112,9 @@ namespace DormeMex.ClientLibrary.Property
             object item = base.CreateInstance(itemType);
 
             // The edited object must have a public Aliases property, or this throws.
-            object obj = this.Context.Instance.GetType().GetProperty("Aliases").GetValue(this.Context.Instance, null);
+            object aliases = this.Context.Instance.GetType().GetProperty("Aliases").GetValue(this.Context.Instance, null);
 
-            m_Form = new Add_CollectionItem_PropertyGrid_Form(item, obj);
+            m_Form = new Add_CollectionItem_PropertyGrid_Form(item, aliases);
 
             // Cancelling returns null, so no alias is added.
             if (m_Form.ShowDialog(form) == System.Windows.Forms.DialogResult.OK)
@@ -1498,7 +1498,7 @@ namespace DormeMex.ClientLibrary
         /// <returns></returns>
         public override bool Equals(object obj)
         {
-            string str = string.Empty;
+            string targetId = string.Empty;
             PSWorkflowMember target = obj as PSWorkflowMember;
 
             if (target == null)
@@ -1506,9 +1506,9 @@ namespace DormeMex.ClientLibrary
                 return false;
             }
             else
-                str = target.Id;
+                targetId = target.Id;
 
-            return string.Compare(str, Id, StringComparison.OrdinalIgnoreCase) == 0;
+            return string.Compare(targetId, Id, StringComparison.OrdinalIgnoreCase) == 0;
         }
 
         /// <summary>

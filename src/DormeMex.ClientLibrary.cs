@@ -326,7 +326,7 @@ namespace DormeMex.ClientLibrary
             this.SubItems.Add(_modifyTime.ToString());
             // The size and type columns are left blank for folders. The folder column shows the
             // resource name.
-            this.SubItems.Add(isfile ? FormatHelper.FileSize((double)_length) : "");
+            this.SubItems.Add(isfile ? FormatHelper.FileSize(_length) : "");
             this.SubItems.Add(isfile ? ImageHelper.GetFileType(path) : 
                 DormeMex.ClientLibrary.Resources.StringInformationRes.Folder);
         }
@@ -618,7 +618,7 @@ namespace DormeMex.ClientLibrary
             // happens.
             int index = this._items.IndexOf(value);
             if (index < 0)
-                throw new IndexOutOfRangeException(string.Format((IFormatProvider)CultureInfo.CurrentCulture, DormeMex.ClientLibrary.Resources.StringInformationRes.DirectoryNotExist, new object[] { value.ToString() }));
+                throw new IndexOutOfRangeException(string.Format(CultureInfo.CurrentCulture, DormeMex.ClientLibrary.Resources.StringInformationRes.DirectoryNotExist, new object[] { value.ToString() }));
 
             value.Recycle();
             this._items.Remove(value);

@@ -147,8 +147,7 @@ namespace DormeMex.ClientLibrary
         }
         public PSRoleAssignment GetRoleAssignmentById(int id)
         {
-            PSRoleAssignment role = this.RoleAssignments.GetByID(id);
-            return role;
+            return this.RoleAssignments.GetByID(id);
         }
         /// <summary>
         /// BreakInheritance and its copy variant make the permission unique, while

@@ -53,8 +53,7 @@ namespace DormeMex.ClientLibrary
             XmlDocument xmldoc = new XmlDocument();
             xmldoc.LoadXml(result);
             XmlNode allowFileSizeNode = xmldoc.SelectSingleNode("long");
-            long size = long.Parse(allowFileSizeNode.InnerText, System.Globalization.CultureInfo.CurrentCulture);
-            return size;
+            return long.Parse(allowFileSizeNode.InnerText, System.Globalization.CultureInfo.CurrentCulture);
         }
 
         private IList<string> GetBlockedFileTypes()
@@ -73,23 +72,17 @@ namespace DormeMex.ClientLibrary
 
         public static string GetConfigItemValue(string titlename)
         {
-            string retValue = string.Empty;
-            retValue = WebServiceHelper.DefaultHelper.PSStorageHelper.GetConfigValue(titlename);
-            return retValue;
+            return WebServiceHelper.DefaultHelper.PSStorageHelper.GetConfigValue(titlename);
         }
         public static string GetConfigItemAttachments(string titlename)
         {
-            string retValue = string.Empty;
-            retValue = WebServiceHelper.DefaultHelper.PSStorageHelper.GetConfigAttachments(titlename);
-            return retValue;
+            return WebServiceHelper.DefaultHelper.PSStorageHelper.GetConfigAttachments(titlename);
 
         }
 
         public string GetConfigItemAttachmentContent(string titlename)
         {
-            string retValue = string.Empty;
-            retValue = WebServiceHelper.DefaultHelper.PSStorageHelper.GetConfigAttachmentContent(titlename);
-            return retValue;
+            return WebServiceHelper.DefaultHelper.PSStorageHelper.GetConfigAttachmentContent(titlename);
         }
         #region implement ISerrializable interface
         [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
@@ -124,9 +117,7 @@ namespace DormeMex.ClientLibrary
 
         public static bool UpdateConfigItemValue(string titlename, string listitemvalue)
         {
-            bool retValue = false;
-            retValue = WebServiceHelper.DefaultHelper.PSStorageHelper.UpdateConfigValue(titlename, listitemvalue);
-            return retValue;
+            return WebServiceHelper.DefaultHelper.PSStorageHelper.UpdateConfigValue(titlename, listitemvalue);
         }
 
     }

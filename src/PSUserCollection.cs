@@ -386,7 +386,7 @@ namespace DormeMex.ClientLibrary
                 {
                     throw new IndexOutOfRangeException();
                 }
-                return (PSUser)_users[index];
+                return _users[index];
             }
             set
             {

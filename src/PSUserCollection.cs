@@ -124,13 +124,13 @@ namespace DormeMex.ClientLibrary
         public PSUser GetById(string id)
         {
             PSUser user = null;
-            foreach (PSUser user0 in this)
+            foreach (PSUser item in this)
             {
                 // The id is compared to the user's Id formatted in the current culture, so a
                 // caller should format ids the same way, e.g. 42 gives "42".
-                if (id == user0.Id.ToString(System.Globalization.CultureInfo.CurrentCulture))
+                if (id == item.Id.ToString(System.Globalization.CultureInfo.CurrentCulture))
                 {
-                    user = user0;
+                    user = item;
                     break;
                 }
             }
@@ -167,7 +167,7 @@ namespace DormeMex.ClientLibrary
             // can be put back afterwards.
             int timeout = WebServiceHelper.DefaultHelper.PSPermissionHelper.Timeout;
 
-            int temp = timeout;
+            int savedTimeout = timeout;
             if (users.Count > 64)
             {
                 // The extra time is one minute per 64 users, added to the base timeout. For
@@ -185,7 +185,7 @@ namespace DormeMex.ClientLibrary
                         // place.
                         WebServiceHelper.DefaultHelper.PSPermissionHelper.Timeout = timeout;
                         strRlt = WebServiceHelper.DefaultHelper.PSPermissionHelper.AddUsersToSite(getUsersXml(users));
-                        WebServiceHelper.DefaultHelper.PSPermissionHelper.Timeout = temp;
+                        WebServiceHelper.DefaultHelper.PSPermissionHelper.Timeout = savedTimeout;
                     }
                     else
                     {
@@ -279,7 +279,7 @@ namespace DormeMex.ClientLibrary
         /// <param name="id"></param>
         internal void internalRemoveById(int id)
         {
-            PSUser n = null;
+            PSUser match = null;
             
             // The whole list is scanned and the last match wins, but only that one entry is
             // removed.
@@ -287,12 +287,12 @@ namespace DormeMex.ClientLibrary
             {
                 if (user.Id == id)
                 {
-                    n = user;
+                    match = user;
                 }
             }
-            if (n != null)
+            if (match != null)
             {
-                this._users.Remove(n);
+                this._users.Remove(match);
             }
         }
         /// <summary>
@@ -350,10 +350,10 @@ namespace DormeMex.ClientLibrary
         }
         public bool ContainsLogOnName(string logOnName)
         {
-            string tempNmae = logOnName.Trim().ToLower(CultureInfo.CurrentCulture);
+            string trimmedName = logOnName.Trim().ToLower(CultureInfo.CurrentCulture);
             foreach (PSUser user in this._users)
             {
-                if (user.LogOnName.Trim().ToLower(CultureInfo.CurrentCulture) == tempNmae) return true;
+                if (user.LogOnName.Trim().ToLower(CultureInfo.CurrentCulture) == trimmedName) return true;
             }
             return false;
         }

@@ -13,16 +13,16 @@ namespace DormeMex.ClientLibrary
         private XmlNode _userNode;
         private SyncFolderConfigCollection _syncFolderConfigs;
 
-        internal PSSiteUserConfig(LogOnUser _LogonInformation)
+        internal PSSiteUserConfig(LogOnUser logOnInformation)
         {
-            string currentNodePath = GetSetingsPath(_LogonInformation);
-            string UserNodePath = "/UserSetings/Site[@Url=" + UserSetting.XPathLiteral(_LogonInformation.SiteUrl.ToLower(CultureInfo.CurrentCulture)) + "]/User[@UserName=" + UserSetting.XPathLiteral(_LogonInformation.UserName.ToLower(CultureInfo.CurrentCulture)) + "]";
+            string currentNodePath = GetSetingsPath(logOnInformation);
+            string userNodePath = "/UserSetings/Site[@Url=" + UserSetting.XPathLiteral(logOnInformation.SiteUrl.ToLower(CultureInfo.CurrentCulture)) + "]/User[@UserName=" + UserSetting.XPathLiteral(logOnInformation.UserName.ToLower(CultureInfo.CurrentCulture)) + "]";
 
             _currentNode = UserSetting.Config.SelectSingleNode(currentNodePath);
 
-            _userNode = UserSetting.Config.SelectSingleNode(UserNodePath);
+            _userNode = UserSetting.Config.SelectSingleNode(userNodePath);
 
-            InitialChecOutFileList();
+            InitialCheckOutFileList();
         }
 
         #region checkout file list
@@ -30,7 +30,7 @@ namespace DormeMex.ClientLibrary
         /// Initial Check Out File List.
         /// And add(if not exist) checkOut files node in current user node.
         /// </summary>
-        private void InitialChecOutFileList()
+        private void InitialCheckOutFileList()
         {
             XmlNode checkOutFilesNode = _userNode.SelectSingleNode("CheckOutFiles");
             if (checkOutFilesNode == null)

@@ -96,11 +96,11 @@ namespace DormeMex.ClientLibrary
         {
             get
             {
-                return GetConfigItemValueCollction();
+                return GetConfigItemValueCollection();
             }
         }
 
-        private static Dictionary<string, string> GetConfigItemValueCollction()
+        private static Dictionary<string, string> GetConfigItemValueCollection()
         {
             string resultString = WebServiceHelper.DefaultHelper.PSStorageHelper.GetConfigValueCollection();
 

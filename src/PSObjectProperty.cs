@@ -344,15 +344,15 @@ namespace DormeMex.ClientLibrary {
       xml.LoadXml(XMLContent);
       // The first child must be the root element; a leading XML declaration would be taken in its
       // place.
-      XmlNode Properties = xml.FirstChild;
-      PropertiesID = Properties.Attributes["PropertiesID"] == null ? null : Properties.Attributes["PropertiesID"].Value;
-      _PropertyContent = Properties.InnerXml;
+      XmlNode root = xml.FirstChild;
+      PropertiesID = root.Attributes["PropertiesID"] == null ? null : root.Attributes["PropertiesID"].Value;
+      _PropertyContent = root.InnerXml;
       BindValue(this, _PropertyContent);
     }
 
     private string Serialize() {
       StringBuilder strPropertyXml = new StringBuilder();
-      string strOprationResult = "";
+      string escapedValue = "";
       object PropertyValue = null;
       strPropertyXml.Append("<Properties>");
       foreach (PSProperty property in this.Properties) {
@@ -369,12 +369,12 @@ namespace DormeMex.ClientLibrary {
             continue;
           }
           if (PropertyValue != null) {
-            int OprationType = 0;
+            int operationType = 0;
             // Escapes for the attribute; a single quote is doubled rather than XML-escaped, and
             // CRLF becomes a newline entity.
-            strOprationResult = PropertyValue.ToString().Replace("&", "&amp;").Replace("\"", "&quot;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("'", "''").Replace("\r\n", "&#10;");
+            escapedValue = PropertyValue.ToString().Replace("&", "&amp;").Replace("\"", "&quot;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("'", "''").Replace("\r\n", "&#10;");
 
-            strPropertyXml.AppendFormat(CultureInfo.CurrentCulture, "<Property Name=\"{0}\" Value=\"{1}\" Type=\"{3}\" {2}/>\n", property.PropertyName, strOprationResult, (OprationType != 0) ? string.Format(CultureInfo.CurrentCulture, "Operation=\"{0}\"", OprationType) : string.Empty, property.PropertyType);
+            strPropertyXml.AppendFormat(CultureInfo.CurrentCulture, "<Property Name=\"{0}\" Value=\"{1}\" Type=\"{3}\" {2}/>\n", property.PropertyName, escapedValue, (operationType != 0) ? string.Format(CultureInfo.CurrentCulture, "Operation=\"{0}\"", operationType) : string.Empty, property.PropertyType);
           }
         }
       }
@@ -455,12 +455,12 @@ namespace DormeMex.ClientLibrary {
     /// </summary>
     /// <param name="obj">object</param>
     public static void SetPropertyDefaultValue(object obj) {
-      foreach (PropertyInfo u in obj.GetType().GetProperties()) {
-        if (u.GetCustomAttributes(typeof(DefaultValueAttribute), true).Length > 0) {
+      foreach (PropertyInfo property in obj.GetType().GetProperties()) {
+        if (property.GetCustomAttributes(typeof(DefaultValueAttribute), true).Length > 0) {
           // Sets every property that has [DefaultValue] back to that value; the value must be
           // assignable, or SetValue throws.
-          object value = ((DefaultValueAttribute)u.GetCustomAttributes(typeof(DefaultValueAttribute), true).GetValue(0)).Value;
-          u.SetValue(obj, value, null);
+          object value = ((DefaultValueAttribute)property.GetCustomAttributes(typeof(DefaultValueAttribute), true).GetValue(0)).Value;
+          property.SetValue(obj, value, null);
         }
       }
     }

@@ -422,8 +422,7 @@ namespace DormeMex.ClientLibrary {
     /// <returns></returns>
     public static string GetPropertyXml(object owner) {
       PropertyOwner propOwner = new PropertyOwner(owner);
-      string result = GetObjectProperty(propOwner.Serialize());
-      return result;
+      return GetObjectProperty(propOwner.Serialize());
     }
 
     /// <summary>

@@ -76,9 +76,9 @@ namespace DormeMex.ClientLibrary {
     /// <returns>列表元素</returns>
     public PSProperty this[string PropertyName] {
       get {
-        foreach (PSProperty tmp in _Items) {
+        foreach (PSProperty property in _Items) {
           // Exact, case-sensitive match; the first duplicate wins and no match gives null.
-          if (tmp.PropertyName == PropertyName) return tmp;
+          if (property.PropertyName == PropertyName) return property;
         }
         return null;
       }

@@ -43,8 +43,7 @@ namespace DormeMex.ClientLibrary.Property
             {
                 msg = (string)manager.GetObject(key, current);
             }
-            msg = (msg == null) ? key : msg;
-            return msg;
+            return (msg == null) ? key : msg;
         }
     }
 

@@ -183,33 +183,33 @@ namespace DormeMex.ClientLibrary.Property
 
     internal class PSPropertyAliasDescriptor : System.ComponentModel.PropertyDescriptor
     {
-        private System.ComponentModel.PropertyDescriptor PropertyDescriptorthis;
+        private System.ComponentModel.PropertyDescriptor innerDescriptor;
 
         private PSPropertyAlias Property;
 
-        public PSPropertyAliasDescriptor(System.ComponentModel.PropertyDescriptor P, PSPropertyAlias property)
-            : base(P.Name, null)
+        public PSPropertyAliasDescriptor(System.ComponentModel.PropertyDescriptor descriptor, PSPropertyAlias property)
+            : base(descriptor.Name, null)
         {
-            this.PropertyDescriptorthis = P;
+            this.innerDescriptor = descriptor;
             this.Property = property;
         }
 
         public override bool CanResetValue(object component)
         {
-            return this.PropertyDescriptorthis.CanResetValue(component);
+            return this.innerDescriptor.CanResetValue(component);
         }
 
         public override Type ComponentType
         {
             get
             {
-                return this.PropertyDescriptorthis.ComponentType;
+                return this.innerDescriptor.ComponentType;
             }
         }
 
         public override object GetValue(object component)
         {
-            return this.PropertyDescriptorthis.GetValue(component);
+            return this.innerDescriptor.GetValue(component);
         }
 
         public override bool IsReadOnly
@@ -223,20 +223,20 @@ namespace DormeMex.ClientLibrary.Property
         {
             get
             {
-                return this.PropertyDescriptorthis.PropertyType;
+                return this.innerDescriptor.PropertyType;
             }
         }
 
         public override void ResetValue(object component)
         {
-            this.PropertyDescriptorthis.ResetValue(component);
+            this.innerDescriptor.ResetValue(component);
         }
 
         public override void SetValue(object component, object value)
         {
             try
             {
-                this.PropertyDescriptorthis.SetValue(component, value);
+                this.innerDescriptor.SetValue(component, value);
             }
             catch
             {
@@ -255,7 +255,7 @@ namespace DormeMex.ClientLibrary.Property
         {
             get
             {
-                return this.PropertyDescriptorthis.DisplayName;
+                return this.innerDescriptor.DisplayName;
             }
         }
 
@@ -263,7 +263,7 @@ namespace DormeMex.ClientLibrary.Property
         {
             get
             {
-                return this.PropertyDescriptorthis.Category;
+                return this.innerDescriptor.Category;
             }
         }
 
@@ -271,7 +271,7 @@ namespace DormeMex.ClientLibrary.Property
         {
             get
             {
-                return this.PropertyDescriptorthis.Description;
+                return this.innerDescriptor.Description;
             }
         }
     }

@@ -9,28 +9,28 @@ namespace DormeMex.ClientLibrary.Property
     /// </summary>
     internal class PropertyItemDescriptor : PropertyDescriptor
     {
-        private PropertyDescriptor PropertyDescriptorthis;
+        private PropertyDescriptor innerDescriptor;
         private PSPropertyBase Property;
 
-        public PropertyItemDescriptor(PropertyDescriptor P, PSPropertyBase property)
-            : base(P.Name, null)
+        public PropertyItemDescriptor(PropertyDescriptor descriptor, PSPropertyBase property)
+            : base(descriptor.Name, null)
         {
-            PropertyDescriptorthis = P;
+            innerDescriptor = descriptor;
             this.Property = property;
         }
         public override bool CanResetValue(object component)
         {
-            return PropertyDescriptorthis.CanResetValue(component);
+            return innerDescriptor.CanResetValue(component);
         }
 
         public override Type ComponentType
         {
-            get { return PropertyDescriptorthis.ComponentType; }
+            get { return innerDescriptor.ComponentType; }
         }
 
         public override object GetValue(object component)
         {
-            return PropertyDescriptorthis.GetValue(component);
+            return innerDescriptor.GetValue(component);
         }
 
         public override bool IsReadOnly
@@ -45,17 +45,17 @@ namespace DormeMex.ClientLibrary.Property
 
         public override Type PropertyType
         {
-            get { return PropertyDescriptorthis.PropertyType; }
+            get { return innerDescriptor.PropertyType; }
         }
 
         public override void ResetValue(object component)
         {
-            PropertyDescriptorthis.ResetValue(component);
+            innerDescriptor.ResetValue(component);
         }
 
         public override void SetValue(object component, object value)
         {
-            PropertyDescriptorthis.SetValue(component, value);
+            innerDescriptor.SetValue(component, value);
         }
 
         public override bool ShouldSerializeValue(object component)
@@ -69,7 +69,7 @@ namespace DormeMex.ClientLibrary.Property
         {
             get
             {
-                return PropertyDescriptorthis.DisplayName ;
+                return innerDescriptor.DisplayName ;
             }
         }
 
@@ -77,7 +77,7 @@ namespace DormeMex.ClientLibrary.Property
         {
             get
             {
-                return PropertyDescriptorthis.Category ;
+                return innerDescriptor.Category ;
             }
         }
 
@@ -85,7 +85,7 @@ namespace DormeMex.ClientLibrary.Property
         {
             get
             {
-                return PropertyDescriptorthis.Description ;
+                return innerDescriptor.Description ;
             }
         }
     }

@@ -227,10 +227,10 @@ namespace DormeMex.ClientLibrary.Property
                 }
                 // The list may include this instance itself, so re-entering its own current name
                 // (in any case) is rejected as a duplicate.
-                List<PSPropertyBase> lists = Category.Package.GetProperties();
-                foreach (PSPropertyBase pp in lists)
+                List<PSPropertyBase> properties = Category.Package.GetProperties();
+                foreach (PSPropertyBase property in properties)
                 {
-                    if (pp.PropertyName.ToLower(CultureInfo.CurrentCulture) == value.ToLower(CultureInfo.CurrentCulture))
+                    if (property.PropertyName.ToLower(CultureInfo.CurrentCulture) == value.ToLower(CultureInfo.CurrentCulture))
                     {
                         throw new Exception("same name as another");
                     }
@@ -616,13 +616,13 @@ namespace DormeMex.ClientLibrary.Property
                 {
                     if (pd.Name == "PropertyName")
                     {
-                        PropertyItemDescriptor pnub = new PropertyItemDescriptor(pd, this);
-                        pdcollection.Add(pnub);
+                        PropertyItemDescriptor descriptor = new PropertyItemDescriptor(pd, this);
+                        pdcollection.Add(descriptor);
                     }
                     if (pd.Name == "CanDesign" && this.ISInherit == false)
                     {
-                        PropertyItemDescriptor pnub = new PropertyItemDescriptor(pd, this);
-                        pdcollection.Add(pnub);
+                        PropertyItemDescriptor descriptor = new PropertyItemDescriptor(pd, this);
+                        pdcollection.Add(descriptor);
                     }
                 }
                 return pdcollection;

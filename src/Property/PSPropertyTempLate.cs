@@ -97,79 +97,79 @@ namespace DormeMex.ClientLibrary.Property
 
         public string GetTemplateContent()
         {
-            XmlDocument xmlDocment = new XmlDocument();
-            xmlDocment.LoadXml("<PropertyTempLate><Properties/></PropertyTempLate>");
-            XmlNode propertiesNode = xmlDocment.SelectSingleNode("//Properties");
+            XmlDocument xmlDocument = new XmlDocument();
+            xmlDocument.LoadXml("<PropertyTempLate><Properties/></PropertyTempLate>");
+            XmlNode propertiesNode = xmlDocument.SelectSingleNode("//Properties");
             // TemplateType is read as a dot-separated chain of ancestors, for example
             // "PSItem.PSFile.Drawing" gives the prefixes "PSItem", "PSItem.PSFile" and
             // "PSItem.PSFile.Drawing", merged in that order so the base template's categories come
             // first.
             string[] types = TemplateType.Split('.');
-            string tempype = string.Empty;
+            string typePrefix = string.Empty;
             for (int i = 0; i < types.Length; i++)
             {
-                tempype = (i==0)?types[i]:(tempype+"."+types[i] );
+                typePrefix = (i==0)?types[i]:(typePrefix+"."+types[i] );
                 XmlDocument contentDoc = new XmlDocument();
                 // Disabling the resolver stops LoadXml from fetching external DTDs or entities
                 // named in stored template content.
                 contentDoc.XmlResolver = null;
                 // A prefix with no registered template is skipped, so a gap in the chain still
                 // merges the levels that exist.
-                if (PSPropertyTempLates.PropertyTempLates .Contains (tempype))
+                if (PSPropertyTempLates.PropertyTempLates .Contains (typePrefix))
                 {
-                    contentDoc.LoadXml(PSPropertyTempLates.PropertyTempLates[tempype]._TemplateContent);
+                    contentDoc.LoadXml(PSPropertyTempLates.PropertyTempLates[typePrefix]._TemplateContent);
 
-                    XmlNodeList lists = contentDoc.SelectNodes("//PropertyCategory");
-                    foreach (XmlNode node in lists)
+                    XmlNodeList categoryNodes = contentDoc.SelectNodes("//PropertyCategory");
+                    foreach (XmlNode node in categoryNodes)
                     {
                         // A category is matched by its Name attribute, so same-named categories
                         // from different levels merge into one node instead of repeating. A
                         // PropertyCategory without a Name attribute throws here.
-                        XmlNode category = xmlDocment.SelectSingleNode("//Properties/*[@Name=" + UserSetting.XPathLiteral(((XmlElement)node).Attributes["Name"].Value) + "]");
+                        XmlNode category = xmlDocument.SelectSingleNode("//Properties/*[@Name=" + UserSetting.XPathLiteral(((XmlElement)node).Attributes["Name"].Value) + "]");
                         // Only properties from an ancestor level are stamped with Inherit; the
                         // template's own level is copied unmarked.
-                        if (tempype != TemplateType)
+                        if (typePrefix != TemplateType)
                         {
                             // The Inherit attribute is set on the ancestor's loaded copy before
                             // import, so the stamp travels with the imported nodes. The cast
                             // assumes every child of a category is an element.
-                            foreach (XmlNode nn in node.ChildNodes)
+                            foreach (XmlNode child in node.ChildNodes)
                             {
-                                ((XmlElement)nn).SetAttribute("Inherit", PSPropertyTempLates.PropertyTempLates[tempype].TemplateName);
+                                ((XmlElement)child).SetAttribute("Inherit", PSPropertyTempLates.PropertyTempLates[typePrefix].TemplateName);
                             }
                             if (category != null)
                             {
-                                foreach (XmlNode nn in node.ChildNodes)
+                                foreach (XmlNode child in node.ChildNodes)
                                 {
                                     // Properties are appended after those already present, so an
                                     // ancestor's properties come before the ones added by a more
                                     // specific level.
-                                    category.AppendChild(xmlDocment.ImportNode(nn, true));
+                                    category.AppendChild(xmlDocument.ImportNode(child, true));
                                 }
                             }
                             else
                             {
-                                propertiesNode.AppendChild(xmlDocment.ImportNode(node, true));
+                                propertiesNode.AppendChild(xmlDocument.ImportNode(node, true));
                             }
                         }
                         else
                         {
                             if (category != null)
                             {
-                                foreach (XmlNode nn in node.ChildNodes)
+                                foreach (XmlNode child in node.ChildNodes)
                                 {
-                                    category.AppendChild(xmlDocment.ImportNode(nn, true));
+                                    category.AppendChild(xmlDocument.ImportNode(child, true));
                                 }
                             }
                             else
                             {
-                                propertiesNode.AppendChild(xmlDocment.ImportNode(node, true));
+                                propertiesNode.AppendChild(xmlDocument.ImportNode(node, true));
                             }
                         }
                     }
                 }
             }
-            return xmlDocment.OuterXml;
+            return xmlDocument.OuterXml;
         }
 
         /// <summary>

@@ -24,27 +24,27 @@ namespace DormeMex.ClientLibrary.Property
         {
 
             // Get the properties
-            PropertyDescriptorCollection Properties = TypeDescriptor.GetProperties(value, attributes);
+            PropertyDescriptorCollection descriptors = TypeDescriptor.GetProperties(value, attributes);
 
             // Create the array
             ArrayList properties = new ArrayList();
 
             // Properties without the sort attribute get index 0, so they sort together with any
             // property explicitly given index 0.
-            foreach (PropertyDescriptor pro in Properties)
+            foreach (PropertyDescriptor descriptor in descriptors)
             {
                 // Get the "PSPropertySortIndex" attribute
-                Attribute attribute = pro.Attributes[typeof(PSPropertySortIndexAttribute)];
+                Attribute attribute = descriptor.Attributes[typeof(PSPropertySortIndexAttribute)];
                 if (attribute != null)
                 {
                     // Record the name and index
                     PSPropertySortIndexAttribute sortIndexAttribute = (PSPropertySortIndexAttribute)attribute;
-                    properties.Add(new PropertyIndexPair(pro.Name, sortIndexAttribute.Index));
+                    properties.Add(new PropertyIndexPair(descriptor.Name, sortIndexAttribute.Index));
                 }
                 else
                 {
                     // If no "PSPropertySortIndex" attribute, use 0 instead.
-                    properties.Add(new PropertyIndexPair(pro.Name, 0));
+                    properties.Add(new PropertyIndexPair(descriptor.Name, 0));
                 }
             }
 
@@ -59,7 +59,7 @@ namespace DormeMex.ClientLibrary.Property
             }
 
             // Pass in the ordered list for the PropertyDescriptorCollection to sort by.
-            return Properties.Sort((string[])orderedNames.ToArray(typeof(string)));
+            return descriptors.Sort((string[])orderedNames.ToArray(typeof(string)));
         }
     }
 }

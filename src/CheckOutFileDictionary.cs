@@ -29,9 +29,9 @@ namespace DormeMex.ClientLibrary
         {
         }
 
-        private void InitialCoFilesDictionary(XmlNode checFilesNode)
+        private void InitialCoFilesDictionary(XmlNode checkFilesNode)
         {
-            _checkFilesNode = checFilesNode;
+            _checkFilesNode = checkFilesNode;
             foreach (XmlNode node in _checkFilesNode.ChildNodes)
             {
                 string guid = node.Attributes["GUID"].Value;

@@ -312,7 +312,7 @@ namespace DormeMex.ClientLibrary
         /// <returns>True if released; otherwise, false.</returns>
         public bool IsPublished
         {
-            get { return IsPulish(); }
+            get { return IsPublish(); }
         }
 
         /// <summary>
@@ -708,9 +708,9 @@ namespace DormeMex.ClientLibrary
         /// <param name="overWrite"></param>
         public override void CopyTo(PSObject destNode, bool overWrite)
         {
-            string Destination = Path.Combine(destNode.ProjectUrl, destNode.RelatedUrl);
+            string destination = Path.Combine(destNode.ProjectUrl, destNode.RelatedUrl);
 
-            CopyTo(Destination, overWrite);
+            CopyTo(destination, overWrite);
             destNode.Refresh();
         }
 
@@ -734,7 +734,7 @@ namespace DormeMex.ClientLibrary
         /// Determines whether the object has released
         /// </summary>
         /// <returns>True if the object has publish; otherwise, false</returns>
-        private bool IsPulish()
+        private bool IsPublish()
         {
             InternalRefresh();
             return (this.MinorVersion == "0");
@@ -783,9 +783,9 @@ namespace DormeMex.ClientLibrary
         {
             if (this.Discussions.Count > 0)
             {
-                foreach (PSFileDiscussion disscussion in this.Discussions)
+                foreach (PSFileDiscussion discussion in this.Discussions)
                 {
-                    disscussion.Delete();
+                    discussion.Delete();
                 }
             }
         }
@@ -862,12 +862,12 @@ namespace DormeMex.ClientLibrary
 
         #endregion
 
-        internal List<PSFileAttachment> GetAttachments(PSFileAttachementType attatchmentType)
+        internal List<PSFileAttachment> GetAttachments(PSFileAttachementType attachmentType)
         {
             List<PSFileAttachment> attachmentList = new List<PSFileAttachment>();
 
             WebServiceHelper helper = new WebServiceHelper(this.ProjectUrl);
-            String attachments = helper.PSStorageHelper.GetAttachments(this.RelatedUrl, attatchmentType.ToString());
+            String attachments = helper.PSStorageHelper.GetAttachments(this.RelatedUrl, attachmentType.ToString());
 
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
@@ -876,7 +876,7 @@ namespace DormeMex.ClientLibrary
 
             foreach (XmlNode xNode in nodeList)
             {
-                PSFileAttachment attach = new PSFileAttachment(xNode,this,attatchmentType);
+                PSFileAttachment attach = new PSFileAttachment(xNode,this,attachmentType);
                 attachmentList.Add(attach);
             }
             return attachmentList;

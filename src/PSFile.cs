@@ -526,9 +526,8 @@ namespace DormeMex.ClientLibrary
             WebServiceHelper helper = new WebServiceHelper(this.ProjectUrl);
 
             byte[] bytes = this.OpenBinary();
-            String RelatedUrl = this.RelatedUrl;
 
-            String result = helper.PSStorageHelper.PulishFile(RelatedUrl, comment, bytes, deleteMinor);
+            String result = helper.PSStorageHelper.PulishFile(this.RelatedUrl, comment, bytes, deleteMinor);
             WebServiceHelper.HandleResult(result);
 
             ReInitData(result, this.Parent);            

@@ -282,16 +282,16 @@ namespace DormeMex.ClientLibrary
                 }
                 byte[] image = new byte[res.ContentLength];
                 int size = (int)res.ContentLength;
-                int count1 = 0;
+                int offset = 0;
                 while (size > 0)
                 {
-                    int count2 = st.Read(image, count1, size);
+                    int bytesRead = st.Read(image, offset, size);
                     // If the stream ends early, the loop stops and the tail of the array stays zeros.
                     // It is still returned at full length.
-                    if (count2 == 0)
+                    if (bytesRead == 0)
                         break;
-                    count1 = count1 + count2;
-                    size = size - count2;
+                    offset = offset + bytesRead;
+                    size = size - bytesRead;
                 }
 
                 return image;

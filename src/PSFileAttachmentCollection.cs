@@ -156,11 +156,11 @@ namespace DormeMex.ClientLibrary
         #endregion
         private class PSFileAttachmentEnumerator:IEnumerator<PSFileAttachment>
         {
-            IEnumerator _enmuerator;
+            IEnumerator _enumerator;
 
             public PSFileAttachmentEnumerator(IEnumerator enumerator)
             {
-                _enmuerator = enumerator;
+                _enumerator = enumerator;
             }
             #region IDisposable 成员
 
@@ -176,7 +176,7 @@ namespace DormeMex.ClientLibrary
 
             public PSFileAttachment Current
             {
-                get { return (PSFileAttachment)_enmuerator.Current; }
+                get { return (PSFileAttachment)_enumerator.Current; }
             }
 
             #endregion
@@ -185,17 +185,17 @@ namespace DormeMex.ClientLibrary
 
             object IEnumerator.Current
             {
-                get { return _enmuerator.Current; }
+                get { return _enumerator.Current; }
             }
 
             public bool MoveNext()
             {
-                return _enmuerator.MoveNext();
+                return _enumerator.MoveNext();
             }
 
             public void Reset()
             {
-                _enmuerator.Reset();
+                _enumerator.Reset();
             }
 
             #endregion

@@ -41,13 +41,13 @@ namespace DormeMex.ClientLibrary
         internal PSFile Add(string name, string path)
         {
 
-            PSFile r = null;
-            IPSNode p = Parent.GetChildByName(name);
-            if (p != null && p.NodeType == PSNodeType.File)
+            PSFile file = null;
+            IPSNode node = Parent.GetChildByName(name);
+            if (node != null && node.NodeType == PSNodeType.File)
             {
-                r = (PSFile)p;
+                file = (PSFile)node;
             }
-            if (r == null)
+            if (file == null)
             {
                 WebServiceHelper ws = new WebServiceHelper(Parent.ProjectUrl);
                 string remoteUrl = string.Empty;
@@ -69,17 +69,17 @@ namespace DormeMex.ClientLibrary
                 }
                 // The result is checked before FactoryCreate builds a node from it.
                 WebServiceHelper.HandleResult(result);
-                r = (PSFile)PSFile.FactoryCreate(result, (IPSNode)Parent);
+                file = (PSFile)PSFile.FactoryCreate(result, (IPSNode)Parent);
             }
             else
             {
-                byte[] tmp = StorageHelper.LoadContent(path);
-                r.SaveBinary(tmp);
-                r.Refresh();
-                return r;
+                byte[] content = StorageHelper.LoadContent(path);
+                file.SaveBinary(content);
+                file.Refresh();
+                return file;
             }
-            _items.Add(r);
-            return r;
+            _items.Add(file);
+            return file;
         }
 
 
@@ -136,12 +136,12 @@ namespace DormeMex.ClientLibrary
             checkFile(value);
             // The returned node may be a different instance from the one passed in. The caller's
             // object is not replaced, so use the return value.
-            PSFile r = Add(value.Name, value.LocalPath);
-            if (r == null)
+            PSFile file = Add(value.Name, value.LocalPath);
+            if (file == null)
             {
                 return null;
             }
-            value = r;
+            value = file;
             return value;
         }
         /// <summary>
@@ -197,15 +197,15 @@ namespace DormeMex.ClientLibrary
         {
             get
             {
-                int r = 0;
+                int count = 0;
                 foreach (IPSNode item in _items)
                 {
                     if (item is PSFile)
                     {
-                        r++;
+                        count++;
                     }
                 }
-                return r;
+                return count;
             }
         }
         public PSObject Parent

@@ -69,7 +69,7 @@ namespace DormeMex.ClientLibrary
                 }
                 // The result is checked before FactoryCreate builds a node from it.
                 WebServiceHelper.HandleResult(result);
-                file = (PSFile)PSFile.FactoryCreate(result, (IPSNode)Parent);
+                file = PSFile.FactoryCreate(result, Parent);
             }
             else
             {

@@ -200,10 +200,10 @@ namespace DormeMex.ClientLibrary
             this._uniqueId = xmlNode.Attributes["UniqueID"].Value.ToString();
             this._title = xmlNode.Attributes["Title"].Value.ToString();
             this._content = xmlNode.Attributes["Content"].Value.ToString();
-            string temp = xmlNode.Attributes["Author"].Value.ToString();
+            string rawAuthor = xmlNode.Attributes["Author"].Value.ToString();
             // This keeps the text after the first '#'. With no '#', IndexOf gives -1, so the whole
             // string is kept; "5#jdoe" gives "jdoe".
-            this._author = temp.Substring(temp.IndexOf("#", StringComparison.OrdinalIgnoreCase) + 1, temp.Length - temp.IndexOf("#", StringComparison.OrdinalIgnoreCase) - 1);
+            this._author = rawAuthor.Substring(rawAuthor.IndexOf("#", StringComparison.OrdinalIgnoreCase) + 1, rawAuthor.Length - rawAuthor.IndexOf("#", StringComparison.OrdinalIgnoreCase) - 1);
             this._createDate = xmlNode.Attributes["Created"].Value.ToString();
             this._version = xmlNode.Attributes["Version"].Value.ToString();
             this._psGuid = xmlNode.Attributes["PSGuid"].Value.ToString();
@@ -216,14 +216,14 @@ namespace DormeMex.ClientLibrary
         /// <summary>
         /// Help to determine wether 2 discussion are equal.
         /// </summary>
-        /// <param name="obj1">PSFile discussion.</param>
-        /// <param name="obj2">PSFile discussion.</param>
+        /// <param name="first">PSFile discussion.</param>
+        /// <param name="second">PSFile discussion.</param>
         /// <returns></returns>
-        private bool EqualHelper(PSFileDiscussion obj1, PSFileDiscussion obj2)
+        private bool EqualHelper(PSFileDiscussion first, PSFileDiscussion second)
         {
             // Identity is the UniqueID alone, which keeps Equals consistent with GetHashCode. Two
             // unsaved discussions with null ids compare equal.
-            if (obj1.UniqueID != obj2.UniqueID)
+            if (first.UniqueID != second.UniqueID)
             {
                 return false;
             }

@@ -191,10 +191,10 @@ namespace DormeMex.ClientLibrary
             /// <summary>
             /// Initial the PSFileDiscussionCollectionEnumerator instance.
             /// </summary>
-            /// <param name="enumerartor">IEnumerator instance.</param>
-            public PSFileDiscussionCollectionEnumerator(IEnumerator enumerartor)
+            /// <param name="enumerator">IEnumerator instance.</param>
+            public PSFileDiscussionCollectionEnumerator(IEnumerator enumerator)
             {
-                this._enumerator = enumerartor;
+                this._enumerator = enumerator;
             }
 
             #region IEnumerator members definition

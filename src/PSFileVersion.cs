@@ -15,7 +15,7 @@ namespace DormeMex.ClientLibrary
         #region field
 
         private string _label ;
-        private int _iD;
+        private int _id;
         private string _comment;
         private string _created;
         private string _createdBy ;
@@ -50,7 +50,7 @@ namespace DormeMex.ClientLibrary
             _length =long.Parse(  verNode.Attributes["Size"].Value ,CultureInfo.CurrentCulture) ;
             _comment = verNode.Attributes["Comment"].Value;
             _url = verNode.Attributes["Url"].Value;
-            _iD = Convert.ToInt32(verNode.Attributes["ID"].Value,CultureInfo.CurrentCulture);
+            _id = Convert.ToInt32(verNode.Attributes["ID"].Value,CultureInfo.CurrentCulture);
             _isCurrentVersion = bool.Parse(verNode.Attributes["IsCurrentVersion"].Value);
             _file = file;
         }
@@ -77,7 +77,7 @@ namespace DormeMex.ClientLibrary
         {
             get
             {
-                return _iD;
+                return _id;
             }
         }
 
@@ -331,10 +331,10 @@ namespace DormeMex.ClientLibrary
             return EqualHelper(this, other);
         }
 
-        private bool EqualHelper(PSFileVersion obj1, PSFileVersion obj2)
+        private bool EqualHelper(PSFileVersion first, PSFileVersion second)
         {
 
-            if (obj1.ID != obj2.ID)
+            if (first.ID != second.ID)
             {
                 return false;
             }

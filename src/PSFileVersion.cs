@@ -149,13 +149,13 @@ namespace DormeMex.ClientLibrary
                 // 1024 bytes as "1024B"; 1572864 bytes shows as "1.50MB".
                 if (_length > 1048576)  //MB
                 {
-                    double size = (double)_length/(long)1024 /(long) 1024;
+                    double size = (double)_length/1024 /1024;
                     return string.Format(CultureInfo.CurrentCulture, "{0:F}MB",size);
 
                 }
                 else if (_length > 1024)  //KB
                 {
-                    double size =(double) _length/ (long)1024;
+                    double size =(double) _length/ 1024;
                     return string.Format(CultureInfo.CurrentCulture, "{0:F}KB", size);
                 }
                 else   //B

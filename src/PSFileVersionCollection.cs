@@ -167,16 +167,16 @@ namespace DormeMex.ClientLibrary
 
         class PSFileVersionCollectionEnumerator : IEnumerator<PSFileVersion>
         {
-            IEnumerator _enumerartor;
+            IEnumerator _enumerator;
             public PSFileVersionCollectionEnumerator(IEnumerator enumerator)
             {
-                _enumerartor = enumerator;
+                _enumerator = enumerator;
             }
             public PSFileVersion Current
             {
                 get
                 {
-                    return (PSFileVersion)_enumerartor.Current;
+                    return (PSFileVersion)_enumerator.Current;
                 }
             }
 
@@ -187,17 +187,17 @@ namespace DormeMex.ClientLibrary
 
             object IEnumerator.Current
             {
-                get { return _enumerartor.Current; }
+                get { return _enumerator.Current; }
             }
 
             public bool MoveNext()
             {
-                return _enumerartor.MoveNext();
+                return _enumerator.MoveNext();
             }
 
             public void Reset()
             {
-                _enumerartor.Reset();
+                _enumerator.Reset();
             }
         }
         #endregion

@@ -73,8 +73,8 @@ namespace DormeMex.ClientLibrary
                     Events.FireViewProperty(this);
                     break;
                 case Command.Move:
-                    bool preOverWrite = (bool)args[1];
-                    MoveTo((PSObject)args[0], preOverWrite);
+                    bool overWrite = (bool)args[1];
+                    MoveTo((PSObject)args[0], overWrite);
                     break;
             }
         }
@@ -98,7 +98,7 @@ namespace DormeMex.ClientLibrary
         /// 初始化PSFolder实例。
         /// </summary>
         /// <param name="xml">包含PSFolder对象结构的XML字符串</param>
-        internal PSFolder(IPSNode Parent, string xml)
+        internal PSFolder(IPSNode parent, string xml)
         {
            
                 // Name and ID are read from the root element before the base initialization. A
@@ -108,7 +108,7 @@ namespace DormeMex.ClientLibrary
                 XmlNode node = doc.DocumentElement;
                 _name = node.Attributes["Name"].Value;
                 _id = node.Attributes["ID"].Value;
-                base.Init(xml, Parent);
+                base.Init(xml, parent);
         }
 
         /// <summary>

@@ -311,7 +311,7 @@ namespace DormeMex.ClientLibrary
         private void CopyUrl()
         {
             Clipboard.Clear();
-            IDataObject iData = new DataObject((object)Url);
+            IDataObject iData = new DataObject(Url);
             Clipboard.SetDataObject(iData);
         }
 

@@ -16,7 +16,7 @@ namespace DormeMex.ClientLibrary
     {
         #region Fields
 
-        private Guid _ProjectID;
+        private Guid _projectId;
         private int _maxUsers;
         private PSTaskFolder _rootTaskFolder;
         private PSUserCollection _users;
@@ -220,8 +220,8 @@ namespace DormeMex.ClientLibrary
             WebServiceHelper fsh = new WebServiceHelper(ProjectUrl);
             string arrStructure = fsh.PSPermissionHelper.GetLogs(start, end, eventCollection, user,
                                                                 step, index, sort, out count);
-            XmlDocument XdocumentFromString = new XmlDocument();
-            XdocumentFromString.LoadXml(arrStructure);
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(arrStructure);
             if (count == 0)
                 return null;
             // The array has step slots and is filled from the second child node of the response
@@ -230,8 +230,8 @@ namespace DormeMex.ClientLibrary
             PSAuditEntry[] auditEntryList = new PSAuditEntry[step];
             for (int i = 0; i < step; i++)
             {
-                if (XdocumentFromString.ChildNodes[1].ChildNodes[i] != null)
-                    auditEntryList[i] = new PSAuditEntry(XdocumentFromString.ChildNodes[1].ChildNodes[i].OuterXml);
+                if (document.ChildNodes[1].ChildNodes[i] != null)
+                    auditEntryList[i] = new PSAuditEntry(document.ChildNodes[1].ChildNodes[i].OuterXml);
             }
             return auditEntryList;
         }
@@ -542,9 +542,9 @@ namespace DormeMex.ClientLibrary
             {
                 if (sub.GetType() == typeof(PSProject))
                 {
-                    PSProject p = GetSubExpectProject(sub, projectId);
-                    if (p != null)
-                        return p;
+                    PSProject found = GetSubExpectProject(sub, projectId);
+                    if (found != null)
+                        return found;
                 }
             }
             return null;
@@ -782,15 +782,15 @@ namespace DormeMex.ClientLibrary
             get
             {
                 // Guid.Empty means not yet loaded, so it is fetched from the server on first read.
-                if (_ProjectID == Guid.Empty)
+                if (_projectId == Guid.Empty)
                 {
-                    _ProjectID = GetProjectID();
+                    _projectId = GetProjectID();
                 }
-                return _ProjectID;
+                return _projectId;
             }
             set
             {
-                _ProjectID = value;
+                _projectId = value;
             }
         }
 

@@ -42,16 +42,16 @@ namespace DormeMex.ClientLibrary
             // The response is an HTML header followed by the file bytes. The body starts 8
             // characters after "</html>" begins, one past its 7 characters. The text is decoded
             // one character per byte, so the index is the byte offset.
-            Int64 hXIndex = fileStr.IndexOf("</html>", StringComparison.OrdinalIgnoreCase) + 8;
-            if (hXIndex < 8)
+            Int64 dataStart = fileStr.IndexOf("</html>", StringComparison.OrdinalIgnoreCase) + 8;
+            if (dataStart < 8)
             {
                 throw new WebException(StringInformationRes.WebAccessFail);
             }
 
             //从</html>开始，截取html之后的文件流
-            Int64 newDataLenth = content.Length - hXIndex;
-            byte[] newData = new byte[newDataLenth];
-            Array.Copy(content, hXIndex, newData, 0, newDataLenth);
+            Int64 newDataLength = content.Length - dataStart;
+            byte[] newData = new byte[newDataLength];
+            Array.Copy(content, dataStart, newData, 0, newDataLength);
             return newData;
         }
 

@@ -156,7 +156,7 @@ namespace DormeMex.ClientLibrary
         {
             // Only a project paired with a project, or a folder paired with a folder, is compared.
             // Any other pairing returns false.
-            bool flag = false;
+            bool isSameOrBelow = false;
             if ((from is PSProject && to is PSProject) ||
            (from is PSFolder && to is PSFolder))
             {
@@ -166,12 +166,12 @@ namespace DormeMex.ClientLibrary
                 {
                     if (bottomNode.Url == topNode.Url)
                     {
-                        flag = true;
+                        isSameOrBelow = true;
                         break;
                     }
                 }
             }
-            return flag;
+            return isSameOrBelow;
         }
 
         /// <summary>
@@ -217,19 +217,19 @@ namespace DormeMex.ClientLibrary
                 PSUploadItem f = root.Files[0];
                 string localPath = f.Path;
 
-                string cItem;
-                PSFileDiscussion cItem2;
+                string comment;
+                PSFileDiscussion discussion;
                 switch (action)
                 {
                     case UpdateAction.CheckIn:
                         // With no discussion text, the check-in comment falls back to the resource
                         // string for "nothing".
-                        cItem = StringInformationRes.Nothing;
+                        comment = StringInformationRes.Nothing;
                         if (f.Discussion != null && !string.IsNullOrEmpty(f.Discussion.Content))
                         {
-                            cItem = f.Discussion.Content;
+                            comment = f.Discussion.Content;
                         }
-                        file.CheckIn(localPath, cItem);
+                        file.CheckIn(localPath, comment);
 
                         break;
                     case UpdateAction.Update:
@@ -244,8 +244,8 @@ namespace DormeMex.ClientLibrary
                 // saved, for both CheckIn and Update.
                 if (f.Discussion != null)
                 {
-                    cItem2 = f.Discussion;
-                    file.Discussions.Add(cItem2);
+                    discussion = f.Discussion;
+                    file.Discussions.Add(discussion);
                 }
                 if (f.ExtendProperties != null)
                 {

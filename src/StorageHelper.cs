@@ -81,7 +81,7 @@ namespace DormeMex.ClientLibrary
                 // Within one process the clipboard may hand back the stream that was written.
                 stream.Position = 0;
                 int flag = stream.ReadByte();
-                if (flag == 2)
+                if (flag == (int)ClipBoardOpType.Copying)
                 {
                     return ClipBoardOpType.Copying;
                 }

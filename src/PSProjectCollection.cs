@@ -30,7 +30,7 @@ namespace DormeMex.ClientLibrary
             WebServiceHelper helper = new WebServiceHelper(Parent.ProjectUrl);
             string xmlStr = helper.PSStorageHelper.CreateProject(name);
             WebServiceHelper.HandleResult(xmlStr);
-            PSProject newProject = new PSProject(xmlStr, Parent as IPSNode);
+            PSProject newProject = new PSProject(xmlStr, Parent);
             this._items.Add(newProject);
             return newProject;
         }

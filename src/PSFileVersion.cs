@@ -15,7 +15,7 @@ namespace DormeMex.ClientLibrary
         #region field
 
         private string _label ;
-        private int _iD;
+        private int _id;
         private string _comment;
         private string _created;
         private string _createdBy ;
@@ -50,7 +50,7 @@ namespace DormeMex.ClientLibrary
             _length =long.Parse(  verNode.Attributes["Size"].Value ,CultureInfo.CurrentCulture) ;
             _comment = verNode.Attributes["Comment"].Value;
             _url = verNode.Attributes["Url"].Value;
-            _iD = Convert.ToInt32(verNode.Attributes["ID"].Value,CultureInfo.CurrentCulture);
+            _id = Convert.ToInt32(verNode.Attributes["ID"].Value,CultureInfo.CurrentCulture);
             _isCurrentVersion = bool.Parse(verNode.Attributes["IsCurrentVersion"].Value);
             _file = file;
         }
@@ -77,7 +77,7 @@ namespace DormeMex.ClientLibrary
         {
             get
             {
-                return _iD;
+                return _id;
             }
         }
 
@@ -149,13 +149,13 @@ namespace DormeMex.ClientLibrary
                 // 1024 bytes as "1024B"; 1572864 bytes shows as "1.50MB".
                 if (_length > 1048576)  //MB
                 {
-                    double size = (double)_length/(long)1024 /(long) 1024;
+                    double size = (double)_length/1024 /1024;
                     return string.Format(CultureInfo.CurrentCulture, "{0:F}MB",size);
 
                 }
                 else if (_length > 1024)  //KB
                 {
-                    double size =(double) _length/ (long)1024;
+                    double size =(double) _length/ 1024;
                     return string.Format(CultureInfo.CurrentCulture, "{0:F}KB", size);
                 }
                 else   //B
@@ -331,10 +331,10 @@ namespace DormeMex.ClientLibrary
             return EqualHelper(this, other);
         }
 
-        private bool EqualHelper(PSFileVersion obj1, PSFileVersion obj2)
+        private bool EqualHelper(PSFileVersion first, PSFileVersion second)
         {
 
-            if (obj1.ID != obj2.ID)
+            if (first.ID != second.ID)
             {
                 return false;
             }

@@ -175,16 +175,16 @@ namespace DormeMex.ClientLibrary
         /// index 0 of the lowercased site URL. The site URL is then joined with the rest of the
         /// original argument. Throws if the argument is empty or the prefix grows past its end.
         /// </summary>
-        internal string ConvertUrl(string DirName_LeafName)
+        internal string ConvertUrl(string path)
         {
-            string str = CurrentSite.Url.ToLower(CultureInfo.CurrentCulture);
-            string str2 = DirName_LeafName.ToLower(CultureInfo.CurrentCulture);
-            string str3 = str2[0].ToString();
-            for (int i = 0; str.IndexOf(str3, StringComparison.OrdinalIgnoreCase) > 0; i++)
+            string siteUrl = CurrentSite.Url.ToLower(CultureInfo.CurrentCulture);
+            string lowerPath = path.ToLower(CultureInfo.CurrentCulture);
+            string prefix = lowerPath[0].ToString();
+            for (int i = 0; siteUrl.IndexOf(prefix, StringComparison.OrdinalIgnoreCase) > 0; i++)
             {
-                str3 = str3 + str2[i + 1];
+                prefix = prefix + lowerPath[i + 1];
             }
-            return (str + DirName_LeafName.Substring(str3.Length - 1));
+            return (siteUrl + path.Substring(prefix.Length - 1));
         }
 
     }

@@ -66,12 +66,11 @@ namespace DormeMex.ClientLibrary
 
         public override void ExecuteCommand(string cmd, object[] args)
         {
-            string text;
-            if ((text = cmd) != null)
+            if (cmd != null)
             {
                 // Only "Refresh" is handled; any other command, or a null one, is ignored without
                 // error.
-                if (!(text == "Refresh"))
+                if (!(cmd == "Refresh"))
                 {
                 }
                 else
@@ -165,8 +164,7 @@ namespace DormeMex.ClientLibrary
 
         public bool SetMessageState(PSMessageItem msg, int newState)
         {
-            bool flag = WebServiceHelper.DefaultHelper.PSStorageHelper.SetMessageState(msg.Id, CurrentUserID, msg.CurrentUserType, newState);
-            return flag;
+            return WebServiceHelper.DefaultHelper.PSStorageHelper.SetMessageState(msg.Id, CurrentUserID, msg.CurrentUserType, newState);
 
         }
 

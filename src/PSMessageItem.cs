@@ -235,36 +235,36 @@ namespace DormeMex.ClientLibrary
         {
             // ID, Title, CreateTime, Method and Type are required attributes; if one is missing, a
             // NullReferenceException is thrown. State is optional and stays 0 when absent.
-            PSMessageItem xmlNode = new PSMessageItem(userId);
-            xmlNode.Id = new Guid(xml.Attributes["ID"].Value);
-            xmlNode.Title = xml.Attributes["Title"].Value;
-            xmlNode.CreateTime = DateTime.Parse(xml.Attributes["CreateTime"].Value, CultureInfo.CurrentCulture);
-            xmlNode.Mothod = int.Parse(xml.Attributes["Method"].Value, CultureInfo.CurrentCulture);
+            PSMessageItem message = new PSMessageItem(userId);
+            message.Id = new Guid(xml.Attributes["ID"].Value);
+            message.Title = xml.Attributes["Title"].Value;
+            message.CreateTime = DateTime.Parse(xml.Attributes["CreateTime"].Value, CultureInfo.CurrentCulture);
+            message.Mothod = int.Parse(xml.Attributes["Method"].Value, CultureInfo.CurrentCulture);
             if (xml.SelectSingleNode("Content") != null)
             {
-                xmlNode.Content = xml.SelectSingleNode("Content/*") == null ? xml.SelectSingleNode("Content").InnerText : xml.SelectSingleNode("Content").InnerXml;
+                message.Content = xml.SelectSingleNode("Content/*") == null ? xml.SelectSingleNode("Content").InnerText : xml.SelectSingleNode("Content").InnerXml;
             }
             if (xml.Attributes["State"] != null)
             {
-                xmlNode.State = int.Parse(xml.Attributes["State"].Value, CultureInfo.CurrentCulture);
+                message.State = int.Parse(xml.Attributes["State"].Value, CultureInfo.CurrentCulture);
             }
-           xmlNode.CurrentUserType =int.Parse(xml.Attributes["Type"].Value, CultureInfo.CurrentCulture);
+           message.CurrentUserType =int.Parse(xml.Attributes["Type"].Value, CultureInfo.CurrentCulture);
             //联系人处理  
             foreach (XmlNode xnode in xml.SelectNodes("MessageAddress/Address[@Type>0]"))
             {
                 switch (xnode.Attributes["Type"].Value)
                 {
-                    case "1": xmlNode.From = PSMessageAddress.DeSerialize(xnode, getInfo); break;
-                    case "2": xmlNode.To.Add(PSMessageAddress.DeSerialize(xnode, getInfo)); break;
-                    case "3": xmlNode.CC.Add(PSMessageAddress.DeSerialize(xnode, getInfo)); break;
-                    case "4": xmlNode.Bcc.Add(PSMessageAddress.DeSerialize(xnode, getInfo)); break;
+                    case "1": message.From = PSMessageAddress.DeSerialize(xnode, getInfo); break;
+                    case "2": message.To.Add(PSMessageAddress.DeSerialize(xnode, getInfo)); break;
+                    case "3": message.CC.Add(PSMessageAddress.DeSerialize(xnode, getInfo)); break;
+                    case "4": message.Bcc.Add(PSMessageAddress.DeSerialize(xnode, getInfo)); break;
                 }
             }
             //对附件的处理
-            xmlNode.Attachments.AddRange(
+            message.Attachments.AddRange(
                 PSAttachement.DeSerialize(xml.SelectNodes(".//Attachment[@ID]")));
 
-            return xmlNode;
+            return message;
 
         }
         #endregion

@@ -165,15 +165,15 @@ namespace DormeMex.ClientLibrary
             WebServiceHelper helper = new WebServiceHelper(this.ProjectUrl);
             string result = helper.PSStorageHelper.DeleteTaskFolder(this.RelatedUrl);
 
-            bool retult2 = bool.Parse(result);
-            if (retult2)
+            bool deleted = bool.Parse(result);
+            if (deleted)
             {
                 // The node leaves the parent's Children and the Deleted event fires only when the
                 // server reports success.
                 this.Parent.Children.Remove(this);
                 this.Events.FireDeleted(this);
             }
-            return retult2;
+            return deleted;
         }
 
         /// <summary>
@@ -246,8 +246,8 @@ namespace DormeMex.ClientLibrary
             // EndRenameTaskFolder).
             string result = helper.PSStorageHelper.UpdateTaskFolderName(RelatedUrl, Name);
 
-            bool retult2 = bool.Parse(result);
-            if (retult2)
+            bool updated = bool.Parse(result);
+            if (updated)
             {
                 // The URL is rebuilt from the parent's URL, for example "/A" + "/" + "New" gives
                 // "/A/New". A root folder has no parent, so this throws.
@@ -267,27 +267,27 @@ namespace DormeMex.ClientLibrary
         /// <summary>
         /// 递归刷新文件夹中的子文件和文件夹的路径
         /// </summary>
-        /// <param name="pSTaskFolder">要刷新的文件夹</param>
-        private void RefreshChildrenUrl(PSTaskFolder pSTaskFolder)
+        /// <param name="folder">要刷新的文件夹</param>
+        private void RefreshChildrenUrl(PSTaskFolder folder)
         {
             // An empty or missing Children list ends the recursion.
-            if (pSTaskFolder == null || pSTaskFolder.Children == null || pSTaskFolder.Children.Count == 0)
+            if (folder == null || folder.Children == null || folder.Children.Count == 0)
             {
                 return;
             }
 
-            foreach (IPSNode child in pSTaskFolder.Children)
+            foreach (IPSNode child in folder.Children)
             {
                 if (child is PSTaskFolder)
                 {
                     PSTaskFolder childTaskFolder = (PSTaskFolder)child;
                     // The parent's URL has already been updated at this point, so each level
                     // builds on the new prefix.
-                    childTaskFolder._relatedUrl = pSTaskFolder.RelatedUrl + "/" + child.Name;
+                    childTaskFolder._relatedUrl = folder.RelatedUrl + "/" + child.Name;
                     RefreshChildrenUrl(childTaskFolder);
                 }
                 else
-                    ((PSNode)child)._relatedUrl = pSTaskFolder.RelatedUrl + "/" + child.Name;
+                    ((PSNode)child)._relatedUrl = folder.RelatedUrl + "/" + child.Name;
             }
         }
         #endregion

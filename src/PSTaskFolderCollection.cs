@@ -191,16 +191,16 @@ namespace DormeMex.ClientLibrary
 
         private class PSTaskFolderCollectionEnumerator : System.Collections.Generic.IEnumerator<PSTaskFolder>
         {
-            System.Collections.IEnumerator _enmuerator;
+            System.Collections.IEnumerator _enumerator;
 
             public PSTaskFolderCollectionEnumerator(System.Collections.IEnumerator enumerator)
             {
-                this._enmuerator = enumerator;
+                this._enumerator = enumerator;
             }
 
             public PSTaskFolder Current
             {
-                get { return (PSTaskFolder)this._enmuerator.Current; }
+                get { return (PSTaskFolder)this._enumerator.Current; }
             }
 
             public void Dispose()
@@ -210,17 +210,17 @@ namespace DormeMex.ClientLibrary
 
             object System.Collections.IEnumerator.Current
             {
-                get { return _enmuerator.Current; }
+                get { return _enumerator.Current; }
             }
 
             public bool MoveNext()
             {
-                return _enmuerator.MoveNext();
+                return _enumerator.MoveNext();
             }
 
             public void Reset()
             {
-                _enmuerator.Reset();
+                _enumerator.Reset();
             }
         }
     }

@@ -350,7 +350,7 @@ namespace DormeMex.ClientLibrary
         /// <summary>
         /// Get the saved string of the member list
         /// </summary>
-        internal static string GetMemembersString(List<IPSMember> assignedUsers)
+        internal static string GetMembersString(List<IPSMember> assignedUsers)
         {
             StringBuilder str = new StringBuilder();
             str.Append("<PSObjectMembers>");
@@ -461,7 +461,7 @@ namespace DormeMex.ClientLibrary
             string xml = helper.PSStorageHelper.UpdateTaskItem(strId, Name, Persent.ToString(CultureInfo.CurrentCulture), ((int)Priority).ToString(CultureInfo.CurrentCulture),
                 ((int)State).ToString(CultureInfo.CurrentCulture), "0",
                 StartTime.ToString(CultureInfo.CurrentCulture),
-                EndTime.ToString(CultureInfo.CurrentCulture), Description, GetMemembersString(AssignedUsers));
+                EndTime.ToString(CultureInfo.CurrentCulture), Description, GetMembersString(AssignedUsers));
             //Check return string and do some exception handling if needed.
             WebServiceHelper.HandleResult(xml);
 
@@ -506,7 +506,7 @@ namespace DormeMex.ClientLibrary
             string xml = helper.PSStorageHelper.UpdateTaskItem(strId, Name, Persent.ToString(CultureInfo.CurrentCulture), ((int)Priority).ToString(CultureInfo.CurrentCulture),
                 ((int)State).ToString(CultureInfo.CurrentCulture), "0",
                 StartTime.ToString(CultureInfo.CurrentCulture),
-                EndTime.ToString(CultureInfo.CurrentCulture), Description, GetMemembersString(AssignedUsers));
+                EndTime.ToString(CultureInfo.CurrentCulture), Description, GetMembersString(AssignedUsers));
             //Check return string and do some exception handling if needed.
             WebServiceHelper.HandleResult(xml);
 

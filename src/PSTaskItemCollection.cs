@@ -108,7 +108,7 @@ namespace DormeMex.ClientLibrary
 
             WebServiceHelper helper = new WebServiceHelper(_parent.ProjectUrl);
         
-            string memsStr = PSTaskItem.GetMemembersString(assignedUsers);
+            string memsStr = PSTaskItem.GetMembersString(assignedUsers);
             // The member list is sent as the same PSObjectMembers XML that Update sends.
             string xml = helper.PSStorageHelper.AddTaskItem(_parent.RelatedUrl, name, type.ToString(CultureInfo.CurrentCulture), 
                                                             state.ToString(CultureInfo.CurrentCulture), percent.ToString(CultureInfo.CurrentCulture), 

@@ -43,7 +43,7 @@ namespace DormeMex.ClientLibrary
             {
                // A new proxy is built on every access, so two reads never return the same
                // instance.
-               this._state = this.GetActionStateConveertType();
+               this._state = this.GetActionStateConvertType();
                 return this._state;
             }
         }
@@ -76,7 +76,7 @@ namespace DormeMex.ClientLibrary
             }
         }
 
-        private PSWorkflowStateConvertProxy GetActionStateConveertType()
+        private PSWorkflowStateConvertProxy GetActionStateConvertType()
         {
             XmlAttribute stateAttr = this._node.Attributes["state"];
             if (stateAttr == null)

@@ -211,12 +211,12 @@ namespace DormeMex.ClientLibrary
             {
                 return type;
             }
-            string str = typeAttr.Value;
-            if (string.IsNullOrEmpty(str))
+            string typeName = typeAttr.Value;
+            if (string.IsNullOrEmpty(typeName))
             {
                 return type;
             }
-            type = (PSWorkflowActionType)Enum.Parse(typeof(PSWorkflowActionType), str);
+            type = (PSWorkflowActionType)Enum.Parse(typeof(PSWorkflowActionType), typeName);
             return type;
         }
 

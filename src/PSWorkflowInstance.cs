@@ -21,9 +21,9 @@ namespace DormeMex.ClientLibrary
         private string _instancetemplateid;
         private string _taskID;
         private string _currentStateStr;
-        private int _instancestateStr;
+        private int _instanceState;
         private int _stateStepNumber;
-        private int _lastestStepNumber;
+        private int _latestStepNumber;
 
         private WebServiceHelper _helper;
 
@@ -78,9 +78,9 @@ namespace DormeMex.ClientLibrary
 
             // Numbers and dates are parsed with the current culture, so the server text must match
             // the client's culture format, and GetXml writes them back the same way.
-            _instancestateStr = int.Parse(_node.SelectSingleNode("instancestate").InnerText, CultureInfo.CurrentCulture);
+            _instanceState = int.Parse(_node.SelectSingleNode("instancestate").InnerText, CultureInfo.CurrentCulture);
             _stateStepNumber = int.Parse(_node.SelectSingleNode("stateoperation").InnerText, CultureInfo.CurrentCulture);
-            _lastestStepNumber = int.Parse(_node.SelectSingleNode("latestoperation").InnerText, CultureInfo.CurrentCulture);
+            _latestStepNumber = int.Parse(_node.SelectSingleNode("latestoperation").InnerText, CultureInfo.CurrentCulture);
 
             _name = _node.SelectSingleNode("title").InnerText;
             _modifyDate = DateTime.Parse(_node.SelectSingleNode("modifytime").InnerText, CultureInfo.CurrentCulture);
@@ -316,7 +316,7 @@ namespace DormeMex.ClientLibrary
         {
             get 
             {
-                return ParseInstanceState(_instancestateStr);
+                return ParseInstanceState(_instanceState);
             }
         }
 
@@ -334,7 +334,7 @@ namespace DormeMex.ClientLibrary
         {
             get 
             {
-                _latestOperation = ParseStep(_lastestStepNumber);
+                _latestOperation = ParseStep(_latestStepNumber);
                 return _latestOperation;
             }
             
@@ -579,9 +579,9 @@ namespace DormeMex.ClientLibrary
             xmlwriter.WriteElementString("instancetemplateid" , _instancetemplateid);
             xmlwriter.WriteElementString("taskid" , _taskID);
             xmlwriter.WriteElementString("currentstate" , _currentStateStr);
-            xmlwriter.WriteElementString("instancestate" , _instancestateStr.ToString(CultureInfo.CurrentCulture));
+            xmlwriter.WriteElementString("instancestate" , _instanceState.ToString(CultureInfo.CurrentCulture));
             xmlwriter.WriteElementString("stateoperation", _stateStepNumber.ToString(CultureInfo.CurrentCulture));
-            xmlwriter.WriteElementString("latestoperation", _lastestStepNumber.ToString(CultureInfo.CurrentCulture));
+            xmlwriter.WriteElementString("latestoperation", _latestStepNumber.ToString(CultureInfo.CurrentCulture));
             xmlwriter.WriteElementString("title" , _name);
             xmlwriter.WriteElementString("modifytime", _modifyDate.ToString(CultureInfo.CurrentCulture));
             xmlwriter.WriteElementString("createdate", _createDate.ToString(CultureInfo.CurrentCulture));

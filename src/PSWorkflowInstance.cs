@@ -115,10 +115,10 @@ namespace DormeMex.ClientLibrary
         /// <summary>
         /// 1 is Completed, -1 Rejected, 2 Suspended; any other value, including 0, maps to OnGoing.
         /// </summary>
-        private PSWorkflowInstanceState ParseInstanceState(Int32 p)
+        private PSWorkflowInstanceState ParseInstanceState(Int32 instanceState)
         {
             PSWorkflowInstanceState state = PSWorkflowInstanceState.OnGoing;
-            switch (p)
+            switch (instanceState)
             {
                 case 1:
                     state = PSWorkflowInstanceState.Completed;

@@ -213,11 +213,11 @@ namespace DormeMex.ClientLibrary
             // "user" or "group".
             if (node == null)
                 return null;
-            XmlNode member = node.SelectSingleNode("type");
-            if (member == null)
+            XmlNode typeNode = node.SelectSingleNode("type");
+            if (typeNode == null)
                 return null;
             PSWorkflowMember user = null;
-            switch (member.InnerText)
+            switch (typeNode.InnerText)
             {
                 case "user":
 
@@ -500,11 +500,11 @@ namespace DormeMex.ClientLibrary
 
 
         }
-        private void WriteMembers(ref XmlTextWriter writer, PSWorkflowMemberCollection ToMember, bool mask)
+        private void WriteMembers(ref XmlTextWriter writer, PSWorkflowMemberCollection members, bool mask)
         {
-            if (ToMember == null)
+            if (members == null)
                 return;
-            foreach (PSWorkflowMember member in ToMember)
+            foreach (PSWorkflowMember member in members)
             {
                 WriteMemberInfo(ref writer, member, mask);
             }

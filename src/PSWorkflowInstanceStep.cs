@@ -28,7 +28,7 @@ namespace DormeMex.ClientLibrary
         private PSWorkflowMember _owner;
         private PSWorkflowMember _from;
         private PSWorkflowMemberCollection _to = new PSWorkflowMemberCollection();
-        private PSWorkflowMemberCollection _cC = new PSWorkflowMemberCollection();
+        private PSWorkflowMemberCollection _cc = new PSWorkflowMemberCollection();
         private PSWorkflowMemberCollection _bcc = new PSWorkflowMemberCollection();
         private System.Collections.Generic.List<PSAttachement> _files = new System.Collections.Generic.List<PSAttachement>();
         private string _description;
@@ -70,7 +70,7 @@ namespace DormeMex.ClientLibrary
             _owner = owner;
             _from = from;
             _to = to;
-            _cC = cc;
+            _cc = cc;
             _files = files;
             _action = action;
             _percent = percent;
@@ -161,7 +161,7 @@ namespace DormeMex.ClientLibrary
 
             _to = new PSWorkflowMemberCollection(node.SelectSingleNode("to"), _workflowInstance, _workflowInstance.Site);
 
-            _cC = new PSWorkflowMemberCollection(node.SelectSingleNode("cc"), _workflowInstance, workflowInstance.Site);
+            _cc = new PSWorkflowMemberCollection(node.SelectSingleNode("cc"), _workflowInstance, workflowInstance.Site);
 
             _bcc = new PSWorkflowMemberCollection(node.SelectSingleNode("bcc"), _workflowInstance, _workflowInstance.Site);
             //files
@@ -370,7 +370,7 @@ namespace DormeMex.ClientLibrary
         /// </summary>
         public PSWorkflowMemberCollection CC
         {
-            get { return _cC; }
+            get { return _cc; }
         }
 
         public PSWorkflowMemberCollection Bcc

@@ -43,9 +43,9 @@ namespace DormeMex.ClientLibrary {
             // order. Actions with the same name in different states are all kept.
             foreach (PSWorkflowState state in states.Values)
             {
-                Dictionary<string, PSWorkflowStateAction> actons =
+                Dictionary<string, PSWorkflowStateAction> actions =
                     state.Actions;
-                foreach (PSWorkflowStateAction action in actons.Values)
+                foreach (PSWorkflowStateAction action in actions.Values)
                 { 
                     _items.Add(action); 
                 }

@@ -171,14 +171,14 @@ namespace DormeMex.ClientLibrary
             {
                 return type;
             }
-            string str = typeAttr.Value;
-            if (string.IsNullOrEmpty(str))
+            string typeName = typeAttr.Value;
+            if (string.IsNullOrEmpty(typeName))
             {
                 return type;
             }
             // Unlike action types, state types are parsed ignoring case, but an unknown value
             // still throws.
-            type = (PSWorkflowStateType)Enum.Parse(typeof(PSWorkflowStateType), str,true);
+            type = (PSWorkflowStateType)Enum.Parse(typeof(PSWorkflowStateType), typeName,true);
             return type;
         }
     }

@@ -31,7 +31,7 @@ namespace DormeMex.ClientLibrary
             if (nodeAction == null)
             {
                 throw new PSException(PSExceptionType.ServerExcetpion, string.Format(System.Globalization.CultureInfo.CurrentCulture, DormeMex.ClientLibrary.Resources.StringInformationRes.NoWorkflowTemplate,
-                   (object)parse.DisplayName, actionName));
+                   parse.DisplayName, actionName));
             }
             _action = new PSWorkflowAction(nodeAction, parse,site);
         }

@@ -98,14 +98,14 @@ namespace DormeMex.ClientLibrary
         {
             get
             {
-                string ids = "";
+                string names = "";
                 foreach (PSWorkflowMember user in this.AllowedMembers)
                 {
-                    ids += user.Name + ";";
+                    names += user.Name + ";";
 
                 }
-                ids = ids.TrimEnd(';');
-                return ids;
+                names = names.TrimEnd(';');
+                return names;
             }
         }
 

@@ -14,7 +14,7 @@ namespace DormeMex.ClientLibrary
 
         private PSWorkflowState _state;
         private PSSite _site;
-        private string statestr;
+        private string _stateValue;
 
         /// <summary>
         /// The convert type is fixed here from the raw state text; the state node itself is only
@@ -24,7 +24,7 @@ namespace DormeMex.ClientLibrary
         {
             _parse = parse;
             _site = site;
-            statestr = stateValue;
+            _stateValue = stateValue;
             InitialType(stateValue);
         }
 
@@ -69,10 +69,10 @@ namespace DormeMex.ClientLibrary
             {
                 if (_type == PSWorkflowStateConvertType.Current)
                 {
-                    XmlNode node = _parse.GetState(statestr );
+                    XmlNode node = _parse.GetState(_stateValue );
                     if (node == null)
                     {
-                        throw new PSException(PSExceptionType.StateNotExist,string.Format(CultureInfo.CurrentCulture ,StringInformationRes.NotFoundStateDefInWorkflowTemplate,_parse.DisplayName ,statestr));
+                        throw new PSException(PSExceptionType.StateNotExist,string.Format(CultureInfo.CurrentCulture ,StringInformationRes.NotFoundStateDefInWorkflowTemplate,_parse.DisplayName ,_stateValue));
                     }
                     else
                     {

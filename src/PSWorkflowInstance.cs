@@ -509,8 +509,7 @@ namespace DormeMex.ClientLibrary
             WebServiceHelper.HandleResult(result);
             if (string.IsNullOrEmpty(result))
                 return null;
-            PSWorkflowInstanceTemplate t = new PSWorkflowInstanceTemplate(result, Site);
-            return t;
+            return new PSWorkflowInstanceTemplate(result, Site);
         }
         #endregion
 

@@ -31,7 +31,7 @@ namespace DormeMex.ClientLibrary
             if (nodeAction == null)
             {
                 throw new PSException(PSExceptionType.ServerExcetpion, string.Format(System.Globalization.CultureInfo.CurrentCulture, DormeMex.ClientLibrary.Resources.StringInformationRes.NoWorkflowTemplate,
-                   (object)parse.DisplayName, actionName));
+                   parse.DisplayName, actionName));
             }
             _action = new PSWorkflowAction(nodeAction, parse,site);
         }
@@ -98,14 +98,14 @@ namespace DormeMex.ClientLibrary
         {
             get
             {
-                string ids = "";
+                string names = "";
                 foreach (PSWorkflowMember user in this.AllowedMembers)
                 {
-                    ids += user.Name + ";";
+                    names += user.Name + ";";
 
                 }
-                ids = ids.TrimEnd(';');
-                return ids;
+                names = names.TrimEnd(';');
+                return names;
             }
         }
 

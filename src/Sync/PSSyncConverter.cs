@@ -70,8 +70,8 @@ namespace DormeMex.ClientLibrary.Sync
         public string ToFolderRelatedUrl(string localFullPath, SyncConfigItem item)
         {
             string directoryName = Path.GetDirectoryName(localFullPath);
-            string str = item.Context.ServerRelatedUrl + directoryName.Remove(0, item.Context.LocalFolderPath.Length);
-            return str.Replace('\\', '/');
+            string relatedUrl = item.Context.ServerRelatedUrl + directoryName.Remove(0, item.Context.LocalFolderPath.Length);
+            return relatedUrl.Replace('\\', '/');
         }
 
         /// <summary>
@@ -80,8 +80,8 @@ namespace DormeMex.ClientLibrary.Sync
         /// </summary>
         public string ToFileRelatedUrl(string localFullPath, SyncConfigItem item)
         {
-            string str = item.Context.ServerRelatedUrl + localFullPath.Remove(0, item.Context.LocalFolderPath.Length);
-            return str.Replace('\\', '/');
+            string relatedUrl = item.Context.ServerRelatedUrl + localFullPath.Remove(0, item.Context.LocalFolderPath.Length);
+            return relatedUrl.Replace('\\', '/');
         }
 
         /// <summary>
@@ -103,12 +103,12 @@ namespace DormeMex.ClientLibrary.Sync
         public string ToTreePath(SyncConfigItem item, string relatedUrl, string rootName)
         {
             StringBuilder builder = new StringBuilder(rootName);
-            StringBuilder builder2 = new StringBuilder(relatedUrl);
+            StringBuilder urlBuilder = new StringBuilder(relatedUrl);
             string name = SyncConfigItemDetector.ViewServerFoldername(item);
-            string str2 = builder2.Remove(0, item.Context.ServerRelatedUrl.Length).ToString();
+            string subPath = urlBuilder.Remove(0, item.Context.ServerRelatedUrl.Length).ToString();
             builder.Append("/");
             builder.Append(name);
-            builder.Append(str2);
+            builder.Append(subPath);
             return builder.ToString();
         }
 
@@ -128,20 +128,20 @@ namespace DormeMex.ClientLibrary.Sync
         /// </summary>
         public string[] ToTreePath(PSNode node)
         {
-            string str = SyncModel.Instance.CurrentSite.RootProject.ProjectUrl;
+            string rootProjectUrl = SyncModel.Instance.CurrentSite.RootProject.ProjectUrl;
             string projectUrl = null;
-            string str4 = null;
-            string[] strArray = new string[0];
+            string subPath = null;
+            string[] segments = new string[0];
             if (!string.IsNullOrEmpty(node.RelatedUrl))
             {
-                string[] strArray2 = node.RelatedUrl.Split(new char[] { '/' });
-                if (strArray2.Length > 1)
+                string[] urlSegments = node.RelatedUrl.Split(new char[] { '/' });
+                if (urlSegments.Length > 1)
                 {
                     StringBuilder builder = new StringBuilder();
-                    for (int i = 1; i < strArray2.Length; i++)
+                    for (int i = 1; i < urlSegments.Length; i++)
                     {
-                        builder.Append(strArray2[i]);
-                        if (i != (strArray2.Length - 1))
+                        builder.Append(urlSegments[i]);
+                        if (i != (urlSegments.Length - 1))
                         {
                             builder.Append("/");
                         }
@@ -149,14 +149,14 @@ namespace DormeMex.ClientLibrary.Sync
                     projectUrl = node.ProjectUrl + "/" + builder.ToString();
                     // The + 1 also removes the slash after the root project URL, so ProjectUrl
                     // must extend beyond that root.
-                    str4 = projectUrl.Remove(0, str.Length + 1);
-                    strArray = str4.Split(new char[] { '/' });
+                    subPath = projectUrl.Remove(0, rootProjectUrl.Length + 1);
+                    segments = subPath.Split(new char[] { '/' });
                 }
-                return strArray;
+                return segments;
             }
             projectUrl = node.ProjectUrl;
-            str4 = projectUrl.Remove(0, str.Length + 1);
-            return str4.Split(new char[] { '/' });
+            subPath = projectUrl.Remove(0, rootProjectUrl.Length + 1);
+            return subPath.Split(new char[] { '/' });
         }
 
         /// <summary>
@@ -169,11 +169,11 @@ namespace DormeMex.ClientLibrary.Sync
             string id = pairFile.Id;
             id = id.Remove(0, pairFile.Config.Context.ServerRelatedUrl.Length + 1);
             char[] separator = new char[] { '/' };
-            string[] strArray = id.Split(separator);
-            for (int i = 0; i < strArray.Length; i++)
+            string[] segments = id.Split(separator);
+            for (int i = 0; i < segments.Length; i++)
             {
-                builder.Append(strArray[i]);
-                if (i != (strArray.Length - 1))
+                builder.Append(segments[i]);
+                if (i != (segments.Length - 1))
                 {
                     builder.Append("/");
                 }
@@ -188,13 +188,13 @@ namespace DormeMex.ClientLibrary.Sync
         public string ToSyncFolderRelatedUrl(string treeNodePath, SyncConfigItem item)
         {
             StringBuilder builder = new StringBuilder(item.Context.ServerRelatedUrl);
-            string[] strArray = treeNodePath.Split(new string[] { "/" }, StringSplitOptions.None);
-            if (strArray.Length > 2)
+            string[] segments = treeNodePath.Split(new string[] { "/" }, StringSplitOptions.None);
+            if (segments.Length > 2)
             {
-                for (int i = 2; i < strArray.Length; i++)
+                for (int i = 2; i < segments.Length; i++)
                 {
                     builder.Append("/");
-                    builder.Append(strArray[i]);
+                    builder.Append(segments[i]);
                 }
             }
             return builder.ToString();
@@ -207,13 +207,13 @@ namespace DormeMex.ClientLibrary.Sync
         public string ToFolderPath(string treeNodePath, SyncConfigItem item)
         {
             StringBuilder builder = new StringBuilder(item.Context.LocalFolderPath);
-            string[] strArray = treeNodePath.Split(new string[] { "/" }, StringSplitOptions.None);
-            if (strArray.Length > 2)
+            string[] segments = treeNodePath.Split(new string[] { "/" }, StringSplitOptions.None);
+            if (segments.Length > 2)
             {
-                for (int i = 2; i < strArray.Length; i++)
+                for (int i = 2; i < segments.Length; i++)
                 {
                     builder.Append(@"\");
-                    builder.Append(strArray[i]);
+                    builder.Append(segments[i]);
                 }
             }
             return builder.ToString();
@@ -225,21 +225,21 @@ namespace DormeMex.ClientLibrary.Sync
         /// </summary>
         public string ToProjectFolderUrl(string projectUrl, string relatedUrl)
         {
-            string newData = null;
+            string relativeProjectUrl = null;
             if (projectUrl != SyncModel.Instance.CurrentSite.Site.Url)
             {
-                newData = projectUrl.Remove(0, SyncModel.Instance.CurrentSite.Site.Url.Length);
+                relativeProjectUrl = projectUrl.Remove(0, SyncModel.Instance.CurrentSite.Site.Url.Length);
             }
             else
             {
-                newData = string.Empty;
+                relativeProjectUrl = string.Empty;
             }
-            StringBuilder builder = new StringBuilder(newData);
-            string[] strArray = relatedUrl.Split(new char[] { '/' });
-            for (int i = 1; i < strArray.Length; i++)
+            StringBuilder builder = new StringBuilder(relativeProjectUrl);
+            string[] segments = relatedUrl.Split(new char[] { '/' });
+            for (int i = 1; i < segments.Length; i++)
             {
                 builder.Append("/");
-                builder.Append(strArray[i]);
+                builder.Append(segments[i]);
             }
             return builder.ToString();
         }
@@ -252,8 +252,8 @@ namespace DormeMex.ClientLibrary.Sync
         {
             try
             {
-                string newData = item.Context.ServerRelatedUrl + localFile.FullName.Remove(0, item.Context.LocalFolderPath.Length);
-                return newData.Replace(@"\", "/");
+                string id = item.Context.ServerRelatedUrl + localFile.FullName.Remove(0, item.Context.LocalFolderPath.Length);
+                return id.Replace(@"\", "/");
             }
             catch (Exception)
             {
@@ -267,12 +267,12 @@ namespace DormeMex.ClientLibrary.Sync
         /// </summary>
         public string ToId(SyncConfigItem item, string fullPath, PathType type)
         {
-            string str = null;
+            string id = null;
             PathType type2 = type;
             if (type2 == PathType.LocalFilePath)
             {
-                str = item.Context.ServerRelatedUrl + fullPath.Remove(0, item.Context.LocalFolderPath.Length);
-                str = str.Replace(@"\", "/");
+                id = item.Context.ServerRelatedUrl + fullPath.Remove(0, item.Context.LocalFolderPath.Length);
+                id = id.Replace(@"\", "/");
             }
             else
             {
@@ -281,9 +281,9 @@ namespace DormeMex.ClientLibrary.Sync
                     throw new Exception("Error Parameter!");
                 }
                 PSFile file = (PSFile)((object)new PSSyncNetProxy().GetObject(fullPath));
-                str = file.RelatedUrl;
+                id = file.RelatedUrl;
             }
-            return str;
+            return id;
         }
 
         public string ToId(string serverRelatedUrl, string fileName)
@@ -467,31 +467,31 @@ namespace DormeMex.ClientLibrary.Sync
         /// </summary>
         public SyncTaskType ToBenchmark(SyncTaskType type, SyncBenchmark benchmark)
         {
-            SyncTaskType type2;
-            List<SyncTaskType> list = new List<SyncTaskType>();
-            List<SyncTaskType> list2 = this.ToTypeList(type);
-            if (list2.Count > 1)
+            SyncTaskType benchmarked;
+            List<SyncTaskType> benchmarkedTypes = new List<SyncTaskType>();
+            List<SyncTaskType> types = this.ToTypeList(type);
+            if (types.Count > 1)
             {
-                foreach (SyncTaskType type3 in list2)
+                foreach (SyncTaskType part in types)
                 {
-                    type2 = SyncTaskType.None;
+                    benchmarked = SyncTaskType.None;
                     switch (benchmark)
                     {
                         case SyncBenchmark.LocalBenchmark:
-                            type2 = this.ToLocalBenchmark(type3);
+                            benchmarked = this.ToLocalBenchmark(part);
                             break;
 
                         case SyncBenchmark.ServerBenchmark:
-                            type2 = this.ToServerBenchmark(type3);
+                            benchmarked = this.ToServerBenchmark(part);
                             break;
                     }
-                    list.Add(type2);
+                    benchmarkedTypes.Add(benchmarked);
                 }
-                foreach (SyncTaskType type4 in list)
+                foreach (SyncTaskType benchmarkedType in benchmarkedTypes)
                 {
-                    if (type4 != SyncTaskType.None)
+                    if (benchmarkedType != SyncTaskType.None)
                     {
-                        return type4;
+                        return benchmarkedType;
                     }
                 }
                 return SyncTaskType.None;
@@ -514,12 +514,12 @@ namespace DormeMex.ClientLibrary.Sync
         /// </summary>
         public DateTime ToDateTime(int millisencond)
         {
-            int num = 0;
+            int remainder = 0;
             int hour = millisencond / 0x36ee80;
-            num = millisencond % 0x36ee80;
-            int minute = num / 0xea60;
-            num = num % 0xea60;
-            int second = num / 0x3e8;
+            remainder = millisencond % 0x36ee80;
+            int minute = remainder / 0xea60;
+            remainder = remainder % 0xea60;
+            int second = remainder / 0x3e8;
             return new DateTime(0x7d0, 1, 1, hour, minute, second, 0);
         }
 

@@ -268,19 +268,18 @@ namespace DormeMex.ClientLibrary.Sync
         public string ToId(SyncConfigItem item, string fullPath, PathType type)
         {
             string id = null;
-            PathType type2 = type;
-            if (type2 == PathType.LocalFilePath)
+            if (type == PathType.LocalFilePath)
             {
                 id = item.Context.ServerRelatedUrl + fullPath.Remove(0, item.Context.LocalFolderPath.Length);
                 id = id.Replace(@"\", "/");
             }
             else
             {
-                if (type2 != PathType.ServerFileUrl)
+                if (type != PathType.ServerFileUrl)
                 {
                     throw new Exception("Error Parameter!");
                 }
-                PSFile file = (PSFile)((object)new PSSyncNetProxy().GetObject(fullPath));
+                PSFile file = (PSFile)new PSSyncNetProxy().GetObject(fullPath);
                 id = file.RelatedUrl;
             }
             return id;
@@ -302,8 +301,7 @@ namespace DormeMex.ClientLibrary.Sync
         /// </summary>
         public SyncTaskType ToAction(SyncTaskType state)
         {
-            SyncTaskType type = state;
-            switch (type)
+            switch (state)
             {
                 case SyncTaskType.NewLocalFile:
                     return SyncTaskType.NewServerFile;

@@ -45,7 +45,7 @@ namespace DormeMex.ClientLibrary.Sync
                 // Convert.ToInt16 throws OverflowException if a member's value does not fit in 16
                 // bits; the two bytes give a 16-bit BitArray.
                 BitArray array = new BitArray(BitConverter.GetBytes(Convert.ToInt16(type, CultureInfo.CurrentCulture)));
-                bool[] values = new bool[0x10];
+                bool[] values = new bool[16];
                 for (int j = 0; j < array.Length; j++)
                 {
                     values[j] = array[j];
@@ -335,7 +335,7 @@ namespace DormeMex.ClientLibrary.Sync
         {
             List<SyncTaskType> list = new List<SyncTaskType>();
             BitArray array = new BitArray(BitConverter.GetBytes(Convert.ToInt16(type, CultureInfo.CurrentCulture)));
-            bool[] values = new bool[0x10];
+            bool[] values = new bool[16];
             for (int j = 0; j < array.Length; j++)
             {
                 values[j] = array[j];
@@ -503,7 +503,7 @@ namespace DormeMex.ClientLibrary.Sync
         /// </summary>
         public int ToMilliSencond(int hour, int minute, int second)
         {
-            return (((((hour * 60) * 0x3c) * 0x3e8) + ((minute * 60) * 0x3e8)) + (second * 0x3e8));
+            return (((((hour * 60) * 60) * 1000) + ((minute * 60) * 1000)) + (second * 1000));
         }
 
         /// <summary>
@@ -513,12 +513,12 @@ namespace DormeMex.ClientLibrary.Sync
         public DateTime ToDateTime(int millisencond)
         {
             int remainder = 0;
-            int hour = millisencond / 0x36ee80;
-            remainder = millisencond % 0x36ee80;
-            int minute = remainder / 0xea60;
-            remainder = remainder % 0xea60;
-            int second = remainder / 0x3e8;
-            return new DateTime(0x7d0, 1, 1, hour, minute, second, 0);
+            int hour = millisencond / 3600000;
+            remainder = millisencond % 3600000;
+            int minute = remainder / 60000;
+            remainder = remainder % 60000;
+            int second = remainder / 1000;
+            return new DateTime(2000, 1, 1, hour, minute, second, 0);
         }
 
         public int ToMilliSencond(DateTime dt)

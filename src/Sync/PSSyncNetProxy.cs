@@ -234,7 +234,7 @@ namespace DormeMex.ClientLibrary.Sync
 
             for (int i = 0; i < folderPath.Length; i++)
             {
-                string conrrentFolder = null, conrrentFolderProPath = null;
+                string currentFolder = null, parentFolderPath = null;
 
                 //从第i个path开始
                 if (i > 0)
@@ -242,12 +242,12 @@ namespace DormeMex.ClientLibrary.Sync
                     //检查该文件夹是否已经存在
                     for (int j = 0; j <= i; j++)
                     {
-                        conrrentFolder = conrrentFolder + "/" + folderPath[j];
+                        currentFolder = currentFolder + "/" + folderPath[j];
                     }
                     // Removes the leading "/" added by the concatenation loop.
-                    conrrentFolder = conrrentFolder.Remove(0, 1);
+                    currentFolder = currentFolder.Remove(0, 1);
 
-                    if (!HasFolder(projectUrl, conrrentFolder))
+                    if (!HasFolder(projectUrl, currentFolder))
                     {
                         //取得父文件夹的url，获取父文件夹
                         if (i > 1)
@@ -255,18 +255,18 @@ namespace DormeMex.ClientLibrary.Sync
                             // The parent path covers segments 0 through i-1.
                             for (int k = 0; k <= i - 1; k++)
                             {
-                                conrrentFolderProPath = conrrentFolderProPath + "/" + folderPath[k];
+                                parentFolderPath = parentFolderPath + "/" + folderPath[k];
                             }
                         }
                         // A folder right under the library (i is 1) has the project as its parent.
-                        PSObject conrrentFolderPro = i > 1 ? (PSObject)GetFolder(projectUrl, conrrentFolderProPath.Remove(0, 1)) : GetProject(projectUrl);
+                        PSObject parent = i > 1 ? (PSObject)GetFolder(projectUrl, parentFolderPath.Remove(0, 1)) : GetProject(projectUrl);
 
                         //存在则添加子文件夹，同时保存下来xml
                         try
                         {
                             // Any failure, including a missing parent (null), is reported as
                             // NotCreateFileInServer and the original exception is lost.
-                            folder = conrrentFolderPro.SubFolders.Add(folderPath[i]);
+                            folder = parent.SubFolders.Add(folderPath[i]);
                         }
                         catch
                         {

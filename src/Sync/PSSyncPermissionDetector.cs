@@ -102,26 +102,26 @@ namespace DormeMex.ClientLibrary.Sync
             PSSyncConverter converter = new PSSyncConverter();
             List<SyncTaskType> tlist = converter.ToTypeList(task.SyncType);
             List<SyncTaskType> nList = new List<SyncTaskType>();
-            PSPermissionType ac = PSPermissionType.None;
+            PSPermissionType permission = PSPermissionType.None;
             if(task.ServerFile==null)
             {
                 FolderStateDetector detector = new FolderStateDetector();
                 PSFolder folder = detector.GetLastExitFolder(task.Config.Context.ServerProjectUrl,task.Id);
                 if(folder!=null)
                 {
-                    ac = folder.CurrentUserPermission;
+                    permission = folder.CurrentUserPermission;
                 }
 
             }
             else
             {
-                ac = task.ServerFile.CurrentUserPermission;
+                permission = task.ServerFile.CurrentUserPermission;
             }
             // The per-action results keep the same order and count as the split list, so ToType
             // can rebuild the combined type from matching positions.
             foreach (SyncTaskType t in tlist)
             {
-                if (HasPermission(ac, t))
+                if (HasPermission(permission, t))
                 {
                     nList.Add(t);
                 }
@@ -170,15 +170,15 @@ namespace DormeMex.ClientLibrary.Sync
 
         private bool IsAllNone(List<SyncTaskType> tList)
         {
-            bool isTure = true;
+            bool allNone = true;
             foreach (SyncTaskType t in tList)
             {
                 if (t != SyncTaskType.None)
                 {
-                    isTure = false;
+                    allNone = false;
                 }
             }
-            return isTure;
+            return allNone;
         }
         /// <summary>
         /// Any permission other than None counts as access, however limited.

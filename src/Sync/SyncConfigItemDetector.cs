@@ -52,9 +52,9 @@ namespace DormeMex.ClientLibrary.Sync
         {
             // Returns the last segment after splitting on '\\'. A path ending in a backslash gives
             // an empty string, as "C:\\Work\\" splits to "C:", "Work", "".
-            string wstr = item.Context.LocalFolderPath;
-            string[] wstrs = wstr.Split(new char[1] { '\\' });
-            return wstrs[wstrs.Length - 1];
+            string localFolderPath = item.Context.LocalFolderPath;
+            string[] segments = localFolderPath.Split(new char[1] { '\\' });
+            return segments[segments.Length - 1];
         }
 
         /// <summary>
@@ -66,9 +66,9 @@ namespace DormeMex.ClientLibrary.Sync
         {
             // Same as the local case with '/': "Docs/Plans" gives "Plans", and a trailing slash
             // gives an empty string.
-            string wstr = item.Context.ServerRelatedUrl;
-            string[] wstrs = wstr.Split(new char[1] { '/' });
-            return wstrs[wstrs.Length - 1];
+            string serverRelatedUrl = item.Context.ServerRelatedUrl;
+            string[] segments = serverRelatedUrl.Split(new char[1] { '/' });
+            return segments[segments.Length - 1];
         }
 
         /// <summary>
@@ -112,21 +112,21 @@ namespace DormeMex.ClientLibrary.Sync
         {
             // Builds every proper prefix, leaving out the full path. "a/b/c" gives "a" and "a/b";
             // a path with no '/' gives an empty list.
-            string[] wstrs = relatedUrl.Split(new char[] { '/' });
+            string[] segments = relatedUrl.Split(new char[] { '/' });
             List<string> relatedUrls = new List<string>();
-            for (int i = 1; i < wstrs.Length; i++)
+            for (int i = 1; i < segments.Length; i++)
             {
-                string t = string.Empty;
+                string prefix = string.Empty;
                 for (int j = 0; j < i; j++)
                 {
-                    t += wstrs[j];
+                    prefix += segments[j];
                     if (j != i - 1)
                     {
-                        t += "/";
+                        prefix += "/";
                     }
                 }
 
-                relatedUrls.Add(t);
+                relatedUrls.Add(prefix);
             }
 
             return relatedUrls;
@@ -299,10 +299,10 @@ namespace DormeMex.ClientLibrary.Sync
             else if (type == PathType.LocalFolderPath)
             {
                 // Query "folder" by localPath 
-                DirectoryInfo localFoler = new DirectoryInfo(localPath);
+                DirectoryInfo localFolder = new DirectoryInfo(localPath);
 
                 // get all parentNodes of folder.
-                parents = local.GetParents(localFoler, new List<DirectoryInfo>());
+                parents = local.GetParents(localFolder, new List<DirectoryInfo>());
 
                 // must add "current folder" manualy.
                 parents.Add(new DirectoryInfo(localPath));
@@ -363,14 +363,14 @@ namespace DormeMex.ClientLibrary.Sync
         {
             // Returns all prefixes including the full path. "C:\\a\\b" gives "C:", "C:\\a" and
             // "C:\\a\\b". Only splitChar[0] is used when rejoining.
-            string[] strs = localPath.Split(splitChar);
+            string[] segments = localPath.Split(splitChar);
             List<string> paths = new List<string>();
-            for (int i = 0; i < strs.Length; i++)
+            for (int i = 0; i < segments.Length; i++)
             {
                 string temp = null;
                 for (int j = 0; j <= i; j++)
                 {
-                    temp += strs[j];
+                    temp += segments[j];
                     if (j != i)
                     {
                         temp += splitChar[0];

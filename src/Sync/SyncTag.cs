@@ -419,29 +419,29 @@ namespace DormeMex.ClientLibrary.Sync
         {
             string folderId = Path.GetDirectoryName(fileTag.Id);
             folderId = folderId.Replace("\\", "/");
-            SyncFolderTag fodTag = GetFolderTag(folderId, folderTag);
-            if (fodTag == null)
+            SyncFolderTag parentFolderTag = GetFolderTag(folderId, folderTag);
+            if (parentFolderTag == null)
             {
-                fodTag = CreateFolderTag(folderId, folderTag);
+                parentFolderTag = CreateFolderTag(folderId, folderTag);
 
             }
-            SyncFileTag oldFileTag = GetSubFileTag(fileTag.Id, fodTag);
+            SyncFileTag oldFileTag = GetSubFileTag(fileTag.Id, parentFolderTag);
             if (oldFileTag == null)
             {
                 oldFileTag = new SyncFileTag();
             }
             else
             {
-                fodTag.SubFiles.Remove(oldFileTag);
+                parentFolderTag.SubFiles.Remove(oldFileTag);
             }
 
-            oldFileTag.ParentFolder = fodTag;
+            oldFileTag.ParentFolder = parentFolderTag;
             oldFileTag.Id = fileTag.Id;
             oldFileTag.LocalModifiedTime = fileTag.LocalModifiedTime;
             oldFileTag.ServerModifiedTime = fileTag.ServerModifiedTime;
             oldFileTag.Version = fileTag.Version;
             oldFileTag.Locking = fileTag.Locking;
-            fodTag.SubFiles.Add(oldFileTag);
+            parentFolderTag.SubFiles.Add(oldFileTag);
         }
 
         #endregion

@@ -414,11 +414,11 @@ namespace DormeMex.ClientLibrary.Sync
             var netProxy = new PSSyncNetProxy();
             var localProxy = new PSSyncLocalProxy();
 
-            var localfleFullPath = converter.ToLocalFullName(Config, ServerFile.RelatedUrl);
+            var localFileFullPath = converter.ToLocalFullName(Config, ServerFile.RelatedUrl);
 
             try
             {
-                if (!File.Exists(localfleFullPath))
+                if (!File.Exists(localFileFullPath))
                 {
                     if (netProxy.HasFile(_serverFile))
                     {

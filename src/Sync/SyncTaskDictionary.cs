@@ -147,10 +147,10 @@ namespace DormeMex.ClientLibrary.Sync
             foreach (SyncTask task in this.Values)
             {
                 PSSyncConverter converter = new PSSyncConverter();
-                var typeCount = converter.ToTypeList(task.SyncType);
+                var typeList = converter.ToTypeList(task.SyncType);
                 // Conflicting tasks are dropped along with None tasks, leaving only tasks that can
                 // run without a user decision.
-                if (typeCount.Count > 1 || task.SyncType == SyncTaskType.None)
+                if (typeList.Count > 1 || task.SyncType == SyncTaskType.None)
                 {
                     ids.Add(task.Id);
                 }

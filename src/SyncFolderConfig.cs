@@ -22,14 +22,14 @@ namespace DormeMex.ClientLibrary
         {
             get
             {
-                string str = XmlHelper.GetAttribute(_node, "ModifyTime", DateTime.Now.ToString());
+                string modifyTime = XmlHelper.GetAttribute(_node, "ModifyTime", DateTime.Now.ToString());
                 DateTime time;
                 // Times are written in the round-trip form; older files hold the current culture's form.
-                if (DateTime.TryParseExact(str, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out time))
+                if (DateTime.TryParseExact(modifyTime, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out time))
                 {
                     return time;
                 }
-                return Convert.ToDateTime(str,CultureInfo.CurrentCulture);
+                return Convert.ToDateTime(modifyTime,CultureInfo.CurrentCulture);
             }
             set { XmlHelper.SetAttribute(_node, "ModifyTime", value.ToString("o", CultureInfo.InvariantCulture)); }
         }

@@ -203,8 +203,7 @@ namespace DormeMex.ClientLibrary
                 document.LoadXml(fileInfo);
                 // The "//" path matches Reference elements at any depth, not only children of the
                 // root.
-                XmlNodeList referenceList = document.DocumentElement.SelectNodes("//Reference");
-                return referenceList;
+                return document.DocumentElement.SelectNodes("//Reference");
             }
         }
         #endregion

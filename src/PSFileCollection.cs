@@ -116,7 +116,7 @@ namespace DormeMex.ClientLibrary
             {
                 // Path.Combine joins with the platform separator, so "Docs" and "a.txt" give
                 // "Docs\a.txt" on Windows.
-                upload.ServerFilePath = Path.Combine(_parent.RelatedUrl, upload.Name); ;
+                upload.ServerFilePath = Path.Combine(_parent.RelatedUrl, upload.Name);
             }
             else if (Parent is PSProject)
             {

@@ -197,8 +197,7 @@ namespace DormeMex.ClientLibrary
             string result = helper.PSPermissionHelper.GetGroupByName(projectwebid, name);
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(result);
-            PSGroup group = new PSGroup(doc.DocumentElement);
-            return group;
+            return new PSGroup(doc.DocumentElement);
         }
         
         public string GetProjectMamageGroupName()
@@ -590,7 +589,7 @@ namespace DormeMex.ClientLibrary
                 {
                     // Without "doclib" the whole remainder is a project path. A trailing "/"
                     // leaves an empty last segment, and that project lookup then fails.
-                    projectRelateUrl = relatedUrl.Substring(1, relatedUrl.Length - 1); ;
+                    projectRelateUrl = relatedUrl.Substring(1, relatedUrl.Length - 1);
                 }
             }
             return this.GetObject(projectRelateUrl, effectivelyRelateUrl);
@@ -814,8 +813,7 @@ namespace DormeMex.ClientLibrary
                 WebServiceHelper.HandleResult(retVal);
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(retVal);
-                PSTaskItem item = new PSTaskItem(doc.DocumentElement, this);
-                return item;
+                return new PSTaskItem(doc.DocumentElement, this);
             }
             return null;
         }
@@ -828,8 +826,7 @@ namespace DormeMex.ClientLibrary
         internal PSWorkflowInstanceCollection GetWorkflowInstances(string filter)
         {
             string xml = this.GetMyWorkflowInstancesData(filter);
-            PSWorkflowInstanceCollection instances = new PSWorkflowInstanceCollection(xml, this);
-            return instances;
+            return new PSWorkflowInstanceCollection(xml, this);
         }
 
         /// <summary>
@@ -850,8 +847,7 @@ namespace DormeMex.ClientLibrary
         public PSTaskItemCollection GetMyTaskItemList(string filter)
         {
             string xml = GetMyTaskItemListData(filter);
-            PSTaskItemCollection items = new PSTaskItemCollection(xml, this);
-            return items;
+            return new PSTaskItemCollection(xml, this);
         }
 
         internal string GetMyTaskItemListData(string filter)

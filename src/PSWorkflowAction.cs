@@ -84,8 +84,7 @@ namespace DormeMex.ClientLibrary
                 return null;
             }
             string stateName = stateAttr.Value;
-            PSWorkflowStateConvertProxy state = new PSWorkflowStateConvertProxy(stateName, this._parse, this._site);
-            return state;
+            return new PSWorkflowStateConvertProxy(stateName, this._parse, this._site);
         }
 
         public PSWorkflowActionType Type
@@ -170,8 +169,7 @@ namespace DormeMex.ClientLibrary
             {
                 return null;
             }
-            XmlNodeList nodeOperations = nodeOperation.SelectNodes("operation");
-            return nodeOperations;
+            return nodeOperation.SelectNodes("operation");
         }
 
         /// <summary>

@@ -152,9 +152,9 @@ namespace DormeMex.ClientLibrary
             IEnumerator<PSWorkflowInstance>
         {
             private IEnumerator _enumerator;
-            public PSWorkflowInstanceCollectionEnumerator(IEnumerator enmuerator)
+            public PSWorkflowInstanceCollectionEnumerator(IEnumerator enumerator)
             {
-                _enumerator = enmuerator;
+                _enumerator = enumerator;
             }
             #region IEnumerator<PSWorkflowInstance> Members
 

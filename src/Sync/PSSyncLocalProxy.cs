@@ -54,8 +54,7 @@ namespace DormeMex.ClientLibrary.Sync
 
                 if (Directory.Exists(localFolderPath))
                 {
-                    DirectoryInfo dirContext = new DirectoryInfo(localFolderPath);
-                    return dirContext;
+                    return new DirectoryInfo(localFolderPath);
                 }
                 else
                 {

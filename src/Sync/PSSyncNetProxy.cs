@@ -84,8 +84,7 @@ namespace DormeMex.ClientLibrary.Sync
 
         public PSProject GetProject(string serverProjectUrl)
         {
-            PSProject project = SyncModel.Instance.CurrentSite.BuildProject(serverProjectUrl);
-            return project;
+            return SyncModel.Instance.CurrentSite.BuildProject(serverProjectUrl);
         }
 
         /// <summary>

@@ -257,8 +257,7 @@ namespace DormeMex.ClientLibrary.Sync
 			PathType path_type = GetPathType(fullPath);
 			PSSyncConverter converter = new PSSyncConverter();
 			string fileId = converter.ToId(item, fullPath, path_type);
-			SyncFileTag preFileTag = SyncFolderTagHelper.Get(fileId, item);
-			return preFileTag;
+			return SyncFolderTagHelper.Get(fileId, item);
 		}
 
 		public Dictionary<string, SyncFileTag> GetLastState(string[] fullPaths)
